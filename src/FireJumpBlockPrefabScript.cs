@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds nothing; all behaviour comes from LeftToRightBlockPrefabScript.
+/// </summary>
+public class FireJumpBlockPrefabScript : LeftToRightBlockPrefabScript
+{
+}
