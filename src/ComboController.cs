@@ -31,7 +31,7 @@ public class ComboController : MonoBehaviour {
 
 	void LateUpdate()
 	{
-		if (gameInfo.CurrentState != GameStateType.GAME_PLAY)
+		if (gameInfo.CurrentState != GameStateType.PLAYING)
 		{
 			return;
 		}

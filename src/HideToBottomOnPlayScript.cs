@@ -23,7 +23,7 @@ public class HideToBottomOnPlayScript : MonoBehaviour {
 		if(gameStateInfo == null) {
 			gameStateInfo = GameStateManager.Instance.GetGameInfo();
 		}
-		return gameStateInfo.CurrentState == GameState.PLAYING && !gameStateInfo.PlayingTutorial;
+		return gameStateInfo.CurrentState == GameStateType.PLAYING && !gameStateInfo.PlayingTutorial;
 	}
 
 	void Update() {
@@ -33,7 +33,7 @@ public class HideToBottomOnPlayScript : MonoBehaviour {
 
 		// Outside the PLAYING state nothing is moved, so the object keeps whichever position it
 		// last had.
-		if(gameStateInfo.CurrentState != GameState.PLAYING) {
+		if(gameStateInfo.CurrentState != GameStateType.PLAYING) {
 			return;
 		}
 

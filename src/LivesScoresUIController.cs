@@ -44,7 +44,7 @@ public class LivesScoresUIController : MonoBehaviour
 	/// </summary>
 	private void LoadPlayers()
 	{
-		players.Clear();
+		this.players.Clear();
 		TournamentManager tournamentManager = GameStateManager.Instance.GetTournamentManager();
 		// This local shadows the field, so the field is reached as this.players below.
 		List<PlayerData> players = tournamentManager.GetLocalTournament(false).players;

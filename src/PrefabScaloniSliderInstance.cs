@@ -99,7 +99,7 @@ public class PrefabScaloniSliderInstance : PrefabSliderInstance
 	/// <summary>
 	/// Brightness 0.5 is neutral and 1 is full white, so 0.5→1 fades to white and 1→0.5 back.
 	/// </summary>
-	public void FadeSkin(float from, float to, float time, Action<object> onComplete, object onCompleteParam)
+	public void FadeSkin(float from, float to, float time, Action<object> onComplete = null, object onCompleteParam = null)
 	{
 		skinMaterial.shader = hueShader;
 		skinMaterial.SetFloat("_Hue", 0);

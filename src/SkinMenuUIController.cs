@@ -787,7 +787,7 @@ public class SkinMenuUIController : MenuUIController {
 		Skin currentSkin = sliderCreatorController.SliderCtrl.GetSelectedItem() as Skin;
 		SkinsManager.Instance.MarkSkinUnlockAnimationAsShown(currentSkin);
 		sliderCreatorController.SliderCtrl.Refresh();
-		sliderCreatorController.SliderCtrl.SelectItemByID(currentSkin.GetID());
+		sliderCreatorController.SliderCtrl.SelectItemByID(currentSkin.GetID(), false);
 	}
 
 	public void OnUnlockByScoreAnimationCompleted()

@@ -1,0 +1,6 @@
+public enum CollectableType
+{
+	DEFAULT,
+	COIN,
+	BONUS_BOX
+}

@@ -1,0 +1,7 @@
+public static class Enums
+{
+	public enum ExplosionType
+	{
+		PLAYER
+	}
+}

@@ -1,0 +1,7 @@
+namespace obleren
+{
+	public enum EventType
+	{
+		ENERGY_ZERO
+	}
+}

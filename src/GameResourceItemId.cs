@@ -1,0 +1,9 @@
+public enum GameResourceItemId
+{
+	Ingame,
+	MultiplyIngameCoins,
+	Gift,
+	Roulette,
+	Tournament,
+	RandomSkin
+}

@@ -1,0 +1,6 @@
+public enum GameResourceItemType
+{
+	Ingame,
+	Skin,
+	Reward
+}

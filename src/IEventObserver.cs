@@ -1,0 +1,4 @@
+public interface IEventObserver
+{
+	void OnEvent(obleren.EventType e, object target, object args);
+}

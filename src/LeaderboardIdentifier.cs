@@ -1,0 +1,4 @@
+public enum LeaderboardIdentifier
+{
+	WORLD_RANKING
+}

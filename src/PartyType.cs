@@ -1,0 +1,4 @@
+public enum PartyType
+{
+	DEFAULT
+}

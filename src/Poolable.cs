@@ -1,0 +1,5 @@
+public interface Poolable
+{
+	void OnSpawned();
+	void OnPooled();
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class RoulettePrize
+{
+	public RoulettePrizeType type;
+	public int amount;
+}

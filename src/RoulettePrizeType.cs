@@ -1,0 +1,6 @@
+public enum RoulettePrizeType
+{
+	COINS,
+	SKIN,
+	TRY_AGAIN
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class Sequence
+{
+	public string seqName;
+	public int[] order;
+}

@@ -1,0 +1,5 @@
+public enum UpdateMode
+{
+	UPDATE,
+	FIXED_UPDATE
+}

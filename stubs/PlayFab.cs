@@ -1,0 +1,150 @@
+// Stand-in for the PlayFab client SDK (PlayFab, PlayFab.ClientModels): a plain in-memory game server for this process.
+// Facebook login gives a PlayFab id derived from the access token; the player's display name, avatar and reported
+// statistics are kept (last value reported wins), and the world and friends leaderboards are built from them (the
+// only friend is the player). Each call answers at once through its callbacks.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PlayFab.ClientModels;
+
+namespace PlayFab.ClientModels
+{
+	public class LoginWithFacebookRequest { public string AccessToken; public bool? CreateAccount; }
+	public class LoginResult { public string PlayFabId; public bool NewlyCreated; }
+	public class UpdateUserTitleDisplayNameRequest { public string DisplayName; }
+	public class UpdateUserTitleDisplayNameResult { public string DisplayName; }
+	public class UpdateAvatarUrlRequest { public string ImageUrl; }
+	public class EmptyResult { }
+	public class StatisticUpdate { public string StatisticName; public int Value; }
+	public class UpdatePlayerStatisticsRequest { public List<StatisticUpdate> Statistics; }
+	public class UpdatePlayerStatisticsResult { }
+	public class PlayerProfileViewConstraints { public bool ShowAvatarUrl, ShowDisplayName; }
+	public class GetLeaderboardRequest { public int? MaxResultsCount; public string StatisticName; public PlayerProfileViewConstraints ProfileConstraints; }
+	public class GetFriendLeaderboardRequest { public bool? IncludeFacebookFriends, IncludeSteamFriends; public string StatisticName; public PlayerProfileViewConstraints ProfileConstraints; }
+	public class PlayerProfileModel { public string PlayerId, DisplayName, AvatarUrl; }
+	public class PlayerLeaderboardEntry { public string PlayFabId, DisplayName; public int StatValue, Position; public PlayerProfileModel Profile; }
+	public class GetLeaderboardResult { public List<PlayerLeaderboardEntry> Leaderboard; }
+	public class GetFriendsListRequest { public bool? IncludeFacebookFriends; }
+	public class UserFacebookInfo { public string FacebookId, FullName; }
+	public class FriendInfo { public string FriendPlayFabId; public UserFacebookInfo FacebookInfo; }
+	public class GetFriendsListResult { public List<FriendInfo> Friends; }
+}
+
+namespace PlayFab
+{
+	public class PlayFabError
+	{
+		public string ErrorMessage;
+
+		public string GenerateErrorReport()
+		{
+			return "PlayFab error: " + ErrorMessage;
+		}
+	}
+
+	public static class PlayFabClientAPI
+	{
+		class Player
+		{
+			public string Id, DisplayName, AvatarUrl;
+			public Dictionary<string, int> Statistics = new Dictionary<string, int>();
+		}
+
+		static readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
+		static Player me;
+
+		public static bool IsClientLoggedIn()
+		{
+			return me != null;
+		}
+
+		// Answers false (after the error callback) when no player is signed in.
+		static bool LoggedIn(Action<PlayFabError> error)
+		{
+			if (me == null)
+				error?.Invoke(new PlayFabError { ErrorMessage = "Must be logged in to call this method" });
+			return me != null;
+		}
+
+		public static void LoginWithFacebook(LoginWithFacebookRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
+		{
+			if (string.IsNullOrEmpty(request.AccessToken))
+			{
+				errorCallback?.Invoke(new PlayFabError { ErrorMessage = "Invalid Facebook access token" });
+				return;
+			}
+			ulong h = 14695981039346656037;
+			foreach (char c in request.AccessToken)
+				h = (h ^ c) * 1099511628211;
+			string id = h.ToString("X16");
+			bool created = !players.ContainsKey(id);
+			if (created && request.CreateAccount != true)
+			{
+				errorCallback?.Invoke(new PlayFabError { ErrorMessage = "User not found" });
+				return;
+			}
+			if (created)
+				players[id] = new Player { Id = id };
+			me = players[id];
+			resultCallback?.Invoke(new LoginResult { PlayFabId = id, NewlyCreated = created });
+		}
+
+		public static void UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest request, Action<UpdateUserTitleDisplayNameResult> resultCallback, Action<PlayFabError> errorCallback)
+		{
+			if (!LoggedIn(errorCallback))
+				return;
+			me.DisplayName = request.DisplayName;
+			resultCallback?.Invoke(new UpdateUserTitleDisplayNameResult { DisplayName = me.DisplayName });
+		}
+
+		public static void UpdateAvatarUrl(UpdateAvatarUrlRequest request, Action<EmptyResult> resultCallback, Action<PlayFabError> errorCallback)
+		{
+			if (!LoggedIn(errorCallback))
+				return;
+			me.AvatarUrl = request.ImageUrl;
+			resultCallback?.Invoke(new EmptyResult());
+		}
+
+		public static void UpdatePlayerStatistics(UpdatePlayerStatisticsRequest request, Action<UpdatePlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback)
+		{
+			if (!LoggedIn(errorCallback))
+				return;
+			foreach (StatisticUpdate s in request.Statistics)
+				me.Statistics[s.StatisticName] = s.Value;
+			resultCallback?.Invoke(new UpdatePlayerStatisticsResult());
+		}
+
+		static GetLeaderboardResult Board(IEnumerable<Player> from, string statistic, int max, PlayerProfileViewConstraints show)
+		{
+			show = show ?? new PlayerProfileViewConstraints();
+			var board = from.Where(p => p.Statistics.ContainsKey(statistic)).OrderByDescending(p => p.Statistics[statistic]).Take(max)
+				.Select((p, i) => new PlayerLeaderboardEntry
+				{
+					PlayFabId = p.Id,
+					DisplayName = p.DisplayName,
+					StatValue = p.Statistics[statistic],
+					Position = i,
+					Profile = new PlayerProfileModel { PlayerId = p.Id, DisplayName = show.ShowDisplayName ? p.DisplayName : null, AvatarUrl = show.ShowAvatarUrl ? p.AvatarUrl : null }
+				});
+			return new GetLeaderboardResult { Leaderboard = board.ToList() };
+		}
+
+		public static void GetLeaderboard(GetLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback, Action<PlayFabError> errorCallback)
+		{
+			if (LoggedIn(errorCallback))
+				resultCallback?.Invoke(Board(players.Values, request.StatisticName, request.MaxResultsCount ?? 10, request.ProfileConstraints));
+		}
+
+		public static void GetFriendLeaderboard(GetFriendLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback, Action<PlayFabError> errorCallback)
+		{
+			if (LoggedIn(errorCallback))
+				resultCallback?.Invoke(Board(new[] { me }, request.StatisticName, 100, request.ProfileConstraints));
+		}
+
+		public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback, Action<PlayFabError> errorCallback)
+		{
+			if (LoggedIn(errorCallback))
+				resultCallback?.Invoke(new GetFriendsListResult { Friends = new List<FriendInfo>() });
+		}
+	}
+}

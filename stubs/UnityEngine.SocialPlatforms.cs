@@ -1,0 +1,81 @@
+// Stand-in for Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms): the active platform signs in one
+// local user; score reports are kept and logged; the platform's screens are not shown, only recorded and logged.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine.SocialPlatforms
+{
+	public interface IUserProfile
+	{
+		string userName { get; }
+		string id { get; }
+	}
+
+	public interface ILocalUser : IUserProfile
+	{
+		void Authenticate(Action<bool> callback);
+		bool authenticated { get; }
+	}
+
+	public interface ISocialPlatform
+	{
+		ILocalUser localUser { get; }
+		void ReportScore(long score, string board, Action<bool> callback);
+		void ShowAchievementsUI();
+		void ShowLeaderboardUI();
+	}
+
+	public class LocalUser : ILocalUser
+	{
+		public string userName => "Local Player";
+		public string id => "local";
+		public bool authenticated { get; private set; }
+
+		public void Authenticate(Action<bool> callback)
+		{
+			authenticated = true;
+			callback?.Invoke(true);
+		}
+	}
+
+	public class Local : ISocialPlatform
+	{
+		public ILocalUser localUser { get; } = new LocalUser();
+
+		public void ReportScore(long score, string board, Action<bool> callback)
+		{
+			if (localUser.authenticated)
+			{
+				Social.Scores[board] = score;
+				Console.Error.WriteLine("[social] score " + score + " to " + board);
+			}
+			callback?.Invoke(localUser.authenticated);
+		}
+
+		public void ShowAchievementsUI() { Show("achievements"); }
+		public void ShowLeaderboardUI() { Show("leaderboard"); }
+
+		void Show(string ui)
+		{
+			Social.LastShownUI = ui;
+			Console.Error.WriteLine("[social] show " + ui);
+		}
+	}
+}
+
+namespace UnityEngine
+{
+	public static class Social
+	{
+		// Last score reported to each leaderboard id, and the last screen asked for ("achievements", "leaderboard").
+		public static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
+		public static string LastShownUI;
+		public static ISocialPlatform Active { get; set; } = new Local();
+		public static ILocalUser localUser => Active.localUser;
+
+		public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
+		public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
+		public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
+	}
+}
