@@ -82,20 +82,16 @@ static class Build
 	}
 
 	/// <summary>
-	/// Registers a clip on the animator; each event is (function, time, string parameter).
+	/// Registers a clip on the animator; each event is (function, time, argument), the argument a
+	/// string or a float parameter.
 	/// </summary>
-	public static Animator Clip(this Animator animator, string state, float length, params (string function, float time, string arg)[] events)
+	public static Animator Clip(this Animator animator, string state, float length, params (string function, float time, object arg)[] events)
 	{
-		animator.AddClip(state, length, Array.ConvertAll(events, e => new AnimationEvent { functionName = e.function, time = e.time, stringParameter = e.arg }));
+		animator.AddClip(state, length, Array.ConvertAll(events, e => new AnimationEvent
+		{
+			functionName = e.function, time = e.time, stringParameter = e.arg as string, floatParameter = e.arg is float f ? f : 0f
+		}));
 		return animator;
-	}
-
-	/// <summary>
-	/// A menu's Show and Hide clips, each firing its completion event at its end.
-	/// </summary>
-	public static Animator MenuClips(this Animator animator, float length = 0.35f)
-	{
-		return animator.Clip("Show", length, ("OnShowAnimationCompleted", length, null)).Clip("Hide", length, ("OnHideAnimationCompleted", length, null));
 	}
 
 	/// <summary>
@@ -104,13 +100,13 @@ static class Build
 	/// engine component or object a child named after the field. References to game scripts,
 	/// assets and prefabs are set by the scene code itself.
 	/// </summary>
-	public static T Fill<T>(T component) where T : Component
+	static void Fill(MonoBehaviour component)
 	{
 		for (Type type = component.GetType(); type != null && type.Assembly != typeof(Component).Assembly; type = type.BaseType)
 		{
 			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 			{
-				if (f.IsNotSerialized || f.IsInitOnly)
+				if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)))
 					continue;
 				object value = f.GetValue(component);
 				if (value is UnityEngine.Object o ? o != null : value != null)
@@ -120,7 +116,6 @@ static class Build
 					f.SetValue(component, made);
 			}
 		}
-		return component;
 	}
 
 	static object Default(Type t, string name, GameObject owner)
@@ -131,7 +126,7 @@ static class Build
 			return Array.CreateInstance(t.GetElementType(), 0);
 		if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			return Activator.CreateInstance(t);
-		if (name.Contains("Prefab") || name.Contains("prefab"))
+		if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0)
 			return null;
 		if (t == typeof(Material))
 			return new Material() { name = name };
@@ -139,9 +134,11 @@ static class Build
 			return Go(name, owner);
 		if (t == typeof(Transform) || t == typeof(RectTransform))
 			return Go(name, owner).transform;
+		if (t == typeof(Mask))
+			return Add<Image>(owner, name).gameObject.AddComponent<Mask>();
 		if (typeof(Component).IsAssignableFrom(t))
-			return t.Assembly == typeof(Component).Assembly && !t.IsAbstract && t != typeof(Camera) ? Go(name, owner).AddComponent(t) : null;
-		if (t.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(t) && t.IsSerializable && t.GetConstructor(Type.EmptyTypes) != null)
+			return t.Assembly == typeof(Component).Assembly && !t.IsAbstract && t != typeof(Camera) && t != typeof(Animation) ? Go(name, owner).AddComponent(t) : null;
+		if (t.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null)
 			return Activator.CreateInstance(t);
 		return null;
 	}

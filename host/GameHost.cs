@@ -38,7 +38,7 @@ public static class GameHost
 				Engine.Step();
 				Engine.Step();
 				return "";
-			case "key" when words.Length == 2 && Enum.TryParse(words[1], out KeyCode key):
+			case "key" when words.Length == 2 && Enum.TryParse(words[1], true, out KeyCode key):
 				Engine.KeyDown(key);
 				Engine.Step();
 				return "";
@@ -71,19 +71,19 @@ public static class GameHost
 	}
 
 	/// <summary>
-	/// The game state, the visible menus with their texts, the other texts and the buttons on
-	/// screen, score and coins, and the player.
+	/// The game state and loaded scenes, the visible menus with their texts, the other texts and
+	/// the buttons on screen, score and coins, and the player.
 	/// </summary>
 	static string Show()
 	{
 		StringBuilder s = new StringBuilder();
 		GameObject manager = GameObject.FindGameObjectWithTag("GameStateManager");
 		GameStateInfo info = manager != null ? manager.GetComponent<GameStateManager>().GetGameInfo() : null;
-		s.Append("state: ").Append(info != null ? info.CurrentState.ToString() : "LOADING").Append('\n');
+		s.Append("state: ").Append(info != null ? info.CurrentState.ToString() : "LOADING").Append("  scenes: ").Append(string.Join(" ", Engine.LoadedScenes)).Append('\n');
 		List<MenuUIController> menus = Visible<MenuUIController>().ToList();
 		foreach (MenuUIController menu in menus)
-			s.Append("menu ").Append(menu.name).Append(": ").Append(Texts(menu.GetComponentsInChildren<Text>())).Append('\n');
-		string others = Texts(Visible<Text>().Where(t => t.GetComponentsInParent<MenuUIController>().Length == 0));
+			s.Append("menu ").Append(menu.name).Append(": ").Append(Texts(menu.GetComponentsInChildren<Component>())).Append('\n');
+		string others = Texts(Visible<Component>().Where(c => c.GetComponentsInParent<MenuUIController>().Length == 0));
 		if (others.Length > 0)
 			s.Append("texts: ").Append(others).Append('\n');
 		s.Append("buttons: ").Append(string.Join(" ", Visible<Button>().Where(b => b.IsInteractable()).Select(b => b.name).Distinct())).Append('\n');
@@ -96,8 +96,13 @@ public static class GameHost
 		return s.ToString();
 	}
 
-	static string Texts(IEnumerable<Text> texts)
+	/// <summary>
+	/// "name text" for each shown text; a floating text's letters count as its one text.
+	/// </summary>
+	static string Texts(IEnumerable<Component> parts)
 	{
-		return string.Join(" | ", texts.Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.text));
+		return string.Join(" | ", parts.Select(c => c is FloatingTextScript f ? f.name + " " + f.text
+			: c is Text t && t.enabled && !string.IsNullOrEmpty(t.text) && t.GetComponentsInParent<FloatingTextScript>().Length == 0 ? t.name + " " + t.text : null)
+			.Where(x => x != null));
 	}
 }

@@ -130,21 +130,37 @@ static class Scenes
 		skin.nameKey = key;
 		skin.skinMaterial = new Material() { name = key };
 		skin.whiteSprite = Resources.Load<Sprite>("Skins/" + key);
+		skin.prefab = Prefab(key);
+		skin.prefab.AddComponent<PrefabScaloniSliderInstance>();
 		set(skin);
 	}
 
+	/// <summary>
+	/// A stand-in stage until the stage blocks come: one ground platform under the start point.
+	/// </summary>
 	static GameObject StagePrefab()
 	{
 		GameObject stage = Prefab("Stage");
 		stage.AddComponent<Stage>();
+		BoxCollider2D floor = Add<BoxCollider2D>(stage, "Floor");
+		floor.isTrigger = true;
+		floor.size = new Vector2(6f, 1f);
+		floor.gameObject.layer = LayerMask.NameToLayer("Ground");
+		floor.transform.localPosition = new Vector3(0f, -1.5f, 0f);
 		return stage;
 	}
 
 	static GameObject PlayerPrefab()
 	{
 		GameObject player = Prefab("Player");
+		player.layer = LayerMask.NameToLayer("Player");
+		player.AddComponent<Rigidbody2D>().isKinematic = true;
 		player.AddComponent<BoxCollider2D>();
-		player.AddComponent<HealthScript>();
+		ExplosionController explosion = player.AddComponent<ExplosionController>();
+		explosion.explosionPrefab = Prefab("Explosion").transform;
+		explosion.newDeathClipPrefab = Prefab("DeathClip");
+		explosion.newDeathClipPrefab.AddComponent<Destroyer>();
+		player.AddComponent<HealthScript>().explosion = explosion;
 		player.AddComponent<ScaloniMovementController>();
 		player.AddComponent<ScaloniJetpackMovementScript>().enabled = false;
 		player.AddComponent<PlayerCollisionsHandler>();
@@ -152,12 +168,18 @@ static class Scenes
 		return player;
 	}
 
-	static T Menu<T>(GameObject parent, string name, GameStateType state, string tag = null) where T : MenuUIController
+	/// <summary>
+	/// A menu observing the given state, with the Show and Hide clips that end its animations
+	/// (showTime 0: the caller registers them).
+	/// </summary>
+	static T Menu<T>(GameObject parent, string name, GameStateType state, string tag = null, float showTime = 0.35f) where T : MenuUIController
 	{
 		T menu = Add<T>(parent, name, tag);
 		menu.gameState = state;
 		menu.gameObject.AddComponent<CanvasGroup>();
-		menu.gameObject.AddComponent<Animator>().MenuClips();
+		Animator animator = menu.gameObject.AddComponent<Animator>();
+		if (showTime > 0f)
+			animator.Clip("Show", showTime, ("OnShowAnimationCompleted", showTime, null)).Clip("Hide", 0.35f, ("OnHideAnimationCompleted", 0.35f, null));
 		return menu;
 	}
 
@@ -174,20 +196,29 @@ static class Scenes
 		Label(loading.gameObject, "Text", "LOADING...");
 
 		CoinsMultiplierMenuUIController multiplier = Menu<CoinsMultiplierMenuUIController>(root, "CoinsMultiplierMenu", GameStateType.COINS_MULTIPLIER_MENU);
+		Button(multiplier.gameObject, "Accept", multiplier.OnAcceptButtonClick);
+		Button(multiplier.gameObject, "Skip", multiplier.OnSkipButtonClick);
 
 		GameOverMenuUIController gameOver = Menu<GameOverMenuUIController>(root, "GameOverMenu", GameStateType.GAME_OVER);
 		gameOver.animatedText = FloatingText(gameOver.gameObject, "GameOverText", "GAME OVER");
+		gameOver.doubleCoinsButton = Button(gameOver.gameObject, "DoubleCoins", gameOver.OnDoubleCoinsButtonClick);
+		gameOver.buttons = new[] { Button(gameOver.gameObject, "Skip", gameOver.OnSkipButtonClick) };
 
 		ContinueMenuUIController continueMenu = Menu<ContinueMenuUIController>(root, "ContinueMenu", GameStateType.CONTINUE_MENU);
 		continueMenu.continueText = FloatingText(continueMenu.gameObject, "ContinueText", "CONTINUE?");
+		Button(continueMenu.gameObject, "Continue", continueMenu.OnContinueButtonClick);
+		Button(continueMenu.gameObject, "Quit", continueMenu.OnQuitButtonClick);
 
 		GiftMenuUIController gift = Menu<GiftMenuUIController>(root, "GiftMenu", GameStateType.GIFT_MENU);
 		gift.GetComponent<Animator>().Clip("Open", 1f, ("GoToGiftScreen", 1f, null));
 		Button(gift.gameObject, "Accept", gift.OnAcceptButtonClick);
 		Button(gift.gameObject, "Skip", gift.OnSkipButtonClick);
 
-		GiftAnimationUIController giftAnimation = Menu<GiftAnimationUIController>(root, "GiftAnimation", GameStateType.NONE);
-		giftAnimation.GetComponent<Animator>().Clip("Show", 1f, ("OnShowAnimationCompleted", 0.35f, null), ("OnOpenAnimationEvent", 1f, null));
+		GiftAnimationUIController giftAnimation = Menu<GiftAnimationUIController>(root, "GiftAnimation", GameStateType.NONE, null, 0f);
+		giftAnimation.GetComponent<Animator>()
+			.Clip("Show", 1.5f, ("OnSoundStartEvent", 0f, null), ("OnShowAnimationCompleted", 0.35f, null), ("OnSoundHappyEvent", 0.35f, null),
+				("OnSoundExplosionEvent", 1.2f, null), ("OnOpenAnimationEvent", 1.2f, null))
+			.Clip("Hide", 0.35f, ("OnHideAnimationCompleted", 0.35f, null));
 		giftAnimation.coinsPopup = CoinsPopup(giftAnimation.gameObject);
 		manager.giftAnimationMenu = giftAnimation;
 
@@ -195,16 +226,35 @@ static class Scenes
 		SkinMenuUIController skins = SkinsMenu(root, tournament, loading, multiplier);
 
 		GiftScreenUIController roulette = Menu<GiftScreenUIController>(root, "GiftScreen", GameStateType.GIFT_SCREEN);
+		roulette.gameObject.AddComponent<AnimatedChildren>();
+		roulette.GetComponent<Animator>().Clip("ShowSpin", 0.35f, ("ShowChild", 0f, "Spin"), ("OnShowSpinCompleted", 0.35f, null)).Clip("HideSpin", 0.35f, ("HideChild", 0.35f, "Spin"));
 		roulette.skinsMenu = skins;
 		roulette.coinsPopup = CoinsPopup(roulette.gameObject);
+		roulette.spinButton = Button(roulette.gameObject, "Spin", roulette.OnSpinButtonClick);
+		roulette.quitButton = Button(roulette.gameObject, "Quit", roulette.OnQuitButonClick);
+		var prizes = new[] { (RoulettePrizeType.COINS, 25), (RoulettePrizeType.COINS, 50), (RoulettePrizeType.TRY_AGAIN, 0), (RoulettePrizeType.COINS, 100),
+			(RoulettePrizeType.SKIN, 0), (RoulettePrizeType.COINS, 200), (RoulettePrizeType.COINS, 150), (RoulettePrizeType.TRY_AGAIN, 0) };
+		roulette.prizePanels = Array.ConvertAll(prizes, p =>
+		{
+			RoulettePrizeScript panel = Add<RoulettePrizeScript>(roulette.gameObject, "Prize" + p.Item1 + p.Item2);
+			panel.prize = new RoulettePrize { type = p.Item1, amount = p.Item2 };
+			return panel;
+		});
+		// Unused by the code: kept hidden.
+		roulette.tryAgainButton = Add<Button>(Go("Unused", roulette.gameObject), "TryAgain");
+		roulette.duplicateButton = Add<Button>(roulette.tryAgainButton.transform.parent.gameObject, "Duplicate");
+		roulette.tryAgainButton.transform.parent.gameObject.SetActive(false);
 	}
 
 	static SkinMenuUIController SkinsMenu(GameObject root, TournamentUIController tournament, LoadingScreenUIController loading, CoinsMultiplierMenuUIController multiplier)
 	{
 		SkinMenuUIController menu = Menu<SkinMenuUIController>(root, "SkinsMenu", GameStateType.SKINS_MENU, "SkinMenuUIController");
 		GameObject go = menu.gameObject;
+		go.AddComponent<AnimatedChildren>();
 		go.GetComponent<Animator>()
-			.Clip("ShowUI", 0.5f, ("OnShowUIAnimationCompleted", 0.5f, null))
+			.Clip("ShowUI", 0.5f, ("ShowChild", 0f, "SkinButtons"), ("OnShowUIAnimationCompleted", 0.5f, null))
+			.Clip("HideUI", 0.35f, ("HideChild", 0.35f, "SkinButtons"))
+			.Clip("HideButtons", 0.35f, ("HideChild", 0.35f, "SkinButtons"))
 			.Clip("UnlockByScore", 2f, ("PlaySoundUnlockByScoreStart", 0f, null), ("OnUnlockByScoreFlashEvent", 0.8f, null), ("PlaySoundUnlockByScoreImpact", 0.8f, null),
 				("OnUnlockByScoreAnimationEvent", 1f, null), ("PlaySoundUnlockByScoreVictory", 1.2f, null), ("OnUnlockByScoreAnimationCompleted", 2f, null));
 		menu.tournamentView = tournament;
@@ -217,8 +267,7 @@ static class Scenes
 		GameObject sliderPrefab = Prefab("Slider");
 		SliderController sliderCtrl = sliderPrefab.AddComponent<SliderController>();
 		sliderCtrl.itemsController = sliderPrefab.AddComponent<SliderItemsController>();
-		sliderCtrl.itemsController.itemPrefab = Prefab("SliderItem");
-		sliderCtrl.itemsController.itemPrefab.AddComponent<SliderItem>();
+		sliderCtrl.itemsController.itemPrefab = SliderItemPrefab();
 		slider.sliderPrefab = sliderPrefab;
 		menu.sliderCreatorController = slider;
 
@@ -229,6 +278,7 @@ static class Scenes
 		skinButtons.facebookSkinButton = ButtonUI(skinButtons.gameObject, "Facebook", menu.OnFacebookConnectClick);
 		skinButtons.getSkinButton = ButtonUI(skinButtons.gameObject, "Get", menu.OnGetButtonClick);
 		skinButtons.skinNameText = Label(skinButtons.gameObject, "SkinName", "");
+		skinButtons.gameObject.SetActive(false);
 		menu.skinButtonsPanel = skinButtons;
 
 		GameObject bars = Go("Bars", go);
@@ -252,6 +302,25 @@ static class Scenes
 		tutorial.rouletteButtonTutorial = Tutorial(tutorial.gameObject, "RouletteButtonTutorial", menu.rouletteButton.transform);
 		tutorial.rouletteSpinTutorial = Tutorial(tutorial.gameObject, "RouletteSpinTutorial", null);
 		return menu;
+	}
+
+	/// <summary>
+	/// A skin's slot in the slider. Its Trance (get) and UnlockRandom clips show the skin alone,
+	/// flash it white, and end by handing back to the slider.
+	/// </summary>
+	static GameObject SliderItemPrefab()
+	{
+		GameObject prefab = Prefab("SliderItem");
+		ScaloniPrefabSliderItem item = prefab.AddComponent<ScaloniPrefabSliderItem>();
+		item.prefabContainer = Go("Container", prefab).transform;
+		item.floatingMov = item.prefabContainer.gameObject.AddComponent<FloatingMov>();
+		prefab.AddComponent<Animator>()
+			.Clip("Trance", 2f, ("PlayGetStartSound", 0f, null), ("StartTrance", 0f, null), ("FadeSkinToWhite", 0f, 0.5f), ("PlayExplosionSound", 1f, null),
+				("RevertWhiteFade", 1f, 0.5f), ("PlayStarsParticles", 1f, null), ("ActivateAllItems", 1f, null), ("PlayVictorySound", 1.2f, null), ("OnTranceAnimationCompleted", 2f, null))
+			.Clip("UnlockRandom", 2.5f, ("PlayStartSound", 0f, null), ("StartTrance", 0f, null), ("RandomizeWhiteSprites", 0f, null), ("StopRandomize", 1.5f, null),
+				("FadeSkinToWhite", 1.5f, 0.1f), ("PlayExplosionSound", 1.5f, null), ("RevertWhiteFade", 1.6f, 0.5f), ("PlayStarsParticles", 1.6f, null),
+				("ActivateAllItems", 1.6f, null), ("PlayVictorySound2", 1.8f, null), ("OnTranceAnimationCompleted", 2.5f, null));
+		return prefab;
 	}
 
 	static TutorialScript Tutorial(GameObject parent, string name, Transform target)
@@ -285,6 +354,8 @@ static class Scenes
 		bar.randomSkinButton = Button(bar.gameObject, "UnlockRandom", skins.OnUnlockRandomSkinClick);
 		menu.barObject = bar.gameObject;
 		menu.buttons = Add<CanvasGroup>(menu.gameObject, "ClaimButtons");
+		menu.buttons.alpha = 0f;
+		menu.buttons.interactable = false;
 		Button(menu.buttons.gameObject, "Claim", menu.OnClaimButtonClick);
 		menu.coinsController = Add<NewCoinsBarCoinsController>(menu.gameObject, "Coins");
 		return menu;
@@ -310,10 +381,13 @@ static class Scenes
 	{
 		LeaderboardViewUI board = Add<LeaderboardViewUI>(parent, name);
 		board.timerView = Add<LeaderboardTimerViewUI>(board.gameObject, "Timer");
-		board.badgesByPosition = Array.ConvertAll(new[] { "Gold", "Silver", "Bronze", "Other", "Last" }, b => Resources.Load<Sprite>("Badges/" + b));
+		board.badgesByPosition = Sprites("Badges/", "Gold", "Silver", "Bronze", "Other", "Last");
 		GameObject item = Prefab(name + "Item");
 		item.AddComponent<Animator>();
-		item.AddComponent<LeaderboardItemViewUI>();
+		LeaderboardItemViewUI row = item.AddComponent<LeaderboardItemViewUI>();
+		row.prizeIconsByPosition = Sprites("Prizes/", "First", "Second", "Third");
+		row.positionMarksByPosition = Sprites("Marks/", "First", "Second", "Third");
+		row.playerBackgroundsSprite = Sprites("Backgrounds/", "Prize", "NoPrize");
 		board.itemPrefab = item;
 		board.emptyLeaderboardPrefab = Prefab(name + "Empty");
 		board.newChampionshipPanelPrefab = Prefab(name + "NewChampionship");
@@ -321,6 +395,11 @@ static class Scenes
 		board.finishedChampionshipPanelPrefab = Prefab(name + "FinishedChampionship");
 		board.finishedChampionshipPanelPrefab.AddComponent<ChampionshipFinishedLeaderboardPanelView>();
 		return board;
+	}
+
+	static Sprite[] Sprites(string folder, params string[] names)
+	{
+		return Array.ConvertAll(names, n => Resources.Load<Sprite>(folder + n));
 	}
 
 	static CoinsPopupController CoinsPopup(GameObject parent)
@@ -353,12 +432,17 @@ static class Scenes
 	{
 		HudUIController hud = Menu<HudUIController>(canvas, "HUD", GameStateType.PLAYING);
 		GameObject go = hud.gameObject;
+		hud.scoreText = Label(go, "Score", "0");
+		hud.stageText = Label(go, "Stage", "");
+		hud.multiplierText = Label(go, "Multiplier", "");
 		hud.bonusBoxes = Add<HUDBonusBoxesScript>(go, "BonusBoxes");
 		hud.bonusBoxes.boxes = new[] { Add<Image>(hud.bonusBoxes.gameObject, "Box1"), Add<Image>(hud.bonusBoxes.gameObject, "Box2"), Add<Image>(hud.bonusBoxes.gameObject, "Box3") };
 		hud.livesScores = Add<LivesScoresUIController>(go, "LivesScores");
 		GameObject item = Prefab("LivesScoresItem");
-		item.AddComponent<Animator>();
-		item.AddComponent<LivesScoresItemUIScript>();
+		item.AddComponent<Animator>().Clip("Hide", 0.3f, ("OnHideCompleted", 0.3f, null));
+		LivesScoresItemUIScript rival = item.AddComponent<LivesScoresItemUIScript>();
+		rival.nameText = Label(item, "RivalName", "");
+		rival.scoreText = Label(item, "RivalScore", "");
 		hud.livesScores.scoreItemPrefab = item;
 		PauseUIController pause = Add<PauseUIController>(canvas, "Pause");
 		pause.gameObject.AddComponent<CanvasGroup>();

@@ -20,11 +20,7 @@ namespace GAFInternal.Core
 {
 	public interface IGAFMovieClip
 	{
-		bool setSequence(string sequenceName, bool playImmediately);
-		void play();
-		void pause();
 		void stop();
-		void gotoAndStop(uint frameNumber);
 	}
 }
 
@@ -34,7 +30,7 @@ namespace GAF.Core
 	{
 		public float fps = 30f;
 		public bool loop;
-		public List<GAFSequence> sequences = new List<GAFSequence>();
+		List<GAFSequence> sequences = new List<GAFSequence>();
 		float frameTime;
 
 		public event Action<IGAFMovieClip> on_stop_play;
@@ -59,7 +55,6 @@ namespace GAF.Core
 			return true;
 		}
 
-		public void play() { isPlaying = currentSequence != null; }
 		public void pause() { isPlaying = false; }
 
 		public void stop()

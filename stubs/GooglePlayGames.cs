@@ -1,6 +1,5 @@
 // Stand-in for the Google Play Games plugin (GooglePlayGames, GooglePlayGames.BasicApi): PlayGamesPlatform is a Social
 // platform that signs in one local user, keeps score reports and records the screens asked for (see Social).
-using System;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -9,8 +8,6 @@ namespace GooglePlayGames.BasicApi
 {
 	public class PlayGamesClientConfiguration
 	{
-		public static readonly PlayGamesClientConfiguration DefaultConfiguration = new PlayGamesClientConfiguration();
-
 		public class Builder
 		{
 			public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration(); }
@@ -22,9 +19,8 @@ namespace GooglePlayGames
 {
 	public class PlayGamesPlatform : Local
 	{
-		public static bool DebugLogEnabled { get; set; }
 		public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
-		public PlayGamesClientConfiguration Configuration { get; private set; } = PlayGamesClientConfiguration.DefaultConfiguration;
+		public PlayGamesClientConfiguration Configuration { get; private set; }
 
 		public static void InitializeInstance(PlayGamesClientConfiguration configuration)
 		{
@@ -35,11 +31,6 @@ namespace GooglePlayGames
 		{
 			Social.Active = Instance;
 			return Instance;
-		}
-
-		public void Authenticate(Action<bool> callback)
-		{
-			localUser.Authenticate(callback);
 		}
 	}
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 
 public enum LeanTweenType
 {
-	notUsed, linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeInQuart, easeOutQuart, easeInOutSine,
+	linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeInQuart, easeOutQuart, easeInOutSine,
 	easeInOutCirc, easeInBack, easeInOutBack
 }
 

@@ -10,9 +10,9 @@ using PlayFab.ClientModels;
 namespace PlayFab.ClientModels
 {
 	public class LoginWithFacebookRequest { public string AccessToken; public bool? CreateAccount; }
-	public class LoginResult { public string PlayFabId; public bool NewlyCreated; }
+	public class LoginResult { public string PlayFabId; }
 	public class UpdateUserTitleDisplayNameRequest { public string DisplayName; }
-	public class UpdateUserTitleDisplayNameResult { public string DisplayName; }
+	public class UpdateUserTitleDisplayNameResult { }
 	public class UpdateAvatarUrlRequest { public string ImageUrl; }
 	public class EmptyResult { }
 	public class StatisticUpdate { public string StatisticName; public int Value; }
@@ -21,7 +21,7 @@ namespace PlayFab.ClientModels
 	public class PlayerProfileViewConstraints { public bool ShowAvatarUrl, ShowDisplayName; }
 	public class GetLeaderboardRequest { public int? MaxResultsCount; public string StatisticName; public PlayerProfileViewConstraints ProfileConstraints; }
 	public class GetFriendLeaderboardRequest { public bool? IncludeFacebookFriends, IncludeSteamFriends; public string StatisticName; public PlayerProfileViewConstraints ProfileConstraints; }
-	public class PlayerProfileModel { public string PlayerId, DisplayName, AvatarUrl; }
+	public class PlayerProfileModel { public string AvatarUrl; }
 	public class PlayerLeaderboardEntry { public string PlayFabId, DisplayName; public int StatValue, Position; public PlayerProfileModel Profile; }
 	public class GetLeaderboardResult { public List<PlayerLeaderboardEntry> Leaderboard; }
 	public class GetFriendsListRequest { public bool? IncludeFacebookFriends; }
@@ -86,7 +86,7 @@ namespace PlayFab
 			if (created)
 				players[id] = new Player { Id = id };
 			me = players[id];
-			resultCallback?.Invoke(new LoginResult { PlayFabId = id, NewlyCreated = created });
+			resultCallback?.Invoke(new LoginResult { PlayFabId = id });
 		}
 
 		public static void UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest request, Action<UpdateUserTitleDisplayNameResult> resultCallback, Action<PlayFabError> errorCallback)
@@ -94,7 +94,7 @@ namespace PlayFab
 			if (!LoggedIn(errorCallback))
 				return;
 			me.DisplayName = request.DisplayName;
-			resultCallback?.Invoke(new UpdateUserTitleDisplayNameResult { DisplayName = me.DisplayName });
+			resultCallback?.Invoke(new UpdateUserTitleDisplayNameResult());
 		}
 
 		public static void UpdateAvatarUrl(UpdateAvatarUrlRequest request, Action<EmptyResult> resultCallback, Action<PlayFabError> errorCallback)
@@ -124,7 +124,7 @@ namespace PlayFab
 					DisplayName = p.DisplayName,
 					StatValue = p.Statistics[statistic],
 					Position = i,
-					Profile = new PlayerProfileModel { PlayerId = p.Id, DisplayName = show.ShowDisplayName ? p.DisplayName : null, AvatarUrl = show.ShowAvatarUrl ? p.AvatarUrl : null }
+					Profile = new PlayerProfileModel { AvatarUrl = show.ShowAvatarUrl ? p.AvatarUrl : null }
 				});
 			return new GetLeaderboardResult { Leaderboard = board.ToList() };
 		}

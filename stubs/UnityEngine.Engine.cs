@@ -577,7 +577,7 @@ namespace UnityEngine
 					if (ra == null && rb == null || ra == rb)
 						continue;
 					bool trigger = a.isTrigger || b.isTrigger, da = ra?.bodyType == RigidbodyType2D.Dynamic, db = rb?.bodyType == RigidbodyType2D.Dynamic;
-					if (!trigger && !da && !db || !Overlap(a, bs[i], b, bs[j], trigger ? 1e-4f : 0.01f))
+					if (!trigger && !da && !db || !Overlap(a, bs[i], b, bs[j], trigger ? 1e-4f : 0.01f) || !a.isActiveAndEnabled || !b.isActiveAndEnabled)
 						continue;
 					if (!trigger)
 						PushOut(da ? a : b, da ? b : a, da ? ra : rb);

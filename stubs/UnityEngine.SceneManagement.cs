@@ -74,7 +74,6 @@ namespace UnityEngine.SceneManagement
 			loaded.Add(d);
 			if (mode == LoadSceneMode.Single || active == null)
 				active = d;
-			int first = Engine.objects.Count;
 			loading = d;
 			try
 			{
@@ -84,8 +83,9 @@ namespace UnityEngine.SceneManagement
 			{
 				loading = null;
 			}
-			foreach (GameObject g in Engine.objects.Skip(first).ToArray())
-				Engine.Activate(g);
+			foreach (GameObject g in Engine.objects.ToArray())
+				if (g.transform.parent == null)
+					Engine.Activate(g);
 		}
 
 		static void Unload(SceneData d)

@@ -9,7 +9,6 @@ namespace UnityEngine.SocialPlatforms
 	public interface IUserProfile
 	{
 		string userName { get; }
-		string id { get; }
 	}
 
 	public interface ILocalUser : IUserProfile
@@ -29,7 +28,6 @@ namespace UnityEngine.SocialPlatforms
 	public class LocalUser : ILocalUser
 	{
 		public string userName => "Local Player";
-		public string id => "local";
 		public bool authenticated { get; private set; }
 
 		public void Authenticate(Action<bool> callback)

@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
 using UnityEngine.SceneManagement;
 
@@ -550,6 +551,7 @@ namespace UnityEngine
 		internal static readonly JsonSerializerOptions options = new JsonSerializerOptions
 		{
 			IncludeFields = true,
+			NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
 			TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { FieldsOnly } }
 		};
 
