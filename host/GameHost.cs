@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using DarkTonic.MasterAudio;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -38,6 +39,18 @@ public static class GameHost
 				Engine.Step();
 				Engine.Step();
 				return "";
+			case "swipe" when words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float dx):
+				for (int i = 0; i <= 10; i++)
+				{
+					Vector3 at = new Vector3(Screen.width * (0.5f + dx * (i / 10f - 0.5f)), Screen.height * 0.4f, 0f);
+					if (i == 0)
+						Engine.MouseDown(0, at);
+					else
+						Engine.MouseHold(0, at);
+					Engine.Step();
+				}
+				Engine.Step();
+				return "";
 			case "key" when words.Length == 2 && Enum.TryParse(words[1], true, out KeyCode key):
 				Engine.KeyDown(key);
 				Engine.Step();
@@ -62,7 +75,7 @@ public static class GameHost
 			case "show" when words.Length == 1:
 				return Show();
 		}
-		return "unknown command: " + command + " (tap, key NAME, click NAME, pick NAME N, wait S, show)\n";
+		return "unknown command: " + command + " (tap, swipe DX, key NAME, click NAME, pick NAME N, wait S, show)\n";
 	}
 
 	static IEnumerable<T> Visible<T>() where T : Component
@@ -72,7 +85,8 @@ public static class GameHost
 
 	/// <summary>
 	/// The game state and loaded scenes, the visible menus with their texts, the other texts and
-	/// the buttons on screen, score and coins, and the player.
+	/// the buttons on screen, score and coins, muted sounds, Google Play and the address opened,
+	/// and the player.
 	/// </summary>
 	static string Show()
 	{
@@ -89,10 +103,17 @@ public static class GameHost
 		s.Append("buttons: ").Append(string.Join(" ", Visible<Button>().Where(b => b.IsInteractable()).Select(b => b.name).Distinct())).Append('\n');
 		if (info != null)
 			s.AppendFormat("score: {0}  coins: {1}  total coins: {2}  highscore: {3}\n", info.Score, info.CurrentGameCoins, info.TotalCoins, info.Highscore);
+		if (MasterAudio.MixerMuted || MasterAudio.PlaylistsMuted)
+			s.Append("muted:").Append(MasterAudio.MixerMuted ? " sfx" : "").Append(MasterAudio.PlaylistsMuted ? " music" : "").Append('\n');
+		if (Social.localUser.authenticated)
+			s.Append("google play: ").Append(Social.localUser.userName).Append(Social.LastShownUI != null ? ", shown " + Social.LastShownUI : "").Append('\n');
+		if (Application.LastOpenedURL != null)
+			s.Append("opened: ").Append(Application.LastOpenedURL).Append('\n');
 		GameObject players = GameObject.FindGameObjectWithTag("PlayerController");
 		PlayerInstanceController player = players != null ? players.GetComponent<PlayerController>().GetPlayerInstance() : null;
 		if (player != null)
-			s.AppendFormat(CultureInfo.InvariantCulture, "player: {0:0.00} {1:0.00}\n", player.transform.position.x, player.transform.position.y);
+			s.AppendFormat(CultureInfo.InvariantCulture, "player: {0:0.00} {1:0.00}{2}\n", player.transform.position.x, player.transform.position.y,
+				player.modelContainer.childCount > 0 ? "  skin: " + player.modelContainer.GetChild(0).name.Replace("(Clone)", "") : "");
 		return s.ToString();
 	}
 

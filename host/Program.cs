@@ -12,5 +12,7 @@ static class Program
 		string line;
 		while ((line = Console.ReadLine()) != null)
 			Console.Write(GameHost.Run(line));
+		// Unity writes the prefs when the player quits.
+		UnityEngine.PlayerPrefs.Save();
 	}
 }

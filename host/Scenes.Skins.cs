@@ -7,26 +7,39 @@ static partial class Scenes
 {
 	/// <summary>
 	/// The skins, children of the manager's container in slider order: the random pick, the basic
-	/// ones, and one for each unlock rule.
+	/// ones, and one for each unlock rule; each but the random pick has its configuration asset.
 	/// </summary>
 	static void Skins()
 	{
 		GameObject root = Root("SkinsManager");
 		SkinsManager manager = root.AddComponent<SkinsManager>();
-		root.AddComponent<SkinConfigurationManager>();
+		SkinConfigurationManager configurations = root.AddComponent<SkinConfigurationManager>();
+		configurations.basePath = "SkinConfigurations";
+		configurations.defaultSprites = new SkinSpritesConfiguration { platformsBySize = Array.ConvertAll(new[] { 2, 3, 4, 5 }, n => Resources.Load<Sprite>("Platforms/Platform" + n)) };
 		GameObject container = Go("Skins", root);
 		manager.skinsContainer = container.transform;
-		Skin(container, 0, "SKIN_RANDOM", s => { s.locked = false; s.isRandom = true; });
-		Skin(container, 1, "SKIN_SCALONI", s => { s.locked = false; s.basicSkin = true; });
-		Skin(container, 2, "SKIN_ESTI", s => { s.locked = false; s.basicSkin = true; });
-		Skin(container, 3, "SKIN_RUNNER", s => s.scoreToUnlock = 50);
-		Skin(container, 4, "SKIN_VETERAN", s => s.totalScoreToUnlock = 500);
-		Skin(container, 5, "SKIN_FACEBOOK", s => s.isFacebook = true);
-		Skin(container, 6, "SKIN_JIMMY", s => { s.isGift = true; s.isFirstRandom = true; });
-		Skin(container, 7, "SKIN_JESUS", s => s.isGift = true);
+		Skin[] skins =
+		{
+			Skin(container, 0, "SKIN_RANDOM", s => { s.locked = false; s.isRandom = true; }),
+			Skin(container, 1, "SKIN_SCALONI", s => { s.locked = false; s.basicSkin = true; }),
+			Skin(container, 2, "SKIN_ESTI", s => { s.locked = false; s.basicSkin = true; }),
+			Skin(container, 3, "SKIN_RUNNER", s => s.scoreToUnlock = 5),
+			Skin(container, 4, "SKIN_VETERAN", s => s.totalScoreToUnlock = 500),
+			Skin(container, 5, "SKIN_FACEBOOK", s => s.isFacebook = true),
+			Skin(container, 6, "SKIN_JIMMY", s => { s.isGift = true; s.isFirstRandom = true; }),
+			Skin(container, 7, "SKIN_JESUS", s => s.isGift = true),
+		};
+		configurations.configurationPaths = Array.ConvertAll(Array.FindAll(skins, s => !s.isRandom), s =>
+		{
+			SkinConfigurationData data = ScriptableObject.CreateInstance<SkinConfigurationData>();
+			data.skinKey = s.nameKey;
+			data.background = new SkinBackgroundConfiguration { skinKey = s.nameKey };
+			Engine.RegisterResource(configurations.basePath + "/" + s.nameKey, data);
+			return new SkinConfigurationDataPath { skinKey = s.nameKey, configurationPath = s.nameKey };
+		});
 	}
 
-	static void Skin(GameObject container, int id, string key, Action<Skin> set)
+	static Skin Skin(GameObject container, int id, string key, Action<Skin> set)
 	{
 		Skin skin = Add<Skin>(container, key);
 		skin.ID = id;
@@ -36,6 +49,7 @@ static partial class Scenes
 		skin.prefab = Prefab(key);
 		skin.prefab.AddComponent<PrefabScaloniSliderInstance>();
 		set(skin);
+		return skin;
 	}
 
 	static SkinMenuUIController SkinsMenu(GameObject root, TournamentUIController tournament, LoadingScreenUIController loading, CoinsMultiplierMenuUIController multiplier)
@@ -63,12 +77,19 @@ static partial class Scenes
 		slider.sliderPrefab = sliderPrefab;
 		menu.sliderCreatorController = slider;
 
-		menu.requirementsController = Add<SkinMenuRequirementsScript>(go, "Requirements");
+		SkinMenuRequirementsScript requirements = Add<SkinMenuRequirementsScript>(go, "Requirements");
+		GameObject score = Go("ScoreRequirement", requirements.gameObject);
+		requirements.scoreRequirementObjects = new[] { score };
+		requirements.facebookRequirementObjects = new[] { Go("FacebookRequirement", requirements.gameObject) };
+		requirements.requiredScore = Label(score, "RequiredScore", "");
+		requirements.requiredScoreAnim = Label(score, "RequiredScoreAnim", "");
+		menu.requirementsController = requirements;
 		SkinButtonsScript skinButtons = Add<SkinButtonsScript>(go, "SkinButtons");
 		skinButtons.selectSkinButton = ButtonUI(skinButtons.gameObject, "Select", menu.OnSelectSkinButtonClick);
 		skinButtons.buySkinButton = ButtonUI(skinButtons.gameObject, "Buy", menu.OnBuyButtonClick);
 		skinButtons.facebookSkinButton = ButtonUI(skinButtons.gameObject, "Facebook", menu.OnFacebookConnectClick);
 		skinButtons.getSkinButton = ButtonUI(skinButtons.gameObject, "Get", menu.OnGetButtonClick);
+		skinButtons.buyPriceText = Label(skinButtons.buySkinButton.gameObject, "Price", "");
 		skinButtons.skinNameText = Label(skinButtons.gameObject, "SkinName", "");
 		skinButtons.gameObject.SetActive(false);
 		menu.skinButtonsPanel = skinButtons;
@@ -150,6 +171,8 @@ static partial class Scenes
 		menu.buttons.interactable = false;
 		Button(menu.buttons.gameObject, "Claim", menu.OnClaimButtonClick);
 		menu.coinsController = Add<NewCoinsBarCoinsController>(menu.gameObject, "Coins");
+		for (int i = 0; i < 6; i++)
+			Add<NewCoinsBarCoinScript>(menu.coinsController.gameObject, "Coin" + i);
 		return menu;
 	}
 

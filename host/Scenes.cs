@@ -38,8 +38,7 @@ static partial class Scenes
 			.Clip("ShowButtons", 0.5f, ("ShowChild", 0f, "Buttons"))
 			.Clip("HideButtons", 0.5f, ("HideChild", 0.5f, "Buttons"), ("OnAnimationEvent", 0.5f, "hide"));
 
-		LoadLanguageScript language = Root("LoadLanguage").AddComponent<LoadLanguageScript>();
-		language.configuration = Array.ConvertAll((Languages[])Enum.GetValues(typeof(Languages)), l => new LanguageConfiguration { language = l, font1Scale = 1f, font2Scale = 1f });
+		Root("LoadLanguage").AddComponent<LoadLanguageScript>().configuration = LanguageConfigurations();
 		Finish();
 	}
 
@@ -48,7 +47,7 @@ static partial class Scenes
 		Global global = Root("Global", "Global").AddComponent<Global>();
 		global.gameBalance = Add<GameBalanceConfigurations>(global.gameObject, "GameBalance");
 		Root("GameStateManager", "GameStateManager").AddComponent<GameStateManager>();
-		Root("TimeController", "TimeController").AddComponent<TimeController>();
+		Root("TimeController", "TimeController").AddComponent<TimeController>().scaleOnRealTime = true;
 		Root("AudioController").AddComponent<AudioController>();
 		Transitions();
 
@@ -59,7 +58,7 @@ static partial class Scenes
 		Skins();
 
 		StageController stages = Root("StageController", "StageController").AddComponent<StageController>();
-		stages.stagePrefabs = new[] { StagePrefab() };
+		stages.stagePrefabs = new[] { StagePrefab(global) };
 		PlayerController player = Root("PlayerController", "PlayerController").AddComponent<PlayerController>();
 		player.playerPrefab = PlayerPrefab().transform;
 		player.playerPosition = Add<RelativeScreenPosition>(player.gameObject, "PlayerPosition").transform;
@@ -67,6 +66,7 @@ static partial class Scenes
 
 		GameObject canvas = Root("Canvas");
 		Menus(canvas);
+		Settings(canvas);
 		Hud(canvas);
 		FlashUIController flash = Add<FlashUIController>(canvas, "Flash", "FlashUI");
 		flash.animator = flash.gameObject.AddComponent<Animator>()
@@ -133,7 +133,9 @@ static partial class Scenes
 		Button(multiplier.gameObject, "Accept", multiplier.OnAcceptButtonClick);
 		Button(multiplier.gameObject, "Skip", multiplier.OnSkipButtonClick);
 
-		GameOverMenuUIController gameOver = Menu<GameOverMenuUIController>(root, "GameOverMenu", GameStateType.GAME_OVER);
+		GameOverMenuUIController gameOver = Menu<GameOverMenuUIController>(root, "GameOverMenu", GameStateType.GAME_OVER, null, 0f);
+		gameOver.GetComponent<Animator>().Clip("Show", 0.35f, ("OnShowAnimationCompleted", 0.35f, null), ("Flash", 0.35f, null))
+			.Clip("Hide", 0.35f, ("OnHideAnimationCompleted", 0.35f, null));
 		gameOver.animatedText = FloatingText(gameOver.gameObject, "GameOverText", "GAME OVER");
 		gameOver.doubleCoinsButton = Button(gameOver.gameObject, "DoubleCoins", gameOver.OnDoubleCoinsButtonClick);
 		gameOver.buttons = new[] { Button(gameOver.gameObject, "Skip", gameOver.OnSkipButtonClick) };
@@ -153,7 +155,7 @@ static partial class Scenes
 			.Clip("Show", 1.5f, ("OnSoundStartEvent", 0f, null), ("OnShowAnimationCompleted", 0.35f, null), ("OnSoundHappyEvent", 0.35f, null),
 				("OnSoundExplosionEvent", 1.2f, null), ("OnOpenAnimationEvent", 1.2f, null))
 			.Clip("Hide", 0.35f, ("OnHideAnimationCompleted", 0.35f, null));
-		giftAnimation.coinsPopup = CoinsPopup(giftAnimation.gameObject);
+		giftAnimation.coinsPopup = CoinsPopup(root);
 		manager.giftAnimationMenu = giftAnimation;
 
 		TournamentUIController tournament = Tournament(root);
@@ -172,6 +174,12 @@ static partial class Scenes
 		{
 			RoulettePrizeScript panel = Add<RoulettePrizeScript>(roulette.gameObject, "Prize" + p.Item1 + p.Item2);
 			panel.prize = new RoulettePrize { type = p.Item1, amount = p.Item2 };
+			string label = p.Item1 == RoulettePrizeType.SKIN ? "SKIN" : "TRY AGAIN";
+			if (p.Item1 != RoulettePrizeType.COINS)
+			{
+				panel.text = Label(panel.gameObject, "text", label);
+				panel.hightlightText = Label(panel.gameObject, "hightlightText", label);
+			}
 			return panel;
 		});
 		// Unused by the code: kept hidden.

@@ -28,6 +28,7 @@ public class CameraController : MonoBehaviour
 	Vector3 position;
 	float defaultSize;
 	float shake;
+	float flash;
 	float flashTime;
 	Coroutine zoom;
 
@@ -35,8 +36,6 @@ public class CameraController : MonoBehaviour
 	{
 		get { return defaultSize; }
 	}
-
-	public float FlashAlpha { get; private set; }
 
 	void Awake()
 	{
@@ -99,7 +98,7 @@ public class CameraController : MonoBehaviour
 
 	public void Flash(float alpha, float time)
 	{
-		FlashAlpha = alpha;
+		flash = alpha;
 		flashTime = time;
 	}
 
@@ -118,7 +117,7 @@ public class CameraController : MonoBehaviour
 		float dt = Time.deltaTime;
 		if (target != null)
 			position.y = Mathf.Max(position.y, TargetY());
-		FlashAlpha = flashTime > 0f ? Mathf.MoveTowards(FlashAlpha, 0f, FlashAlpha * dt / flashTime) : 0f;
+		flash = flashTime > 0f ? Mathf.MoveTowards(flash, 0f, flash * dt / flashTime) : 0f;
 		flashTime -= dt;
 		shake = Mathf.MoveTowards(shake, 0f, dt / shakeTime);
 		transform.position = position + new Vector3(Mathf.Sin(Time.time * 50f), Mathf.Cos(Time.time * 40f), 0f) * shake * 0.1f;

@@ -1,30 +1,30 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// Pays coins into the total and shows itself for showTime seconds, then runs onCompleted.
+/// Pays coins into the total and shows them for showTime seconds, then runs onCompleted.
 /// </summary>
 public class CoinsPopupController : MonoBehaviour
 {
+	public Text coinsText;
 	public float showTime = 1.5f;
 
 	/// <summary>
-	/// save and allowMultiplier go to GameStateManager.AddCoins. With giftSkin, a random gift skin
-	/// may come too, with SkinsManager's gift probability; the skins menu then unlocks it.
+	/// save and allowMultiplier as in GameStateManager.AddCoins. With giftSkin a random gift skin may
+	/// come too, at SkinsManager's gift chance.
 	/// </summary>
 	public void GiveCoins(int amount, GameResourceItemId source, Action onCompleted, bool giftSkin, bool save, bool allowMultiplier)
 	{
-		GameStateManager manager = GameStateManager.Instance;
-		// Read first: it also ends an expired multiplier before AddCoins applies it.
-		int multiplier = allowMultiplier ? manager.GetCoinsMultiplier() : 1;
-		manager.AddCoins(amount, save, allowMultiplier);
-		AnalyticsManager.CoinsGained(amount * multiplier, GameResourceItemType.Reward, source);
-
-		bool unlockSkin = giftSkin && UnityEngine.Random.value < SkinsManager.Instance.UnlockSkinRandomProbability();
+		int coins = allowMultiplier ? amount * GameStateManager.Instance.GetCoinsMultiplier() : amount;
+		GameStateManager.Instance.AddCoins(amount, save, allowMultiplier);
+		AnalyticsManager.CoinsGained(coins, GameResourceItemType.Reward, source);
+		bool skin = giftSkin && UnityEngine.Random.value < SkinsManager.Instance.UnlockSkinRandomProbability();
+		coinsText.text = "+" + coins;
 		gameObject.SetActive(true);
 		LeanTween.delayedCall(gameObject, showTime, () => {
 			gameObject.SetActive(false);
-			if (unlockSkin)
+			if (skin)
 				SkinMenuUIController.Instance.UnlockRandomSkin(true);
 			if (onCompleted != null)
 				onCompleted();

@@ -504,7 +504,7 @@ public class GameStateManager : MonoBehaviour
 	public void AddCoins(int coins, bool save = true, bool allowMultiplier=false)
 	{
 		if (allowMultiplier) {
-            coins *= coinsMultiplier;
+            coins *= GetCoinsMultiplier();
 		}
 
 		gameInfo.TotalCoins += coins;

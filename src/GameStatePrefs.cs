@@ -54,10 +54,10 @@ public static class GameStatePrefs
 	public static void SetTutorialCompleted(string name, bool value) { SetBool("TutorialCompleted" + name, value); }
 
 	/// <summary>
-	/// -1 while the player has not chosen a language.
+	/// -1 while the player has not chosen a language. A choice is written to disk at once.
 	/// </summary>
 	public static int GetLanguage() { return PlayerPrefs.GetInt("Language", -1); }
-	public static void SaveLanguage(int value) { PlayerPrefs.SetInt("Language", value); }
+	public static void SaveLanguage(int value) { PlayerPrefs.SetInt("Language", value); Save(); }
 
 	public static void SaveUserSignedOut(bool value) { SetBool("UserSignedOut", value); }
 
@@ -83,7 +83,7 @@ public static class GameStatePrefs
 	/// A tournament saved as JSON under its name ("friends", "local"); empty when none is saved.
 	/// </summary>
 	public static string GetTournamentJson(string name) { return PlayerPrefs.GetString("Tournament_" + name, string.Empty); }
-	public static void SaveTournamentJson(string name, string json) { PlayerPrefs.SetString("Tournament_" + name, json); }
+	public static void SaveTournamentJson(string name, string json) { PlayerPrefs.SetString("Tournament_" + name, json); Save(); }
 
 	public static bool FacebookLogin
 	{

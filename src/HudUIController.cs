@@ -78,10 +78,7 @@ public class HudUIController : MenuUIController
 
 	public void OnPauseButtonClick()
 	{
-		if (TimeController.Instance.Paused)
-			pauseUI.Hide(null);
-		else
-			pauseUI.Show();
+		pauseUI.Show();
 	}
 
 	void Update()

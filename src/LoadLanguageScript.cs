@@ -19,12 +19,12 @@ public class LoadLanguageScript : MonoBehaviour
 
     /// <summary>
     /// The default configuration is looked up while defaultLanguage still holds the enum's default
-    /// value. The game then always starts in English.
+    /// value. The game starts in the saved or the device's language.
     /// </summary>
     private void Awake()
     {
         Localization.DefaultLanguageConfiguration = GetLanguageConfiguration(defaultLanguage);
-        language = Languages.EN;
+        language = GetSystemLanguage();
         SetLanguage(language);
     }
 

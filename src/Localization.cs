@@ -9,10 +9,13 @@ using UnityEngine;
 /// </summary>
 public static class Localization
 {
-	public static LanguageConfiguration DefaultLanguageConfiguration { get; set; }
-
 	static Dictionary<string, string> texts = new Dictionary<string, string>();
-	static Dictionary<string, string> defaultTexts;
+	static Dictionary<string, string> defaultTexts = new Dictionary<string, string>();
+
+	public static LanguageConfiguration DefaultLanguageConfiguration
+	{
+		set { defaultTexts = Load(value.language); }
+	}
 
 	public static void LoadLanguage(LanguageConfiguration configuration)
 	{
@@ -26,15 +29,8 @@ public static class Localization
 	public static string GetText(string key, bool useDefault = false)
 	{
 		string text;
-		if (texts.TryGetValue(key, out text))
+		if (texts.TryGetValue(key, out text) || useDefault && defaultTexts.TryGetValue(key, out text))
 			return text;
-		if (useDefault && DefaultLanguageConfiguration != null)
-		{
-			if (defaultTexts == null)
-				defaultTexts = Load(DefaultLanguageConfiguration.language);
-			if (defaultTexts.TryGetValue(key, out text))
-				return text;
-		}
 		return key;
 	}
 

@@ -86,6 +86,6 @@ public static class ServicesManager
 
     public static void RateApp()
     {
-        Application.OpenURL(string.Format("market://details?id={0}/", Constants.ANDROID_APPID));
+        Application.OpenURL(string.Format("market://details?id={0}", Constants.ANDROID_APPID));
     }
 }

@@ -14,8 +14,9 @@ public class SkinMenuRequirementsScript : MonoBehaviour
 	{		
 		this.SetObjectsActive(facebookRequirementObjects, skin.isFacebook);
 		this.SetObjectsActive(scoreRequirementObjects, skin.totalScoreToUnlock > 0 || skin.scoreToUnlock > 0);
-		requiredScore.text = skin.scoreToUnlock.ToString();
-		requiredScoreAnim.text = skin.scoreToUnlock.ToString();
+		int score = skin.scoreToUnlock > 0 ? skin.scoreToUnlock : skin.totalScoreToUnlock;
+		requiredScore.text = score.ToString();
+		requiredScoreAnim.text = score.ToString();
 		// The whole panel hides when the skin has no score and no social requirement.
 		this.gameObject.SetActive(skin.totalScoreToUnlock > 0 || skin.scoreToUnlock > 0 || skin.isFacebook);
 

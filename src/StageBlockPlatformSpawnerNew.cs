@@ -151,15 +151,18 @@ public class StageBlockPlatformSpawnerNew : StageBlock
             selectedModeIndex = GetNextMode();
             if (selectedModeIndex >= 0)
             {
+                // The next mode lays its tiles, and the separator after the last one, in this nested
+                // call.
                 StartMode(selectedModeIndex);
+                return true;
             }
             else
             {
                 complete = true;
             }
 
-            // A separator follows every finished mode, not only the last, when a separator tile is
-            // set.
+            // Only the last mode gets here: one separator, when a separator tile is set, ends the
+            // block.
             spawnSeparator = separatorTile != null;
             if (spawnSeparator)
             {

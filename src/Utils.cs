@@ -40,25 +40,14 @@ public static class Utils
 			onCompleted();
 	}
 
+	/// <summary>
+	/// The value at t (0..1) from `from` to `to`: linear, or easeInBack (the jetpack's stop).
+	/// </summary>
 	public static float EaseValue(float from, float to, float t, LeanTweenType ease)
 	{
-		return from + (to - from) * Ease(t, ease);
-	}
-
-	static float Ease(float t, LeanTweenType ease)
-	{
-		switch (ease)
-		{
-			case LeanTweenType.easeInQuad: return t * t;
-			case LeanTweenType.easeOutQuad: return t * (2 - t);
-			case LeanTweenType.easeInOutQuad: return t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
-			case LeanTweenType.easeInCubic: return t * t * t;
-			case LeanTweenType.easeInQuart: return t * t * t * t;
-			case LeanTweenType.easeOutQuart: return 1 - Mathf.Pow(1 - t, 4);
-			case LeanTweenType.easeInOutSine: return (1 - Mathf.Cos(t * Mathf.PI)) / 2;
-			case LeanTweenType.easeInBack: return t * t * (2.70158f * t - 1.70158f);
-			default: return t;
-		}
+		if (ease == LeanTweenType.easeInBack)
+			t = t * t * (2.70158f * t - 1.70158f);
+		return from + (to - from) * t;
 	}
 
 	/// <summary>

@@ -1,7 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity) and its MiniJSON (Facebook.MiniJSON): sign-in signs in one
-// local user (name from GAME_FB_USER, default "Local Player"); the Graph API answers that user's "/me" fields, a
-// placeholder picture address and an empty friends list, at once through the callback. No network.
-using System;
+// local user, "Local Player"; the Graph API answers that user's "/me" fields and a placeholder picture address, at
+// once through the callback. No network.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -39,11 +38,18 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		const string UserId = "100000000000001";
+		const string UserId = "100000000000001", UserName = "Local Player";
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
-		public static void Init(InitDelegate onInitComplete = null)
+		// A new start of the game is a new process: not initialized, signed out.
+		internal static void Reset()
+		{
+			IsInitialized = false;
+			AccessToken.CurrentAccessToken = null;
+		}
+
+		public static void Init(InitDelegate onInitComplete)
 		{
 			IsInitialized = true;
 			onInitComplete?.Invoke();
@@ -53,35 +59,37 @@ namespace Facebook.Unity
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
+			Result r = new Result();
 			if (IsInitialized)
+			{
 				AccessToken.CurrentAccessToken = new AccessToken { UserId = UserId, TokenString = "local-token-" + UserId };
-			var r = new Result { Error = IsInitialized ? null : "FB.Init has not been called" };
-			r.RawResult = Json.Serialize(IsLoggedIn ? new Dictionary<string, object> { ["user_id"] = UserId, ["access_token"] = AccessToken.CurrentAccessToken.TokenString } : new Dictionary<string, object> { ["error"] = r.Error });
+				r.RawResult = Json.Serialize(new Dictionary<string, object> { ["user_id"] = UserId, ["access_token"] = AccessToken.CurrentAccessToken.TokenString });
+			}
+			else
+				r.Error = "FB.Init has not been called";
 			callback?.Invoke(r);
 		}
 
-		public static void API(string query, HttpMethod method, IDictionary<string, string> formData, FacebookDelegate<IGraphResult> callback)
+		/// <summary>
+		/// "/me?fields=..." answers the asked fields of id and name; "{id}/picture?" a placeholder address.
+		/// </summary>
+		public static void API(string query, HttpMethod method, Dictionary<string, string> formData, FacebookDelegate<IGraphResult> callback)
 		{
 			string[] q = query.Split('?');
 			string path = q[0].Trim('/');
-			var answer = new Dictionary<string, object>();
-			string name = Environment.GetEnvironmentVariable("GAME_FB_USER");
-			name = string.IsNullOrEmpty(name) ? "Local Player" : name;
-			var user = new Dictionary<string, object> { ["id"] = UserId, ["name"] = name, ["first_name"] = name.Split(' ')[0], ["last_name"] = name.Split(' ').Last() };
-			var r = new Result();
+			Dictionary<string, object> answer = new Dictionary<string, object>();
+			Result r = new Result();
 			if (!IsLoggedIn)
 				r.Error = "Not logged in";
-			else if (path == "me" || path == UserId)
+			else if (path == "me")
 			{
-				string fields = q.Length > 1 ? q[1].Split('&').Select(p => p.Split('=')).Where(p => p[0] == "fields").Select(p => p.Last()).FirstOrDefault() : null;
-				foreach (string f in (fields ?? "id,name").Split(',').Append("id"))
-					if (user.TryGetValue(f, out object v))
-						answer[f] = v;
+				string fields = q.Length > 1 ? q[1].Split('&').Where(p => p.StartsWith("fields=")).Select(p => p.Substring(7)).FirstOrDefault() : null;
+				answer["id"] = UserId;
+				if ((fields ?? "name").Split(',').Contains("name"))
+					answer["name"] = UserName;
 			}
 			else if (path.EndsWith("/picture"))
-				answer["data"] = new Dictionary<string, object> { ["url"] = "local://facebook/" + path, ["width"] = 100L, ["height"] = 100L, ["is_silhouette"] = true };
-			else if (path.EndsWith("/friends"))
-				answer["data"] = new List<object>();
+				answer["data"] = new Dictionary<string, object> { ["url"] = "local://facebook/" + path, ["is_silhouette"] = true };
 			else
 				r.Error = "Unknown path: " + path;
 			r.RawResult = Json.Serialize(r.Error == null ? answer : new Dictionary<string, object> { ["error"] = r.Error });
@@ -96,7 +104,7 @@ namespace Facebook.MiniJSON
 	{
 		public static object Deserialize(string json)
 		{
-			using var doc = JsonDocument.Parse(json);
+			using JsonDocument doc = JsonDocument.Parse(json);
 			return Convert(doc.RootElement);
 		}
 

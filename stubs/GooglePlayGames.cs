@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plugin (GooglePlayGames, GooglePlayGames.BasicApi): PlayGamesPlatform is a Social
+// Stand-in for the Google Play Games plugin (GooglePlayGames, GooglePlayGames.BasicApi): PlayGamesPlatform is the Social
 // platform that signs in one local user, keeps score reports and records the screens asked for (see Social).
 using GooglePlayGames.BasicApi;
 using UnityEngine;
@@ -19,17 +19,16 @@ namespace GooglePlayGames
 {
 	public class PlayGamesPlatform : Local
 	{
-		public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
-		public PlayGamesClientConfiguration Configuration { get; private set; }
+		public static PlayGamesPlatform Instance { get; private set; }
 
 		public static void InitializeInstance(PlayGamesClientConfiguration configuration)
 		{
-			Instance.Configuration = configuration;
+			Instance = new PlayGamesPlatform();
 		}
 
 		public static PlayGamesPlatform Activate()
 		{
-			Social.Active = Instance;
+			Social.Active = Instance ??= new PlayGamesPlatform();
 			return Instance;
 		}
 	}

@@ -20,6 +20,15 @@ namespace DarkTonic.MasterAudio
 		public static bool MixerMuted { get; set; }
 		public static bool PlaylistsMuted { get; set; }
 
+		// A new start of the game is a new process: nothing playing, nothing muted.
+		internal static void Reset()
+		{
+			Playlists.Clear();
+			LastSound = null;
+			PlayedCount = 0;
+			MixerMuted = PlaylistsMuted = false;
+		}
+
 		public static PlaySoundResult PlaySound(string sType, float volumePercentage = 1f, float? pitch = null)
 		{
 			var v = new SoundGroupVariation { IsPlaying = !MixerMuted, VarVolume = volumePercentage };

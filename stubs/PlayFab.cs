@@ -1,7 +1,7 @@
 // Stand-in for the PlayFab client SDK (PlayFab, PlayFab.ClientModels): a plain in-memory game server for this process.
-// Facebook login gives a PlayFab id derived from the access token; the player's display name, avatar and reported
+// Facebook login opens (or creates) the account of that access token; the player's display name, avatar and reported
 // statistics are kept (last value reported wins), and the world and friends leaderboards are built from them (the
-// only friend is the player). Each call answers at once through its callbacks.
+// only friend is the player; the Facebook friends list is empty). Each call answers at once through its callbacks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,7 +22,7 @@ namespace PlayFab.ClientModels
 	public class GetLeaderboardRequest { public int? MaxResultsCount; public string StatisticName; public PlayerProfileViewConstraints ProfileConstraints; }
 	public class GetFriendLeaderboardRequest { public bool? IncludeFacebookFriends, IncludeSteamFriends; public string StatisticName; public PlayerProfileViewConstraints ProfileConstraints; }
 	public class PlayerProfileModel { public string AvatarUrl; }
-	public class PlayerLeaderboardEntry { public string PlayFabId, DisplayName; public int StatValue, Position; public PlayerProfileModel Profile; }
+	public class PlayerLeaderboardEntry { public string PlayFabId, DisplayName; public int StatValue; public PlayerProfileModel Profile; }
 	public class GetLeaderboardResult { public List<PlayerLeaderboardEntry> Leaderboard; }
 	public class GetFriendsListRequest { public bool? IncludeFacebookFriends; }
 	public class UserFacebookInfo { public string FacebookId, FullName; }
@@ -50,8 +50,16 @@ namespace PlayFab
 			public Dictionary<string, int> Statistics = new Dictionary<string, int>();
 		}
 
+		// The accounts by Facebook access token, and the one signed in.
 		static readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
 		static Player me;
+
+		// A new start of the game is a new process: nobody signed in, nothing kept.
+		internal static void Reset()
+		{
+			players.Clear();
+			me = null;
+		}
 
 		public static bool IsClientLoggedIn()
 		{
@@ -68,25 +76,9 @@ namespace PlayFab
 
 		public static void LoginWithFacebook(LoginWithFacebookRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
 		{
-			if (string.IsNullOrEmpty(request.AccessToken))
-			{
-				errorCallback?.Invoke(new PlayFabError { ErrorMessage = "Invalid Facebook access token" });
-				return;
-			}
-			ulong h = 14695981039346656037;
-			foreach (char c in request.AccessToken)
-				h = (h ^ c) * 1099511628211;
-			string id = h.ToString("X16");
-			bool created = !players.ContainsKey(id);
-			if (created && request.CreateAccount != true)
-			{
-				errorCallback?.Invoke(new PlayFabError { ErrorMessage = "User not found" });
-				return;
-			}
-			if (created)
-				players[id] = new Player { Id = id };
-			me = players[id];
-			resultCallback?.Invoke(new LoginResult { PlayFabId = id });
+			if (!players.TryGetValue(request.AccessToken, out me))
+				players[request.AccessToken] = me = new Player { Id = "PF" + (players.Count + 1).ToString("D6") };
+			resultCallback?.Invoke(new LoginResult { PlayFabId = me.Id });
 		}
 
 		public static void UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest request, Action<UpdateUserTitleDisplayNameResult> resultCallback, Action<PlayFabError> errorCallback)
@@ -118,12 +110,11 @@ namespace PlayFab
 		{
 			show = show ?? new PlayerProfileViewConstraints();
 			var board = from.Where(p => p.Statistics.ContainsKey(statistic)).OrderByDescending(p => p.Statistics[statistic]).Take(max)
-				.Select((p, i) => new PlayerLeaderboardEntry
+				.Select(p => new PlayerLeaderboardEntry
 				{
 					PlayFabId = p.Id,
 					DisplayName = p.DisplayName,
 					StatValue = p.Statistics[statistic],
-					Position = i,
 					Profile = new PlayerProfileModel { AvatarUrl = show.ShowAvatarUrl ? p.AvatarUrl : null }
 				});
 			return new GetLeaderboardResult { Leaderboard = board.ToList() };

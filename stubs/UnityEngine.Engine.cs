@@ -41,6 +41,13 @@ namespace UnityEngine
 			Input.mousePosition = screenPos;
 		}
 
+		// A touch held from the frame before, now at this position.
+		public static void MouseHold(int button, Vector3 screenPos)
+		{
+			Input.held.Add(button);
+			Input.mousePosition = screenPos;
+		}
+
 		public static void KeyDown(KeyCode key) => Input.keys.Add(key);
 
 		public static void Reset()
@@ -74,6 +81,10 @@ namespace UnityEngine
 			Application.LastOpenedURL = null;
 			Random.InitState(0);
 			PlayerPrefs.Reload();
+			Facebook.Unity.FB.Reset();
+			PlayFab.PlayFabClientAPI.Reset();
+			Social.Reset();
+			DarkTonic.MasterAudio.MasterAudio.Reset();
 		}
 
 		public static void Run(float seconds)

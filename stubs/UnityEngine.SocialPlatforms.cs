@@ -6,15 +6,11 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface IUserProfile
-	{
-		string userName { get; }
-	}
-
-	public interface ILocalUser : IUserProfile
+	public interface ILocalUser
 	{
 		void Authenticate(Action<bool> callback);
 		bool authenticated { get; }
+		string userName { get; }
 	}
 
 	public interface ISocialPlatform
@@ -46,7 +42,7 @@ namespace UnityEngine.SocialPlatforms
 			if (localUser.authenticated)
 			{
 				Social.Scores[board] = score;
-				Console.Error.WriteLine("[social] score " + score + " to " + board);
+				Debug.Log("Social: score " + score + " to " + board);
 			}
 			callback?.Invoke(localUser.authenticated);
 		}
@@ -57,7 +53,7 @@ namespace UnityEngine.SocialPlatforms
 		void Show(string ui)
 		{
 			Social.LastShownUI = ui;
-			Console.Error.WriteLine("[social] show " + ui);
+			Debug.Log("Social: show " + ui);
 		}
 	}
 }
@@ -71,6 +67,14 @@ namespace UnityEngine
 		public static string LastShownUI;
 		public static ISocialPlatform Active { get; set; } = new Local();
 		public static ILocalUser localUser => Active.localUser;
+
+		// A new start of the game is a new process: the default platform, signed out, nothing reported or shown.
+		internal static void Reset()
+		{
+			Scores.Clear();
+			LastShownUI = null;
+			Active = new Local();
+		}
 
 		public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
 		public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }

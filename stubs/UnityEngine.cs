@@ -411,7 +411,7 @@ namespace UnityEngine
 		public static float realtimeSinceStartup => (float)ut;
 	}
 
-	// Set by the host for one frame (Engine.MouseDown / Engine.KeyDown).
+	// Set by the host for one frame (Engine.MouseDown / MouseHold / KeyDown).
 	public static class Input
 	{
 		internal static readonly HashSet<int> down = new HashSet<int>(), held = new HashSet<int>(), up = new HashSet<int>();

@@ -43,9 +43,9 @@ public class GameStateTests
 		int before = TestGame.Info.Score;
 		TestGame.Manager.AddScoreMultiplier(2);
 		TestGame.Manager.AddScoreMultiplier(3);
+		Assert.Equal(3, TestGame.Manager.GetScoreMultiplier());
 		TestGame.Manager.AddScore(10, null);
 		Assert.Equal(before + 30, TestGame.Info.Score);
-		Assert.Equal(3, TestGame.Manager.GetScoreMultiplier());
 		Assert.Contains("ADD_SCORE PLAYING", r.Calls);
 		TestGame.Manager.GameOver();
 		TestGame.Manager.AddScore(10, null);

@@ -1,0 +1,257 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 3 to 6: a run (jumps, blocks, score, coins, bonus boxes), the tutorial, death and
+/// continue, pause.
+/// </summary>
+public class RunTests
+{
+	const int TwoPaths = 2, Rockets = 4, Spawner = 8;
+
+	static Transform Player => PlayerController.Instance.GetPlayerInstance().transform;
+
+	static StageScaloni Stage => (StageScaloni)StageController.Instance.CurrentStage;
+
+	/// <summary>
+	/// The x of the nearest platform above the player.
+	/// </summary>
+	static float Above()
+	{
+		float y = Player.position.y + 0.5f;
+		return Engine.AllObjects.Where(g => g.layer == LayerMask.NameToLayer("Ground")).Select(g => g.GetComponent<BoxCollider2D>().bounds.center)
+			.Where(c => c.y > y).OrderBy(c => c.y).First().x;
+	}
+
+	/// <summary>
+	/// Taps when, judging by how the platform above moves, it will be under the player at the
+	/// landing.
+	/// </summary>
+	static void Jump()
+	{
+		for (int i = 0; i < 200; i++)
+		{
+			float x0 = Above();
+			TestGame.Run("wait 0.05");
+			float x1 = Above(), at = x1 + (x1 - x0) / 0.05f * 0.47f;
+			if (Math.Abs(at - Player.position.x) < 0.4f && Math.Abs(x1) < 1.6f && Math.Abs(at) < 1.6f)
+				break;
+		}
+		TestGame.Run("tap", "wait 0.7");
+	}
+
+	/// <summary>
+	/// Jumps off a moving platform, far out and heading in, so that it is gone when the player
+	/// falls back: nothing is under the player but the lava.
+	/// </summary>
+	static void Die()
+	{
+		for (int i = 0; i < 300 && PlayerController.Instance.GetPlayerInstance() != null; i++)
+		{
+			float x0 = Player.position.x;
+			TestGame.Run("wait 0.05");
+			float x1 = Player.position.x;
+			if (x1 == x0)
+				Jump();
+			else if (Math.Abs(x1) > 1.3f && x1 * (x1 - x0) < 0f)
+				TestGame.Run("tap", "wait 1.5");
+		}
+		Assert.True(PlayerController.Instance.GetPlayerInstance() == null);
+		TestGame.Run("wait 1.5");
+	}
+
+	static void Start(int block)
+	{
+		TestGame.New();
+		TestGame.Run("wait 3");
+		StageController.Instance.DebugBlock = block;
+		TestGame.Run("click Skip", "wait 3");
+	}
+
+	/// <summary>
+	/// The rows and the separator, then the box's hits (2 on the first block).
+	/// </summary>
+	static void CompleteFirstBlock(int landings)
+	{
+		for (int i = 0; i < landings; i++)
+			Jump();
+		TestGame.Run("tap", "wait 0.6", "tap", "wait 1");
+		Assert.Equal(1, Stage.BlocksCompleted);
+	}
+
+	[Fact]
+	public void TapsLandOnPlatformsAndEachLandingScoresTimesTheMultiplier()
+	{
+		TestGame.Play();
+		Assert.Contains("Stage Steps - diff 0", TestGame.Run("show"));
+		float y = Player.position.y;
+		int multiplied = 0;
+		for (int i = 1; i <= 5; i++)
+		{
+			int score = TestGame.Info.Score, multiplier = TestGame.Manager.GetScoreMultiplier();
+			TestGame.Run("tap", "wait 0.5");
+			Assert.InRange(Player.position.y, y + 1.5f * i - 0.11f, y + 1.5f * i + 0.01f);
+			Assert.Equal(score + multiplier, TestGame.Info.Score);
+			multiplied = Math.Max(multiplied, multiplier);
+		}
+		Assert.True(multiplied > 1);
+		Assert.Contains("Score " + TestGame.Info.Score + " | Stage Steps - diff 0 | Multiplier x", TestGame.Run("show"));
+	}
+
+	[Fact]
+	public void ACoinAddsInRunCoinsTimesTheCoinsMultiplier()
+	{
+		TestGame.New();
+		TestGame.Run("wait 3");
+		TestGame.Manager.SetCoinsMultiplier(2);
+		TestGame.Run("click Skip", "wait 3", "tap", "wait 0.6");
+		Assert.Equal(2, TestGame.Info.CurrentGameCoins);
+		Assert.Contains("coins: 4 ", TestGame.Run("tap", "wait 0.6", "show"));
+	}
+
+	[Fact]
+	public void AThirdBonusBoxStartsTheJetpackAndItsEndResumesTheStage()
+	{
+		Start(Rockets);
+		ScaloniJetpackMovementScript jetpack = Player.GetComponent<ScaloniJetpackMovementScript>();
+		TestGame.Run("tap", "wait 0.6", "tap", "wait 0.6");
+		Assert.Equal(2, TestGame.Info.BonusBoxes);
+		Assert.False(jetpack.enabled);
+		TestGame.Run("tap", "wait 0.6");
+		Assert.True(jetpack.enabled);
+		float y = Player.position.y;
+		int score = TestGame.Info.Score;
+		TestGame.Run("wait 3");
+		Assert.True(Player.position.y > y + 5f);
+		Assert.True(TestGame.Info.Score > score);
+		TestGame.Run("wait 9");
+		Assert.False(jetpack.enabled);
+		Assert.Equal(0, TestGame.Info.BonusBoxes);
+		Assert.Equal(1, Stage.BlocksCompleted);
+		Assert.Equal(GameStateType.PLAYING, TestGame.Info.CurrentState);
+	}
+
+	[Fact]
+	public void MissingAPlatformKillsThenContinueKeepsTheScoreAndQuitEndsTheGame()
+	{
+		Start(TwoPaths);
+		CompleteFirstBlock(4);
+		Die();
+		int score = TestGame.Info.Score;
+		string shown = TestGame.Run("show");
+		Assert.Contains("menu ContinueMenu: ContinueText CONTINUE?", shown);
+		Assert.Contains("buttons: Continue Quit", shown);
+		TestGame.Run("click Continue", "wait 1");
+		Assert.Equal(GameStateType.PLAYING, TestGame.Info.CurrentState);
+		Assert.Equal(score, TestGame.Info.Score);
+		Assert.Equal(1, Stage.BlocksCompleted);
+		Die();
+		shown = TestGame.Run("click Quit", "wait 1", "show");
+		Assert.Contains("state: GAME_OVER", shown);
+		Assert.Contains("menu GameOverMenu", shown);
+	}
+
+	[Fact]
+	public void AFirstPlaysEarlyDeathRetriesAtOnceTwiceAtMost()
+	{
+		Start(TwoPaths);
+		for (int retry = 0; retry < 2; retry++)
+		{
+			Die();
+			Assert.DoesNotContain("ContinueMenu", TestGame.Run("wait 1", "show"));
+			Assert.Equal(GameStateType.PLAYING, TestGame.Info.CurrentState);
+			Assert.Equal(0.4f, Player.position.y, 2);
+		}
+		Die();
+		Assert.Contains("state: GAME_OVER", TestGame.Run("wait 1", "show"));
+	}
+
+	[Fact]
+	public void PauseStopsTheRunAndResumeGoesOn()
+	{
+		TestGame.Play();
+		Transform lava = Stage.lavaController.transform;
+		TestGame.Run("tap", "wait 0.6", "click Pause");
+		float y = lava.position.y;
+		string shown = TestGame.Run("wait 2", "tap", "wait 1", "show");
+		Assert.Contains("buttons: Resume", shown);
+		Assert.Equal(y, lava.position.y);
+		Assert.Equal(1, TestGame.Info.Score);
+		TestGame.Run("click Resume", "wait 2", "tap", "wait 1");
+		Assert.True(lava.position.y > y);
+		Assert.Equal(2, TestGame.Info.Score);
+	}
+
+	[Fact]
+	public void TheTutorialRecordsEachStepAsCompleted()
+	{
+		TestGame.New();
+		GameStatePrefs.SaveFirstPlay(false);
+		GameStatePrefs.Save();
+		TestGame.Restart();
+		TestGame.Run("wait 3", "click Skip", "wait 4");
+		Assert.False(TutorialController.Instance.IsRouletteButtonCompleted);
+		TestGame.Run("click Roulette", "wait 2");
+		Assert.True(TutorialController.Instance.IsRouletteButtonCompleted);
+		TestGame.Restart();
+		TestGame.Run("wait 3", "click Skip", "wait 4");
+		Assert.True(TutorialController.Instance.IsRouletteButtonCompleted);
+	}
+
+	[Fact]
+	public void AJumpIntoTheSeparatorsBoxStopsShortPaysACoinAndItsExplosionStartsTheNextBlock()
+	{
+		TestGame.Play();
+		for (int i = 0; i < 5; i++)
+			TestGame.Run("tap", "wait 0.7");
+		float y = Player.position.y;
+		int coins = TestGame.Info.CurrentGameCoins;
+		TestGame.Run("tap", "wait 0.8");
+		Assert.Equal(y, Player.position.y, 2);
+		Assert.Equal(coins + 1, TestGame.Info.CurrentGameCoins);
+		Assert.Equal(0, Stage.BlocksCompleted);
+		TestGame.Run("tap", "wait 1");
+		Assert.Equal(1, Stage.BlocksCompleted);
+		Assert.Equal(2, Stage.stageScaloniController.CurrentBlockNumber);
+		Assert.Equal(y - 0.4f - 2.5f, Stage.lavaController.transform.position.y, 1);
+	}
+
+	[Fact]
+	public void ATwoModeSpawnerBlockLaysBothModesThenOneSeparator()
+	{
+		Start(Spawner);
+		StageBlock block = Stage.stageScaloniController.CurrentBlock;
+		Assert.Equal(5, block.GetComponentsInChildren<PlatformScript>().Length);
+		Assert.Single(Stage.separatorsContainer.GetComponentsInChildren<PartySeparatorScript>());
+	}
+
+	[Fact]
+	public void ASkinWithItsOwnStageLogicLaysItAlongTheBlocksAndAtTheParties()
+	{
+		TestGame.New();
+		TestGame.Run("wait 3");
+		SkinsManager.Instance.ChangeSkin(SkinsManager.Instance.GetSkins().First(s => s.nameKey == "SKIN_JESUS"));
+		TestGame.Run("click Skip", "wait 3");
+		Assert.Equal(2, Stage.GetComponentsInChildren<JesusStageBlockCustomLogic>().Length);
+		Assert.NotEmpty(Stage.separatorsContainer.GetComponentsInChildren<JesusPartyController>());
+		Assert.NotEmpty(Stage.GetComponentsInChildren<JesusAngelScript>());
+		TestGame.Run("tap", "wait 0.5");
+		Assert.Equal(1, TestGame.Info.Score);
+	}
+
+	[Fact]
+	public void AfterTwoContinuesInARowTheNextDeathEndsTheGame()
+	{
+		Start(TwoPaths);
+		CompleteFirstBlock(4);
+		for (int i = 0; i < 2; i++)
+		{
+			Die();
+			TestGame.Run("click Continue", "wait 1");
+		}
+		Die();
+		Assert.Equal(GameStateType.GAME_OVER, TestGame.Info.CurrentState);
+	}
+}
