@@ -48,6 +48,7 @@ static class Build
 		{
 			prefabs = Go("Prefabs");
 			prefabs.SetActive(false);
+			Engine.HoldAssets(prefabs);
 		}
 		return Go(name, prefabs);
 	}
@@ -87,7 +88,12 @@ static class Build
 	/// </summary>
 	public static Animator Clip(this Animator animator, string state, float length, params (string function, float time, object arg)[] events)
 	{
-		animator.AddClip(state, length, Array.ConvertAll(events, e => new AnimationEvent
+		return animator.Clip(0, state, length, events);
+	}
+
+	public static Animator Clip(this Animator animator, int layer, string state, float length, params (string function, float time, object arg)[] events)
+	{
+		animator.AddClip(layer, state, length, Array.ConvertAll(events, e => new AnimationEvent
 		{
 			functionName = e.function, time = e.time, stringParameter = e.arg as string, floatParameter = e.arg is float f ? f : 0f
 		}));

@@ -58,10 +58,10 @@ static partial class Scenes
 		GameObject go = menu.gameObject;
 		go.AddComponent<AnimatedChildren>();
 		go.GetComponent<Animator>()
-			.Clip("ShowUI", 0.5f, ("ShowChild", 0f, "SkinButtons"), ("OnShowUIAnimationCompleted", 0.5f, null))
-			.Clip("HideUI", 0.35f, ("HideChild", 0.35f, "SkinButtons"))
-			.Clip("HideButtons", 0.35f, ("HideChild", 0.35f, "SkinButtons"))
-			.Clip("UnlockByScore", 2f, ("PlaySoundUnlockByScoreStart", 0f, null), ("OnUnlockByScoreFlashEvent", 0.8f, null), ("PlaySoundUnlockByScoreImpact", 0.8f, null),
+			.Clip(1, "ShowUI", 0.5f, ("ShowChild", 0f, "SkinButtons"), ("OnShowUIAnimationCompleted", 0.5f, null))
+			.Clip(1, "HideUI", 0.35f, ("HideChild", 0.35f, "SkinButtons"))
+			.Clip(1, "HideButtons", 0.35f, ("HideChild", 0.35f, "SkinButtons"))
+			.Clip(1, "UnlockByScore", 2f, ("PlaySoundUnlockByScoreStart", 0f, null), ("OnUnlockByScoreFlashEvent", 0.8f, null), ("PlaySoundUnlockByScoreImpact", 0.8f, null),
 				("OnUnlockByScoreAnimationEvent", 1f, null), ("PlaySoundUnlockByScoreVictory", 1.2f, null), ("OnUnlockByScoreAnimationCompleted", 2f, null));
 		menu.tournamentView = tournament;
 		menu.loadinScreen = loading;

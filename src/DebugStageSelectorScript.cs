@@ -23,7 +23,7 @@ public class DebugStageSelectorScript : MonoBehaviour {
 
     private StageScaloni GetStage(){
         var stagePrefab = StageController.Instance.stagePrefabs[0];
-        return stagePrefab.GetComponentInChildren<StageScaloni>(true);
+        return stagePrefab.GetComponentInChildren<StageScaloni>();
     }
 
     private void InitBlockCombo(){

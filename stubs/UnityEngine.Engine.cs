@@ -49,6 +49,8 @@ namespace UnityEngine
 		}
 
 		public static void KeyDown(KeyCode key) => Input.keys.Add(key);
+		// An inactive holder of prefabs: they stay asleep, and their own lookups treat each as a root.
+		public static void HoldAssets(GameObject holder) => holder._assets = true;
 
 		public static void Reset()
 		{

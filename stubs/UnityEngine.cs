@@ -83,6 +83,9 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public bool activeSelf => self;
 		public bool activeInHierarchy => self && !_destroyed && (transform.parent == null || transform.parent._go.activeInHierarchy);
+		// Component lookups see a prefab as a root of its own: its inactive holder (Engine.HoldAssets) keeps it asleep only.
+		internal bool _assets;
+		bool activeAsAsset => self && !_destroyed && (transform.parent == null || transform.parent._go._assets || transform.parent._go.activeAsAsset);
 
 		public void SetActive(bool value)
 		{
@@ -114,14 +117,14 @@ namespace UnityEngine
 		{
 			var l = new List<T>();
 			for (Transform t = transform; t != null; t = t.parent)
-				if (includeInactive || t._go.activeInHierarchy)
+				if (includeInactive || t._go.activeAsAsset)
 					l.AddRange(t._go.components.OfType<T>());
 			return l.ToArray();
 		}
 
 		void Collect<T>(List<T> l, bool inactive)
 		{
-			if (!inactive && !activeInHierarchy)
+			if (!inactive && !activeAsAsset)
 				return;
 			l.AddRange(components.OfType<T>());
 			foreach (Transform t in transform.children)
@@ -691,58 +694,69 @@ namespace UnityEngine
 		{
 			public string state;
 			public float length;
+			public int layer;
 			public AnimationEvent[] events;
 		}
 
+		// What one layer plays: its state, clip, time and the time up to which events were sent.
+		class Playing
+		{
+			public string state;
+			public Clip clip;
+			public float time, fired;
+		}
+
 		readonly List<Clip> clips = new List<Clip>();
-		[NonSerialized] string state;
-		[NonSerialized] Clip clip;
-		[NonSerialized] float time, fired;
-		[NonSerialized] int plays;
+		[NonSerialized] Dictionary<int, Playing> layers;
 		public float speed = 1f;
 		public AnimatorUpdateMode updateMode;
 
-		public void AddClip(string state, float length, params AnimationEvent[] events) => clips.Add(new Clip { state = state, length = length, events = events });
+		public void AddClip(string state, float length, params AnimationEvent[] events) => AddClip(0, state, length, events);
+		// A clip on another layer plays beside the other layers' clips, as a layered state machine does.
+		public void AddClip(int layer, string state, float length, params AnimationEvent[] events) =>
+			clips.Add(new Clip { state = state, length = length, layer = layer, events = events });
+
+		Dictionary<int, Playing> Layers => layers ??= new Dictionary<int, Playing>();
 
 		public void Play(string stateName)
 		{
-			if (stateName != state)
+			Clip c = clips.FirstOrDefault(x => x.state == stateName);
+			if (!Layers.TryGetValue(c?.layer ?? 0, out Playing p) || p.state != stateName)
 				Play(stateName, -1, 0f);
 		}
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
-			state = stateName;
-			plays++;
-			clip = clips.FirstOrDefault(c => c.state == stateName);
-			time = clip == null ? 0f : Math.Clamp(normalizedTime, 0f, 1f) * clip.length;
-			fired = time - 1e-6f;
+			Clip c = clips.FirstOrDefault(x => x.state == stateName);
+			float t = c == null ? 0f : Math.Clamp(normalizedTime, 0f, 1f) * c.length;
+			Layers[layer >= 0 ? layer : c?.layer ?? 0] = new Playing { state = stateName, clip = c, time = t, fired = t - 1e-6f };
 		}
 
 		// Disabled, or its object deactivated: the animator forgets its state, as Unity's does by default.
-		internal void Rebind()
-		{
-			state = null;
-			clip = null;
-			plays++;
-		}
+		internal void Rebind() => layers = null;
 
 		public void Update(float deltaTime)
 		{
-			if (clip == null)
-				return;
-			int p = plays;
-			time = Math.Min(time + deltaTime * speed, clip.length);
-			foreach (AnimationEvent e in clip.events.OrderBy(e => e.time).ToArray())
-				if (e.time > fired && e.time <= time && plays == p && !_destroyed)
-					Engine.SendEvent(_go, e);
-			if (plays == p)
-				fired = time;
+			foreach (KeyValuePair<int, Playing> l in Layers.ToArray())
+			{
+				Playing p = l.Value;
+				if (p.clip == null)
+					continue;
+				p.time = Math.Min(p.time + deltaTime * speed, p.clip.length);
+				foreach (AnimationEvent e in p.clip.events.OrderBy(e => e.time).ToArray())
+					if (e.time > p.fired && e.time <= p.time && layers != null && layers.GetValueOrDefault(l.Key) == p && !_destroyed)
+						Engine.SendEvent(_go, e);
+				p.fired = p.time;
+			}
 		}
 
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			state = state, length = clip?.length ?? 0f, normalizedTime = clip == null || clip.length <= 0f ? 1f : time / clip.length
-		};
+			Playing p = Layers.GetValueOrDefault(layerIndex);
+			return new AnimatorStateInfo
+			{
+				state = p?.state, length = p?.clip?.length ?? 0f, normalizedTime = p?.clip == null || p.clip.length <= 0f ? 1f : p.time / p.clip.length
+			};
+		}
 	}
 
 	public class AnimationClip : Object
