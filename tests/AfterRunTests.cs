@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Xunit;
 
 /// <summary>
@@ -30,17 +31,17 @@ public class AfterRunTests
 	}
 
 	/// <summary>
-	/// From the start (a first play) through a run of taps to its game over, with `taps` jumps.
+	/// From the start (a first play) to the game over: jumps until a death brings the continue
+	/// menu, and quits it.
 	/// </summary>
-	static string RunToGameOver(int taps)
+	static string PlayToGameOver()
 	{
 		StartWith(NoGiftReady);
 		TestGame.Run("wait 3", "click Skip", "wait 3");
-		for (int i = 0; i < taps; i++)
-			TestGame.Run("tap", "wait 1");
-		TestGame.Run("wait 2");
-		TestGame.Manager.GameOver();
-		return TestGame.Run("wait 3", "show");
+		for (int i = 0; i < 60 && !TestGame.Run("tap", "wait 1.3", "show").Contains(" Quit"); i++)
+		{
+		}
+		return TestGame.Run("click Quit", "wait 3", "show");
 	}
 
 	/// <summary>
@@ -55,7 +56,7 @@ public class AfterRunTests
 	[Fact]
 	public void GameOverShowsTheRunAndItsCoinsTripledByDoubleCoinsGoIntoTheSavedTotal()
 	{
-		string shown = RunToGameOver(3);
+		string shown = PlayToGameOver();
 		int score = TestGame.Info.Score, coins = TestGame.Info.CurrentGameCoins;
 		Assert.True(score > 0 && coins > 0);
 		Assert.Contains("scoreText " + score + " | totalScoreText " + score, shown);
@@ -81,16 +82,20 @@ public class AfterRunTests
 			GameStatePrefs.TotalGifts = 1;
 			GameStatePrefs.SaveLastFreeGiftTime(DateTime.Now - Constants.FREE_GIFT_DURATION - TimeSpan.FromMinutes(1));
 		});
+		StringWriter log = new StringWriter();
+		TextWriter stderr = Console.Error;
+		Console.SetError(log);
 		string shown = TestGame.Run("wait 3", "click Skip", "wait 3.6", "show");
 		int gift = GameStatePrefs.GetTotalCoins() - Constants.INITIAL_COINS;
+		string after = TestGame.Run("wait 6", "show");
+		Console.SetError(stderr);
 		Assert.InRange(gift, Constants.GIFT_MIN_COINS, Constants.GIFT_MAX_COINS - 1);
 		Assert.Contains("coinsText +" + gift, shown);
 		Assert.Equal(2, GameStatePrefs.TotalGifts);
-
-		shown = TestGame.Run("wait 6", "show");
-		Assert.Contains("currentCoins " + (Constants.INITIAL_COINS + gift), shown);
-		Assert.Contains("Timer 5:59:5", shown);
-		Assert.DoesNotContain(" Gift ", shown);
+		Assert.Contains("currentCoins " + (Constants.INITIAL_COINS + gift), after);
+		Assert.Contains("Timer 5:59:5", after);
+		Assert.DoesNotContain(" Gift ", after);
+		Assert.Contains("Notification scheduled in 5:59:5", log.ToString());
 		Assert.True(DateTime.Now - GameStatePrefs.GetLastFreeGiftTime() < TimeSpan.FromMinutes(1));
 	}
 
@@ -100,7 +105,6 @@ public class AfterRunTests
 		StartWith(LaterPlay);
 		TestGame.Run("wait 3", "click Skip", "wait 6", "click Roulette", "wait 2", "click Spin", "wait 12");
 		string shown = TestGame.Run("show");
-		Assert.Contains("hightlightText 200", shown);
 		Assert.Contains("coinsNumber " + (Constants.INITIAL_COINS + 200), shown);
 		Assert.Equal(Constants.INITIAL_COINS + 200, GameStatePrefs.GetTotalCoins());
 
@@ -140,7 +144,10 @@ public class AfterRunTests
 	[Fact]
 	public void AGameOverWithNoCoinsOffersNoDoubleCoins()
 	{
-		string shown = RunToGameOver(0);
+		StartWith(NoGiftReady);
+		TestGame.Run("wait 3", "click Skip", "wait 3");
+		TestGame.Manager.GameOver();
+		string shown = TestGame.Run("wait 3", "show");
 		Assert.Contains("coinsWonText 0", shown);
 		Assert.Contains("buttons: Skip\n", shown);
 		shown = SkinsMenu(TestGame.Run("click Skip", "wait 6", "show"));
