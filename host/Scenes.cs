@@ -165,6 +165,8 @@ static partial class Scenes
 		roulette.gameObject.AddComponent<AnimatedChildren>();
 		roulette.GetComponent<Animator>().Clip(1, "ShowSpin", 0.35f, ("ShowChild", 0f, "Spin"), ("OnShowSpinCompleted", 0.35f, null)).Clip(1, "HideSpin", 0.35f, ("HideChild", 0.35f, "Spin"));
 		roulette.skinsMenu = skins;
+		// The speed-up and slow-down phases count a frame a hop.
+		roulette.incrementTime = roulette.decrementTime = 0.2f;
 		roulette.coinsPopup = CoinsPopup(roulette.gameObject);
 		roulette.spinButton = Button(roulette.gameObject, "Spin", roulette.OnSpinButtonClick);
 		roulette.quitButton = Button(roulette.gameObject, "Quit", roulette.OnQuitButonClick);

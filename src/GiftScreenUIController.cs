@@ -148,9 +148,10 @@ public class GiftScreenUIController : MenuUIController {
 					OnSpinCompleted();
 				} else {
                     // Speed-up phase: the delay eases from initialMaxDelay down to minDelay over
-                    // incrementTime seconds; each hop adds the delay it waited.
+                    // incrementTime seconds. currentTime only advances on hop frames, so it counts
+                    // one frame's delta per hop, not wall time.
                     if(increasingVelocity) {
-                        currentTime += delay;
+                        currentTime += TimeController.Instance.DeltaTime;
                         float t = currentTime / incrementTime;
                         t = Mathf.Min(t, 1f);
                         delay = Utils.EaseValue(initialMaxDelay, minDelay, t, delayDecrementEase);
@@ -164,7 +165,7 @@ public class GiftScreenUIController : MenuUIController {
                         // Cruise phase counts hops at minDelay. When maxMovements is reached,
                         // currentTime is reset so the slow-down ease starts from zero.
                         if(currentMovements >= maxMovements) {
-                            currentTime += delay;
+                            currentTime += TimeController.Instance.DeltaTime;
                             float t = currentTime / decrementTime;
                             t = Mathf.Min(t, 1f);
                             delay = Utils.EaseValue(minDelay, finalMaxDelay, t, delayIncrementEase);

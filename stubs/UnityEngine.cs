@@ -103,6 +103,9 @@ namespace UnityEngine
 				return type == typeof(RectTransform) && !(transform is RectTransform) ? transform.ToRect() : transform;
 			var c = (Component)Activator.CreateInstance(type, true);
 			Engine.Attach(this, c);
+			// A particle system comes with its renderer, as Unity's does.
+			if (c is ParticleSystem && GetComponent<ParticleSystemRenderer>() == null)
+				Engine.Attach(this, new ParticleSystemRenderer());
 			Engine.Activate(this);
 			return c;
 		}

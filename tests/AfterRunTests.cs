@@ -117,7 +117,11 @@ public class AfterRunTests
 		}
 		Assert.False(TestGame.Manager.CanSpinRoulette());
 		Assert.True(DateTime.Now - GameStatePrefs.GetLastRouletteSpinTime() < TimeSpan.FromMinutes(2));
-		shown = SkinsMenu(TestGame.Run("wait 6", "show"));
+		TestGame.Run("wait 6");
+		// A last spin on TRY AGAIN stays on the roulette screen.
+		if (TestGame.Info.CurrentState == GameStateType.GIFT_SCREEN)
+			TestGame.Run("click Quit", "wait 6");
+		shown = SkinsMenu(TestGame.Run("show"));
 		Assert.Equal(GameStateType.SKINS_MENU, TestGame.Info.CurrentState);
 		Assert.Contains("Timer 5:5", shown);
 		Assert.DoesNotContain(" Roulette ", shown);

@@ -185,19 +185,27 @@ public class RunTests
 	}
 
 	[Fact]
-	public void TheTutorialRecordsEachStepAsCompleted()
+	public void TheTutorialShowsEachStepAndRecordsItAsCompleted()
 	{
 		TestGame.New();
 		GameStatePrefs.SaveFirstPlay(false);
+		GameStatePrefs.SaveTotalDeaths(2);
+		GameStatePrefs.SaveLastFreeGiftTime(System.DateTime.Now);
 		GameStatePrefs.Save();
 		TestGame.Restart();
-		TestGame.Run("wait 3", "click Skip", "wait 4");
-		Assert.False(TutorialController.Instance.IsRouletteButtonCompleted);
+		TestGame.Run("wait 3", "click Skip", "wait 8");
+		TutorialController tutorial = TutorialController.Instance;
+		Assert.True(tutorial.IsRouletteButtonActive);
+		Assert.False(tutorial.IsRouletteButtonCompleted);
 		TestGame.Run("click Roulette", "wait 2");
-		Assert.True(TutorialController.Instance.IsRouletteButtonCompleted);
+		Assert.True(tutorial.IsRouletteButtonCompleted);
+		Assert.True(tutorial.IsRouletteSpinActive);
+		TestGame.Run("click Spin", "wait 1");
+		Assert.True(tutorial.IsRouletteSpinCompleted);
 		TestGame.Restart();
-		TestGame.Run("wait 3", "click Skip", "wait 4");
-		Assert.True(TutorialController.Instance.IsRouletteButtonCompleted);
+		TestGame.Run("wait 3", "click Skip", "wait 8");
+		Assert.False(TutorialController.Instance.IsTutorialActive());
+		Assert.True(TutorialController.Instance.IsRouletteButtonCompleted && TutorialController.Instance.IsRouletteSpinCompleted);
 	}
 
 	[Fact]
