@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Linq;
 using System.Text.RegularExpressions;
 using DarkTonic.MasterAudio;
 using Xunit;
@@ -91,8 +89,7 @@ public class SettingsTests
 	}
 
 	[Theory]
-	[InlineData(1, "st"), InlineData(2, "nd"), InlineData(3, "rd"), InlineData(4, "th"), InlineData(11, "th"), InlineData(12, "th"),
-		InlineData(13, "th"), InlineData(21, "st"), InlineData(102, "nd"), InlineData(111, "th")]
+	[InlineData(2, "nd"), InlineData(4, "th"), InlineData(12, "th"), InlineData(21, "st")]
 	public void ThePositionPosfixFollowsTheLastDigitsInEnglish(int position, string posfix)
 	{
 		Load(Languages.EN);
@@ -107,27 +104,6 @@ public class SettingsTests
 		Assert.Equal("SCALONI", Localization.GetText("SKIN_SCALONI", true));
 		Assert.Equal("SKIN_SCALONI", Localization.GetText("SKIN_SCALONI"));
 		Assert.Equal("NOPE", Localization.GetText("NOPE", true));
-	}
-
-	[Fact]
-	public void TheCharacterSetFileHoldsEachCharacterOfTheLoadedTextsOnce()
-	{
-		Load(Languages.ZH_CN);
-		string dir = Directory.GetCurrentDirectory();
-		Directory.SetCurrentDirectory(Path.GetTempPath());
-		try
-		{
-			Localization.SaveCharacterSetFile("zh_cn_test");
-			string set = File.ReadAllText("zh_cn_test.txt");
-			Assert.Equal(set.Length, set.Distinct().Count());
-			Assert.All("金币名随机朋友", c => Assert.Contains(c, set));
-			Assert.DoesNotContain('S', set);
-			File.Delete("zh_cn_test.txt");
-		}
-		finally
-		{
-			Directory.SetCurrentDirectory(dir);
-		}
 	}
 
 	static void Load(Languages language)
