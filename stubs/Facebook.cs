@@ -1,15 +1,13 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity) and its MiniJSON (Facebook.MiniJSON): sign-in signs in one
-// local user, "Local Player"; the Graph API answers that user's "/me" fields and a placeholder picture address, at
-// once through the callback. No network.
+// local user, "Local Player"; the Graph API answers "/me" with that user's id and name, and a placeholder picture
+// address, at once through the callback. No network.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
-using Facebook.MiniJSON;
 
 namespace Facebook.Unity
 {
-	public delegate void InitDelegate();
-	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 	public enum HttpMethod { GET }
 
 	public interface IResult
@@ -25,7 +23,7 @@ namespace Facebook.Unity
 	class Result : ILoginResult, IGraphResult
 	{
 		public string Error { get; set; }
-		public bool Cancelled { get; set; }
+		public bool Cancelled => false;
 		public string RawResult { get; set; }
 	}
 
@@ -49,7 +47,7 @@ namespace Facebook.Unity
 			AccessToken.CurrentAccessToken = null;
 		}
 
-		public static void Init(InitDelegate onInitComplete)
+		public static void Init(Action onInitComplete)
 		{
 			IsInitialized = true;
 			onInitComplete?.Invoke();
@@ -57,42 +55,37 @@ namespace Facebook.Unity
 
 		public static void ActivateApp() { }
 
-		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions, Action<ILoginResult> callback)
 		{
 			Result r = new Result();
 			if (IsInitialized)
 			{
 				AccessToken.CurrentAccessToken = new AccessToken { UserId = UserId, TokenString = "local-token-" + UserId };
-				r.RawResult = Json.Serialize(new Dictionary<string, object> { ["user_id"] = UserId, ["access_token"] = AccessToken.CurrentAccessToken.TokenString });
+				r.RawResult = JsonSerializer.Serialize(new Dictionary<string, object> { ["user_id"] = UserId, ["access_token"] = AccessToken.CurrentAccessToken.TokenString });
 			}
 			else
 				r.Error = "FB.Init has not been called";
 			callback?.Invoke(r);
 		}
 
-		/// <summary>
-		/// "/me?fields=..." answers the asked fields of id and name; "{id}/picture?" a placeholder address.
-		/// </summary>
-		public static void API(string query, HttpMethod method, Dictionary<string, string> formData, FacebookDelegate<IGraphResult> callback)
+		// "/me?fields=name" answers the id and name; "{id}/picture?" a placeholder address.
+		public static void API(string query, HttpMethod method, Dictionary<string, string> formData, Action<IGraphResult> callback)
 		{
-			string[] q = query.Split('?');
-			string path = q[0].Trim('/');
+			string path = query.Split('?')[0].Trim('/');
 			Dictionary<string, object> answer = new Dictionary<string, object>();
 			Result r = new Result();
 			if (!IsLoggedIn)
 				r.Error = "Not logged in";
 			else if (path == "me")
 			{
-				string fields = q.Length > 1 ? q[1].Split('&').Where(p => p.StartsWith("fields=")).Select(p => p.Substring(7)).FirstOrDefault() : null;
 				answer["id"] = UserId;
-				if ((fields ?? "name").Split(',').Contains("name"))
-					answer["name"] = UserName;
+				answer["name"] = UserName;
 			}
 			else if (path.EndsWith("/picture"))
 				answer["data"] = new Dictionary<string, object> { ["url"] = "local://facebook/" + path, ["is_silhouette"] = true };
 			else
 				r.Error = "Unknown path: " + path;
-			r.RawResult = Json.Serialize(r.Error == null ? answer : new Dictionary<string, object> { ["error"] = r.Error });
+			r.RawResult = JsonSerializer.Serialize(r.Error == null ? answer : new Dictionary<string, object> { ["error"] = r.Error });
 			callback?.Invoke(r);
 		}
 	}
@@ -120,11 +113,6 @@ namespace Facebook.MiniJSON
 				case JsonValueKind.False: return false;
 				default: return null;
 			}
-		}
-
-		public static string Serialize(object obj)
-		{
-			return JsonSerializer.Serialize(obj);
 		}
 	}
 }

@@ -19,17 +19,17 @@ namespace GooglePlayGames
 {
 	public class PlayGamesPlatform : Local
 	{
-		public static PlayGamesPlatform Instance { get; private set; }
+		static PlayGamesPlatform instance;
 
 		public static void InitializeInstance(PlayGamesClientConfiguration configuration)
 		{
-			Instance = new PlayGamesPlatform();
+			instance = new PlayGamesPlatform();
 		}
 
 		public static PlayGamesPlatform Activate()
 		{
-			Social.Active = Instance ??= new PlayGamesPlatform();
-			return Instance;
+			Social.Active = instance ??= new PlayGamesPlatform();
+			return instance;
 		}
 	}
 }

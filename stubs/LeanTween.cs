@@ -25,7 +25,6 @@ public class LTDescr
 	bool started, hasFrom;
 	LeanTweenType ease = LeanTweenType.linear;
 	Loop loop;
-	int loops;
 	Action onComplete, onStart;
 	Action<object> onCompleteObject;
 	object onCompleteParam, onUpdateParam;
@@ -42,24 +41,18 @@ public class LTDescr
 		this.time = time;
 	}
 
-	internal LTDescr From(float v)
-	{
-		from.x = v;
-		hasFrom = true;
-		return this;
-	}
-
 	public LTDescr setEase(LeanTweenType easeType) { ease = easeType; return this; }
 	public LTDescr setDelay(float delay) { this.delay = delay; return this; }
-	public LTDescr setFrom(float from) { return From(from); }
+	public LTDescr setFrom(float from) { this.from.x = from; hasFrom = true; return this; }
 	public LTDescr setOnComplete(Action onComplete) { this.onComplete = onComplete; return this; }
 	public LTDescr setOnComplete(Action<object> onComplete) { onCompleteObject = onComplete; return this; }
 	public LTDescr setOnCompleteParam(object param) { onCompleteParam = param; return this; }
 	public LTDescr setOnUpdate(Action<float, object> onUpdate) { this.onUpdate = onUpdate; return this; }
 	public LTDescr setOnUpdateParam(object param) { onUpdateParam = param; return this; }
 	public LTDescr setOnStart(Action onStart) { this.onStart = onStart; return this; }
-	public LTDescr setLoopClamp() { loop = Loop.Clamp; loops = -1; return this; }
-	public LTDescr setLoopPingPong(int loops) { loop = Loop.PingPong; this.loops = loops == 0 ? -1 : loops; return this; }
+	public LTDescr setLoopClamp() { loop = Loop.Clamp; return this; }
+	// Callers loop for ever (-1).
+	public LTDescr setLoopPingPong(int loops) { loop = Loop.PingPong; return this; }
 
 	Vector3 Current()
 	{
@@ -90,10 +83,8 @@ public class LTDescr
 		Apply(from + (to - from) * LeanTween.Ease(ease, r));
 		if (r < 1f)
 			return false;
-		if (loop != Loop.None && loops != 0)
+		if (loop != Loop.None)
 		{
-			if (loops > 0)
-				loops--;
 			passed = 0f;
 			if (loop == Loop.PingPong)
 				(from, to) = (to, from);
@@ -176,7 +167,7 @@ public static class LeanTween
 
 	public static LTDescr value(GameObject gameObject, float from, float to, float time)
 	{
-		return Add(gameObject, LTDescr.Kind.Value, new Vector3(to, 0f, 0f), time).From(from);
+		return Add(gameObject, LTDescr.Kind.Value, new Vector3(to, 0f, 0f), time).setFrom(from);
 	}
 
 	public static LTDescr value(GameObject gameObject, Action<float, object> callOnUpdate, float from, float to, float time)

@@ -13,9 +13,9 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		internal enum Wait { None, Frame, Seconds, Async, Fixed, EndOfFrame, Child }
+		internal enum Wait { Frame, Seconds, Async, Child }
 
-		public static float FrameTime = 1f / 60f;
+		const float FrameTime = 1f / 60f;
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Component> comps = new List<Component>();
@@ -73,7 +73,6 @@ namespace UnityEngine
 			Resources.registered.Clear();
 			Resources.loaded.Clear();
 			Input.EndFrame();
-			Input.EndFrame();
 			Input.mousePosition = Vector3.zero;
 			Time.t = Time.ut = Time.ft = 0;
 			Time.dt = Time.udt = 0f;
@@ -113,12 +112,11 @@ namespace UnityEngine
 				Time.inFixed = true;
 				Message("FixedUpdate");
 				Physics(Time.fixedDeltaTime);
-				Resume(Wait.Fixed);
 				Time.inFixed = false;
 			}
 			Starts();
 			Message("Update");
-			Resume(Wait.Frame);
+			Resume();
 			for (int i = 0; i < invokes.Count; i++)
 			{
 				var v = invokes[i];
@@ -134,8 +132,7 @@ namespace UnityEngine
 			Message("LateUpdate");
 			foreach (Component c in comps.ToArray())
 				if (c is Animator a && !a._destroyed && a.isActiveAndEnabled)
-					a.Update(a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.udt : Time.dt);
-			Resume(Wait.EndOfFrame);
+					a.Update(Time.dt);
 			for (int i = 0; i < timed.Count; i++)
 				if (Time.t + 1e-6 >= timed[i].at)
 				{
@@ -197,8 +194,7 @@ namespace UnityEngine
 				if (c is MonoBehaviour mb && !mb._destroyed && Method(mb.GetType(), e.functionName) is var (m, n) && m != null)
 				{
 					Type p = n == 0 ? null : m.GetParameters()[0].ParameterType;
-					object arg = p == null ? null : p == typeof(string) ? e.stringParameter : p == typeof(int) ? e.intParameter : p == typeof(float) ? e.floatParameter
-						: p == typeof(AnimationEvent) ? e : (object)e.objectReferenceParameter;
+					object arg = p == typeof(string) ? e.stringParameter : p == typeof(float) ? e.floatParameter : null;
 					Invoke(mb, m, n == 0 ? null : new[] { arg });
 				}
 		}
@@ -377,7 +373,6 @@ namespace UnityEngine
 
 		static void Advance(Coroutine co)
 		{
-			co.wait = Wait.None;
 			while (!co.done)
 			{
 				if (co.stack.Count == 0)
@@ -415,18 +410,12 @@ namespace UnityEngine
 						co.wait = Wait.Child;
 						return;
 					case AsyncOperation op:
-						co.on = op;
+						co.op = op;
 						co.wait = Wait.Async;
 						return;
 					case WaitForSeconds w:
 						co.until = Time.t + w.seconds;
 						co.wait = Wait.Seconds;
-						return;
-					case WaitForFixedUpdate _:
-						co.wait = Wait.Fixed;
-						return;
-					case WaitForEndOfFrame _:
-						co.wait = Wait.EndOfFrame;
 						return;
 					default:
 						co.wait = Wait.Frame;
@@ -435,17 +424,12 @@ namespace UnityEngine
 			}
 		}
 
-		static void Resume(Wait phase)
+		static void Resume()
 		{
 			foreach (Coroutine co in routines.ToArray())
 			{
-				if (co.done || co.owner._destroyed)
-					continue;
 				bool later = co.frame < Time.frameCount;
-				bool due = phase == Wait.Frame
-					? co.wait == Wait.Frame && later || co.wait == Wait.Seconds && later && Time.t + 1e-6 >= co.until || co.wait == Wait.Async && ((AsyncOperation)co.on).isDone
-					: co.wait == phase;
-				if (due)
+				if (!co.done && !co.owner._destroyed && (co.wait == Wait.Frame && later || co.wait == Wait.Seconds && later && Time.t + 1e-6 >= co.until || co.wait == Wait.Async && co.op.isDone))
 					Advance(co);
 			}
 		}
@@ -570,10 +554,10 @@ namespace UnityEngine
 		static void Physics(float dt)
 		{
 			foreach (Component c in comps.ToArray())
-				if (c is Rigidbody2D b && !b._destroyed && b._go.activeInHierarchy && b.bodyType != RigidbodyType2D.Static)
+				if (c is Rigidbody2D b && !b._destroyed && b._go.activeInHierarchy)
 				{
-					if (b.bodyType == RigidbodyType2D.Dynamic)
-						b.velocity += (gravity * b.gravityScale + b.force / b.mass) * dt;
+					if (!b.isKinematic)
+						b.velocity += (gravity + b.force) * dt;
 					b.force = Vector2.zero;
 					if (b.velocity != Vector2.zero)
 						b.transform.position += (Vector3)(b.velocity * dt);
@@ -589,7 +573,7 @@ namespace UnityEngine
 					Rigidbody2D ra = rs[i], rb = rs[j];
 					if (ra == null && rb == null || ra == rb)
 						continue;
-					bool trigger = a.isTrigger || b.isTrigger, da = ra?.bodyType == RigidbodyType2D.Dynamic, db = rb?.bodyType == RigidbodyType2D.Dynamic;
+					bool trigger = a.isTrigger || b.isTrigger, da = ra?.isKinematic == false, db = rb?.isKinematic == false;
 					if (!trigger && !da && !db || !Overlap(a, bs[i], b, bs[j], trigger ? 1e-4f : 0.01f) || !a.isActiveAndEnabled || !b.isActiveAndEnabled)
 						continue;
 					if (!trigger)
@@ -605,18 +589,18 @@ namespace UnityEngine
 
 		static void Contact(Collider2D a, Collider2D b, bool trigger, string phase)
 		{
-			Send(a, b, trigger ? (object)b : new Collision2D { collider = b, otherCollider = a }, (trigger ? "OnTrigger" : "OnCollision") + phase);
-			Send(b, a, trigger ? (object)a : new Collision2D { collider = a, otherCollider = b }, (trigger ? "OnTrigger" : "OnCollision") + phase);
+			Send(a, b, trigger ? (object)b : new Collision2D { collider = b }, (trigger ? "OnTrigger" : "OnCollision") + phase);
+			Send(b, a, trigger ? (object)a : new Collision2D { collider = a }, (trigger ? "OnTrigger" : "OnCollision") + phase);
 		}
 
 		static void Send(Collider2D self, Collider2D other, object arg, string message)
 		{
 			if (self._go._destroyed)
 				return;
-			self._go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+			self._go.SendMessage(message, arg);
 			GameObject body = self.attachedRigidbody?._go;
 			if (body != null && body != self._go)
-				body.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+				body.SendMessage(message, arg);
 		}
 
 		// Boxes by their bounds, circles by centre and radius.

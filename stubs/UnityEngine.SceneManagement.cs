@@ -9,19 +9,17 @@ namespace UnityEngine.SceneManagement
 
 	public struct Scene
 	{
-		internal SceneData data;
-		public string name => data?.name;
-		public bool isLoaded => data != null && data.loaded;
+		public string name;
 	}
 
 	public static class SceneManager
 	{
 		internal static readonly List<SceneData> loaded = new List<SceneData>();
-		internal static readonly SceneData ddol = new SceneData { name = "DontDestroyOnLoad", loaded = true };
+		internal static readonly SceneData ddol = new SceneData { name = "DontDestroyOnLoad" };
 		internal static SceneData active, loading;
 		static readonly List<(AsyncOperation op, string name, LoadSceneMode mode, bool load)> pending = new List<(AsyncOperation, string, LoadSceneMode, bool)>();
 
-		public static Scene GetActiveScene() => new Scene { data = active };
+		public static Scene GetActiveScene() => new Scene { name = active?.name };
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
 
@@ -70,7 +68,7 @@ namespace UnityEngine.SceneManagement
 			if (mode == LoadSceneMode.Single)
 				foreach (SceneData s in loaded.ToArray())
 					Unload(s);
-			var d = new SceneData { name = name, loaded = true };
+			var d = new SceneData { name = name };
 			loaded.Add(d);
 			if (mode == LoadSceneMode.Single || active == null)
 				active = d;
@@ -93,7 +91,6 @@ namespace UnityEngine.SceneManagement
 			foreach (GameObject g in Engine.objects.ToArray())
 				if (!g._destroyed && g.transform.parent == null && g.scene == d)
 					Engine.DestroyNow(g);
-			d.loaded = false;
 			loaded.Remove(d);
 			if (active == d)
 				active = loaded.FirstOrDefault();
@@ -113,6 +110,5 @@ namespace UnityEngine
 	internal class SceneData
 	{
 		public string name;
-		public bool loaded;
 	}
 }

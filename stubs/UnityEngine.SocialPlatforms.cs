@@ -6,22 +6,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface ILocalUser
-	{
-		void Authenticate(Action<bool> callback);
-		bool authenticated { get; }
-		string userName { get; }
-	}
-
-	public interface ISocialPlatform
-	{
-		ILocalUser localUser { get; }
-		void ReportScore(long score, string board, Action<bool> callback);
-		void ShowAchievementsUI();
-		void ShowLeaderboardUI();
-	}
-
-	public class LocalUser : ILocalUser
+	public class LocalUser
 	{
 		public string userName => "Local Player";
 		public bool authenticated { get; private set; }
@@ -33,9 +18,9 @@ namespace UnityEngine.SocialPlatforms
 		}
 	}
 
-	public class Local : ISocialPlatform
+	public class Local
 	{
-		public ILocalUser localUser { get; } = new LocalUser();
+		public LocalUser localUser { get; } = new LocalUser();
 
 		public void ReportScore(long score, string board, Action<bool> callback)
 		{
@@ -65,8 +50,8 @@ namespace UnityEngine
 		// Last score reported to each leaderboard id, and the last screen asked for ("achievements", "leaderboard").
 		public static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
 		public static string LastShownUI;
-		public static ISocialPlatform Active { get; set; } = new Local();
-		public static ILocalUser localUser => Active.localUser;
+		internal static Local Active = new Local();
+		public static LocalUser localUser => Active.localUser;
 
 		// A new start of the game is a new process: the default platform, signed out, nothing reported or shown.
 		internal static void Reset()

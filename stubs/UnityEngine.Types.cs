@@ -1,7 +1,7 @@
 // Stand-in for part of the Unity engine (UnityEngine), not the real one: the value types (vectors,
 // quaternion, color, rect, bounds), Mathf, a seeded Random, KeyCode, and the assets and renderers
 // that the game's scripts use (sprites, textures, materials, shaders, particle systems). Headless:
-// nothing is drawn; renderers and assets only keep their values.
+// nothing is drawn; renderers and assets keep only the values that the scripts read back.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -22,10 +22,7 @@ namespace UnityEngine
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
 		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 		public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1E-10f;
 		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
@@ -61,15 +58,10 @@ namespace UnityEngine
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1E-10f;
-		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
-		public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
-		public override int GetHashCode() => HashCode.Combine(x, y, z);
 		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
 	}
 
@@ -117,9 +109,9 @@ namespace UnityEngine
 
 	public struct Rect
 	{
-		public float x, y, width, height;
+		public float width, height;
 
-		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public Rect(float x, float y, float width, float height) { this.width = width; this.height = height; }
 
 		public Vector2 size => new Vector2(width, height);
 	}
@@ -130,15 +122,14 @@ namespace UnityEngine
 
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 
-		public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
+		public Vector3 size => extents * 2f;
 		public Vector3 min => center - extents;
 		public Vector3 max => center + extents;
 	}
 
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
-		public const float Deg2Rad = PI / 180f;
+		public const float Deg2Rad = (float)Math.PI / 180f;
 		public const float Epsilon = float.Epsilon;
 
 		public static float Abs(float f) => Math.Abs(f);
@@ -152,12 +143,10 @@ namespace UnityEngine
 		public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float MoveTowards(float current, float target, float maxDelta) => Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-		public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
 		public static float Sign(float f) => f >= 0f ? 1f : -1f;
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
-		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
 	}
@@ -178,11 +167,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		Mouse0 = 323, Mouse1, Mouse2
+		Return = 13, Alpha0 = 48, Alpha1, Alpha9 = 57, E = 101, Q = 113, W = 119, Z = 122, UpArrow = 273, RightArrow = 275, LeftArrow
 	}
 
 	public struct SortingLayer
@@ -210,11 +195,7 @@ namespace UnityEngine
 		public int width, height;
 	}
 
-	public class Texture2D : Texture
-	{
-		public Texture2D() { }
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public class Texture2D : Texture { }
 
 	public class Sprite : Object
 	{
@@ -223,42 +204,26 @@ namespace UnityEngine
 		public float pixelsPerUnit = 100f;
 		internal Vector2 pivotN = new Vector2(0.5f, 0.5f);
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) => new Sprite { texture = texture, rect = rect, pivotN = pivot, pixelsPerUnit = pixelsPerUnit };
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { texture = texture, rect = rect, pivotN = pivot, pixelsPerUnit = pixelsPerUnit };
 
 		// Local bounds in world units around the pivot.
-		public Bounds bounds { get { Vector3 s = rect.size / pixelsPerUnit; return new Bounds(Vector3.Scale(new Vector2(0.5f, 0.5f) - pivotN, s), s); } }
+		public Bounds bounds { get { Vector3 s = (Vector3)rect.size / pixelsPerUnit; return new Bounds(Vector3.Scale(new Vector2(0.5f, 0.5f) - pivotN, s), s); } }
 	}
 
-	public class Shader : Object
-	{
-		static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
+	public class Shader : Object { }
 
-		public static Shader Find(string name)
-		{
-			if (!found.TryGetValue(name, out Shader s))
-				found[name] = s = new Shader { name = name };
-			return s;
-		}
-	}
-
+	// Its shader properties are not kept: nothing reads them back.
 	public class Material : Object
 	{
-		readonly Dictionary<string, object> values = new Dictionary<string, object>();
 		public Shader shader;
 
 		public Material(Shader shader = null) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; name = source.name; values = new Dictionary<string, object>(source.values); }
 
-		T Get<T>(string key) => values.TryGetValue(key, out object v) ? (T)v : default;
-
-		public void SetFloat(string name, float value) => values[name] = value;
-		public float GetFloat(string name) => Get<float>(name);
-		public void SetColor(string name, Color value) => values[name] = value;
-		public Color GetColor(string name) => Get<Color>(name);
-		public void SetTexture(string name, Texture value) => values[name] = value;
-		public Texture GetTexture(string name) => Get<Texture>(name);
-		public void SetTextureOffset(string name, Vector2 value) => values[name + ".offset"] = value;
-		public void SetTextureScale(string name, Vector2 value) => values[name + ".scale"] = value;
+		public void SetFloat(string name, float value) { }
+		public void SetColor(string name, Color value) { }
+		public void SetTexture(string name, Texture value) { }
+		public void SetTextureOffset(string name, Vector2 value) { }
+		public void SetTextureScale(string name, Vector2 value) { }
 	}
 
 	public class TextAsset : Object
@@ -266,7 +231,6 @@ namespace UnityEngine
 		public TextAsset(string text) { this.text = text; }
 
 		public string text { get; }
-		public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
 	}
 
 	public class Renderer : Component
@@ -277,15 +241,13 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
 
-		public Material sharedMaterial { get => shared; set { shared = value; instanced = false; } }
-
 		// As in Unity, the first read gives this renderer its own copy of the shared material.
 		public Material material
 		{
 			get
 			{
 				if (!instanced && shared != null)
-					shared = new Material(shared) { name = shared.name + " (Instance)" };
+					shared = new Material(shared.shader) { name = shared.name + " (Instance)" };
 				instanced = true;
 				return shared;
 			}
@@ -330,12 +292,11 @@ namespace UnityEngine
 	{
 		bool emitting = true;
 
+		public float time;
 		public bool isPlaying { get; private set; }
-		public float time { get; set; }
-		public int particleCount { get; private set; }
 
 		public EmissionModule emission => new EmissionModule(this);
-		public bool enableEmission { get => emitting; set => emitting = value; }
+		public bool enableEmission { set => emitting = value; }
 
 		public struct EmissionModule
 		{
@@ -346,26 +307,21 @@ namespace UnityEngine
 			public bool enabled { get => system.emitting; set => system.emitting = value; }
 		}
 
-		ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
-
+		// Callers always include the children.
 		public void Play(bool withChildren = true)
 		{
-			foreach (ParticleSystem p in Systems(withChildren))
+			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
 				p.isPlaying = true;
 		}
 
 		public void Stop(bool withChildren = true)
 		{
-			foreach (ParticleSystem p in Systems(withChildren))
+			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
 				p.isPlaying = false;
 		}
 
-		public void Emit(int count) => particleCount += count;
-
-		public void Simulate(float t, bool withChildren = true, bool restart = true)
-		{
-			foreach (ParticleSystem p in Systems(withChildren))
-				p.time = restart ? t : p.time + t;
-		}
+		// Nothing is emitted or simulated: no particles are kept.
+		public void Emit(int count) { }
+		public void Simulate(float t, bool withChildren, bool restart) { }
 	}
 }

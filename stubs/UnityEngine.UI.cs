@@ -2,6 +2,7 @@
 // components, UnityEngine.Events and the pointer handlers of UnityEngine.EventSystems). Headless:
 // nothing is drawn; the components keep their values and raise their events as Unity does.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -39,24 +40,13 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-	public abstract class UIBehaviour : MonoBehaviour
-	{
-		public virtual bool IsActive() => isActiveAndEnabled;
-	}
+	public class PointerEventData { }
 
-	public class BaseEventData { }
-
-	public class PointerEventData : BaseEventData
-	{
-		public Vector2 position;
-	}
-
-	public interface IEventSystemHandler { }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	// Nothing sends pointer events here: the host taps and clicks through Input and Button.onClick.
+	public interface IPointerEnterHandler { }
+	public interface IPointerExitHandler { }
+	public interface IPointerDownHandler { }
+	public interface IPointerUpHandler { }
 }
 
 namespace UnityEngine
@@ -73,29 +63,24 @@ namespace UnityEngine
 		public float alpha = 1f;
 		public bool interactable = true;
 		public bool blocksRaycasts = true;
-		public bool ignoreParentGroups;
 	}
 }
 
 namespace UnityEngine.UI
 {
-	public abstract class Graphic : UIBehaviour
+	public abstract class Graphic : MonoBehaviour
 	{
 		public Color color = Color.white;
 		public Material material;
-
-		public RectTransform rectTransform => transform as RectTransform;
 	}
 
-	public abstract class MaskableGraphic : Graphic { }
-
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public string text = "";
 		public int fontSize = 14;
 	}
 
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		float fill = 1f;
 
@@ -106,7 +91,7 @@ namespace UnityEngine.UI
 		public void SetNativeSize()
 		{
 			if (sprite != null)
-				rectTransform.sizeDelta = sprite.rect.size * (100f / sprite.pixelsPerUnit);
+				((RectTransform)transform).sizeDelta = sprite.rect.size * (100f / sprite.pixelsPerUnit);
 		}
 	}
 
@@ -115,42 +100,19 @@ namespace UnityEngine.UI
 		public Sprite highlightedSprite, pressedSprite, disabledSprite;
 	}
 
-	public class Selectable : UIBehaviour
+	public class Selectable : MonoBehaviour
 	{
 		public bool interactable = true;
 		public SpriteState spriteState;
 		public Graphic targetGraphic;
 
-		// Off when this or an enclosing canvas group (up to one that ignores its parents) is not interactable.
-		public virtual bool IsInteractable()
-		{
-			if (!interactable)
-				return false;
-			foreach (CanvasGroup group in GetComponentsInParent<CanvasGroup>())
-			{
-				if (!group.enabled)
-					continue;
-				if (!group.interactable)
-					return false;
-				if (group.ignoreParentGroups)
-					break;
-			}
-			return true;
-		}
+		// Off when this or an enclosing enabled canvas group is not interactable.
+		public bool IsInteractable() => interactable && !GetComponentsInParent<CanvasGroup>().Any(g => g.enabled && !g.interactable);
 	}
 
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable
 	{
-		public class ButtonClickedEvent : UnityEvent { }
-
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-		// A tap on the button: onClick runs when the button is active and interactable.
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (IsActive() && IsInteractable())
-				onClick.Invoke();
-		}
+		public UnityEvent onClick { get; } = new UnityEvent();
 	}
 
 	public class Dropdown : Selectable
@@ -160,13 +122,11 @@ namespace UnityEngine.UI
 			public string text;
 		}
 
-		public class DropdownEvent : UnityEvent<int> { }
-
 		int current;
 
 		public Text captionText;
-		public List<OptionData> options { get; set; } = new List<OptionData>();
-		public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+		public List<OptionData> options { get; } = new List<OptionData>();
+		public UnityEvent<int> onValueChanged { get; } = new UnityEvent<int>();
 
 		// As in Unity: ignored without options or when unchanged, else clamped, shown and reported.
 		public int value
@@ -177,23 +137,18 @@ namespace UnityEngine.UI
 				if (options.Count == 0 || value == current)
 					return;
 				current = Mathf.Clamp(value, 0, options.Count - 1);
-				RefreshShownValue();
+				if (captionText != null)
+					captionText.text = options[current].text;
 				onValueChanged.Invoke(current);
 			}
 		}
-
-		public void RefreshShownValue()
-		{
-			if (captionText != null)
-				captionText.text = current < options.Count ? options[current].text : "";
-		}
 	}
 
-	public class GraphicRaycaster : UIBehaviour { }
+	public class GraphicRaycaster : MonoBehaviour { }
 
-	public class Mask : UIBehaviour { }
+	public class Mask : MonoBehaviour { }
 
-	public class Shadow : UIBehaviour
+	public class Shadow : MonoBehaviour
 	{
 		public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
 	}

@@ -47,7 +47,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, null, null);
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Engine.Clone(original, parent, worldPositionStays, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, null, true, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, parent, true, position, rotation);
 
 		public static Object FindObjectOfType(Type type) => Engine.comps.FirstOrDefault(c => type.IsInstanceOfType(c) && !c._destroyed && c._go.activeInHierarchy);
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
@@ -100,7 +99,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			if (typeof(Transform).IsAssignableFrom(type))
-				return type == typeof(RectTransform) && !(transform is RectTransform) ? transform.ToRect() : transform;
+				return transform;
 			var c = (Component)Activator.CreateInstance(type, true);
 			Engine.Attach(this, c);
 			// A particle system comes with its renderer, as Unity's does.
@@ -134,17 +133,13 @@ namespace UnityEngine
 				t._go.Collect(l, inactive);
 		}
 
-		// Calls the method on every script of the object, disabled ones too, as Unity does.
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		// SendMessage without a required receiver: calls the method on every script of the object, disabled ones too, as Unity does.
+		internal void SendMessage(string methodName, object value)
 		{
-			bool any = false;
 			foreach (Component c in components.ToArray())
 				if (c is MonoBehaviour mb && !mb._destroyed)
-					any |= Engine.Call(mb, methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
+					Engine.Call(mb, methodName, value);
 		}
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
 		public static GameObject FindGameObjectWithTag(string tag) => Engine.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
@@ -156,15 +151,11 @@ namespace UnityEngine
 
 		public GameObject gameObject => _go;
 		public Transform transform => _go.transform;
-		public string tag { get => _go.tag; set => _go.tag = value; }
 
 		public T GetComponent<T>() => _go.GetComponent<T>();
-		public Component GetComponent(Type type) => _go.GetComponent(type);
-		public T[] GetComponents<T>() => _go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) => _go.GetComponentsInParent<T>(includeInactive);
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => _go.SendMessage(methodName, value, options);
 	}
 
 	public class Behaviour : Component
@@ -282,20 +273,6 @@ namespace UnityEngine
 			up = p;
 			p?.children.Add(this);
 		}
-
-		// AddComponent<RectTransform> on a plain object: the transform becomes a RectTransform in place.
-		internal RectTransform ToRect()
-		{
-			var r = new RectTransform { localPosition = localPosition, localRotation = localRotation, localScale = localScale, up = up, children = children, _go = _go };
-			if (up != null)
-				up.children[up.children.IndexOf(this)] = r;
-			foreach (Transform c in children)
-				c.up = r;
-			_go.components[0] = r;
-			Engine.comps[Engine.comps.IndexOf(this)] = r;
-			_destroyed = true;
-			return r;
-		}
 	}
 
 	public class RectTransform : Transform
@@ -303,16 +280,13 @@ namespace UnityEngine
 		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 		// Anchors and pivot in the middle: the anchored position is the local position.
 		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		public Rect rect => new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y);
+		public Rect rect => new Rect(0f, 0f, sizeDelta.x, sizeDelta.y);
 	}
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-		public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
+		public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
 	}
-
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	[AttributeUsage(AttributeTargets.Method)]
 	public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
@@ -321,35 +295,29 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
 
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal Engine.Wait wait;
-		internal object on;
+		internal AsyncOperation op;
 		internal double until;
 		internal int frame;
 		internal bool done;
 		internal Coroutine waiter;
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		public bool isDone { get; internal set; }
 		// While false, a scene load waits (and the ones queued after it).
 		public bool allowSceneActivation { get; set; } = true;
-		public float progress => isDone ? 1f : 0f;
 	}
 
 	// Unity runs these as nested coroutines: a frame is waited while keepWaiting holds.
@@ -368,37 +336,18 @@ namespace UnityEngine
 		public override bool keepWaiting => !predicate();
 	}
 
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting => predicate();
-	}
-
 	public class WaitForSecondsRealtime : CustomYieldInstruction
 	{
-		readonly float seconds;
-		double until = -1;
-		public WaitForSecondsRealtime(float time) { seconds = time; }
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (until < 0)
-					until = Time.ut + seconds;
-				if (Time.ut + 1e-6 < until)
-					return true;
-				until = -1;
-				return false;
-			}
-		}
+		readonly double until;
+		public WaitForSecondsRealtime(float time) { until = Time.ut + time; }
+		public override bool keepWaiting => Time.ut + 1e-6 < until;
 	}
 
 	// A download: there is no network, so it is done at once with a blank texture.
 	public class WWW : CustomYieldInstruction
 	{
 		public readonly Texture2D texture;
-		public WWW(string url) { texture = new Texture2D(1, 1) { name = url }; }
+		public WWW(string url) { texture = new Texture2D { name = url, width = 1, height = 1 }; }
 		public override bool keepWaiting => false;
 	}
 
@@ -407,10 +356,10 @@ namespace UnityEngine
 		internal static double t, ut, ft;
 		internal static float dt, udt;
 		internal static bool inFixed;
+		internal static int frameCount;
 
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
-		public static int frameCount { get; internal set; }
 		public static float time => (float)(inFixed ? ft : t);
 		public static float deltaTime => inFixed ? fixedDeltaTime : dt;
 		public static float unscaledDeltaTime => udt;
@@ -420,20 +369,17 @@ namespace UnityEngine
 	// Set by the host for one frame (Engine.MouseDown / MouseHold / KeyDown).
 	public static class Input
 	{
-		internal static readonly HashSet<int> down = new HashSet<int>(), held = new HashSet<int>(), up = new HashSet<int>();
+		internal static readonly HashSet<int> down = new HashSet<int>(), held = new HashSet<int>();
 		internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool GetMouseButtonDown(int button) => down.Contains(button);
 		public static bool GetMouseButton(int button) => held.Contains(button);
-		public static bool GetMouseButtonUp(int button) => up.Contains(button);
 		public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
 		public static bool GetKey(KeyCode key) => keys.Contains(key);
 
 		internal static void EndFrame()
 		{
-			up.Clear();
-			up.UnionWith(held);
 			held.Clear();
 			down.Clear();
 			keys.Clear();
@@ -448,8 +394,8 @@ namespace UnityEngine
 		public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
 	}
 
-	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Portuguese = 28, Russian = 30, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
-	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum SystemLanguage { Chinese, English, French, German, Portuguese, Russian, Spanish, ChineseSimplified, ChineseTraditional }
+	public enum RuntimePlatform { IPhonePlayer, LinuxPlayer }
 
 	public static class Application
 	{
@@ -479,8 +425,8 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Ground", "Player", "Obstacles" };
-		public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(layers, layerName);
+		static readonly string[] layers = { "Default", "Ground", "Player", "Obstacles" };
+		public static int NameToLayer(string layerName) => Array.IndexOf(layers, layerName);
 	}
 
 	// Kept as JSON in the file named by GAME_PREFS (default prefs.json in the working directory), written on Save.
@@ -489,7 +435,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> ints = new Dictionary<string, int>();
-			public Dictionary<string, float> floats = new Dictionary<string, float>();
 			public Dictionary<string, string> strings = new Dictionary<string, string>();
 		}
 
@@ -500,27 +445,20 @@ namespace UnityEngine
 		internal static void Reload() => store = null;
 
 		public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out int v) ? v : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out float v) ? v : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out string v) ? v : defaultValue;
-		public static void SetInt(string key, int value) { DeleteKey(key); S.ints[key] = value; }
-		public static void SetFloat(string key, float value) { DeleteKey(key); S.floats[key] = value; }
-		public static void SetString(string key, string value) { DeleteKey(key); S.strings[key] = value; }
-		public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
-		public static void DeleteKey(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
-		public static void DeleteAll() => store = new Store();
+		public static void SetInt(string key, int value) { S.strings.Remove(key); S.ints[key] = value; }
+		public static void SetString(string key, string value) { S.ints.Remove(key); S.strings[key] = value; }
 		public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(S, JsonUtility.options));
 	}
 
-	// Registered assets first, then files under the output's Resources/ folder, then blank sprites and textures.
+	// Registered assets first, then JSON files under the output's Resources/ folder, then blank sprites.
 	public static class Resources
 	{
 		internal static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>(), loaded = new Dictionary<string, Object>();
 
-		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-		public static Object Load(string path, Type systemTypeInstance)
+		public static Object Load(string path, Type type)
 		{
-			Type type = systemTypeInstance;
 			if (registered.TryGetValue(path, out Object a))
 				return a is GameObject g && typeof(Component).IsAssignableFrom(type) ? g.GetComponent(type) : type.IsInstanceOfType(a) ? a : null;
 			string key = path + "|" + type.FullName;
@@ -531,20 +469,13 @@ namespace UnityEngine
 
 		static Object FromFile(string path, Type type)
 		{
-			string full = Path.Combine(AppContext.BaseDirectory, "Resources", path), dir = Path.GetDirectoryName(full), name = Path.GetFileName(full);
-			string file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").OrderBy(f => f).FirstOrDefault() : null;
-			string ext = Path.GetExtension(file ?? "").ToLowerInvariant();
-			Object a = null;
-			if (typeof(ScriptableObject).IsAssignableFrom(type) && ext == ".json")
-				a = (Object)JsonSerializer.Deserialize(File.ReadAllText(file), type, JsonUtility.options);
-			else if (type.IsAssignableFrom(typeof(TextAsset)) && (ext == ".json" || ext == ".txt" || ext == ".bytes" || ext == ".csv"))
-				a = new TextAsset(File.ReadAllText(file));
-			else if (type == typeof(Sprite))
-				a = new Sprite();
-			else if (type == typeof(Texture2D) || type == typeof(Texture))
-				a = new Texture2D();
+			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+			Object a = type == typeof(Sprite) ? new Sprite()
+				: !File.Exists(file) ? null
+				: type == typeof(TextAsset) ? new TextAsset(File.ReadAllText(file))
+				: typeof(ScriptableObject).IsAssignableFrom(type) ? (Object)JsonSerializer.Deserialize(File.ReadAllText(file), type, JsonUtility.options) : null;
 			if (a != null)
-				a.name = name;
+				a.name = Path.GetFileName(path);
 			return a;
 		}
 
@@ -598,17 +529,13 @@ namespace UnityEngine
 		public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(ScreenToViewportPoint(p));
 	}
 
-	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-
-	// Moved by the physics step: dynamic bodies fall with gravity and take forces.
+	// Moved by the physics step: dynamic (not kinematic) bodies fall with gravity and take forces.
 	public class Rigidbody2D : Component
 	{
 		[NonSerialized] internal Vector2 force;
-		public RigidbodyType2D bodyType;
-		public float mass = 1f, gravityScale = 1f;
-		public Vector2 velocity;
+		internal Vector2 velocity;
+		public bool isKinematic;
 
-		public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
 		public void AddForce(Vector2 force) => this.force += force;
 	}
 
@@ -667,26 +594,14 @@ namespace UnityEngine
 
 	public class Collision2D
 	{
-		public Collider2D collider, otherCollider;
+		internal Collider2D collider;
 		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
 	}
 
 	public class AnimationEvent
 	{
 		public string functionName, stringParameter;
 		public float time, floatParameter;
-		public int intParameter;
-		public Object objectReferenceParameter;
-	}
-
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-
-	public struct AnimatorStateInfo
-	{
-		internal string state;
-		public float normalizedTime, length;
-		public bool IsName(string name) => name == state;
 	}
 
 	// States are clips that the host registers with AddClip; a played clip runs once and sends its events when
@@ -712,9 +627,7 @@ namespace UnityEngine
 		readonly List<Clip> clips = new List<Clip>();
 		[NonSerialized] Dictionary<int, Playing> layers;
 		public float speed = 1f;
-		public AnimatorUpdateMode updateMode;
 
-		public void AddClip(string state, float length, params AnimationEvent[] events) => AddClip(0, state, length, events);
 		// A clip on another layer plays beside the other layers' clips, as a layered state machine does.
 		public void AddClip(int layer, string state, float length, params AnimationEvent[] events) =>
 			clips.Add(new Clip { state = state, length = length, layer = layer, events = events });
@@ -750,15 +663,6 @@ namespace UnityEngine
 						Engine.SendEvent(_go, e);
 				p.fired = p.time;
 			}
-		}
-
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			Playing p = Layers.GetValueOrDefault(layerIndex);
-			return new AnimatorStateInfo
-			{
-				state = p?.state, length = p?.clip?.length ?? 0f, normalizedTime = p?.clip == null || p.clip.length <= 0f ? 1f : p.time / p.clip.length
-			};
 		}
 	}
 

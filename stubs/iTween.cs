@@ -1,5 +1,6 @@
 // Stand-in for the iTween tweening library: each tween is an iTween component on its GameObject, driven by the frame
-// loop, that moves the object or a value with the named ease and calls back by method name through SendMessage.
+// loop, that moves the object or a value with the named ease and calls back by method name on that object (the
+// callers' own target) through SendMessage.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -9,7 +10,6 @@ public class iTween : MonoBehaviour
 	public enum EaseType { linear, easeInOutQuad, easeInCubic }
 
 	string type, tweenName, onUpdate, onComplete;
-	GameObject onUpdateTarget, onCompleteTarget;
 	EaseType ease;
 	float time, delay, passed;
 	bool ignoreTimeScale, started, stopped;
@@ -42,14 +42,12 @@ public class iTween : MonoBehaviour
 		iTween t = target.AddComponent<iTween>();
 		t.type = type;
 		t.tweenName = args["name"] as string;
-		t.time = args.ContainsKey("time") ? Convert.ToSingle(args["time"]) : 1f;
-		t.delay = args.ContainsKey("delay") ? Convert.ToSingle(args["delay"]) : 0f;
-		t.ease = args["easetype"] is EaseType e ? e : EaseType.linear;
+		t.time = Convert.ToSingle(args["time"]);
+		t.delay = Convert.ToSingle(args["delay"]);
+		t.ease = (EaseType)args["easetype"];
 		t.ignoreTimeScale = args["ignoretimescale"] is bool b && b;
 		t.onUpdate = args["onupdate"] as string;
 		t.onComplete = args["oncomplete"] as string;
-		t.onUpdateTarget = args["onupdatetarget"] as GameObject ?? target;
-		t.onCompleteTarget = args["oncompletetarget"] as GameObject ?? target;
 		if (type == "value")
 			t.to.x = Convert.ToSingle(args["to"]);
 		return t;
@@ -100,11 +98,11 @@ public class iTween : MonoBehaviour
 		if (type == "move")
 			transform.position = v;
 		else if (onUpdate != null)
-			onUpdateTarget.SendMessage(onUpdate, v.x, SendMessageOptions.DontRequireReceiver);
+			gameObject.SendMessage(onUpdate, v.x);
 		if (passed < time)
 			return;
 		Dispose();
 		if (onComplete != null)
-			onCompleteTarget.SendMessage(onComplete, null, SendMessageOptions.DontRequireReceiver);
+			gameObject.SendMessage(onComplete, null);
 	}
 }
