@@ -80,7 +80,8 @@ static partial class Scenes
 	/// <summary>
 	/// The stage logic of the skins that have their own, on their configuration assets: Jesus's
 	/// angels up each block (laid with the separator before it) and at its parties; Jimmy's wall,
-	/// neons and windows, made as each block starts.
+	/// neons and windows, made as each block starts; Fatman's party of fans, whose lights turn on
+	/// when it plays.
 	/// </summary>
 	static void SkinStageLogic()
 	{
@@ -102,6 +103,20 @@ static partial class Scenes
 		SkinConfigurationData jimmy = Resources.Load<SkinConfigurationData>("SkinConfigurations/SKIN_JIMMY");
 		jimmy.background.stageBlockCustomLogicPrefab = walls.gameObject;
 		jimmy.background.customLogicOnBlockStart = true;
+
+		FatmanPartyController fatman = Prefab("FatmanParty").AddComponent<FatmanPartyController>();
+		fatman.lightContainer = Go("Lights", fatman.gameObject);
+		fatman.lightsAnimators = Array.ConvertAll(new[] { -1f, 1f }, x =>
+		{
+			GameObject light = At(fatman.lightContainer, "Light", x, 3f);
+			light.AddComponent<AnimatedChildren>();
+			Go("Glow", light).SetActive(false);
+			return light.AddComponent<Animator>().Clip("TurnOn", 0.3f, ("ShowChild", 0f, "Glow"));
+		});
+		GameObject fans = Go("Fans", fatman.gameObject);
+		fatman.items = new[] { new PartyItem { key = "Characters", prefabs = new[] { Prefab("Fan") },
+			positionLists = new System.Collections.Generic.List<PartyItemPositions> { new PartyItemPositions { positions = Array.ConvertAll(new[] { -1.5f, 1.5f }, x => At(fans, "Spot", x, 0.3f).transform) } } } };
+		Resources.Load<SkinConfigurationData>("SkinConfigurations/SKIN_FATMAN").party = new SkinPartyConfiguration { partyPrefabs = new[] { fatman.gameObject } };
 	}
 
 	/// <summary>
@@ -132,9 +147,15 @@ static partial class Scenes
 
 	static GameObject Box(GameObject parent, string name, string layer, float x, float y, float size)
 	{
+		GameObject go = At(parent, name, x, y);
+		Box(go, layer, size, size);
+		return go;
+	}
+
+	static GameObject At(GameObject parent, string name, float x, float y)
+	{
 		GameObject go = Go(name, parent);
 		go.transform.localPosition = new Vector3(x, y, 0f);
-		Box(go, layer, size, size);
 		return go;
 	}
 
@@ -412,7 +433,9 @@ static partial class Scenes
 		player.AddComponent<HealthScript>().explosion = explosion;
 		ScaloniMovementController movement = player.AddComponent<ScaloniMovementController>();
 		movement.jumpDistance = 2f;
-		player.AddComponent<ScaloniJetpackMovementScript>().enabled = false;
+		ScaloniJetpackMovementScript jetpack = player.AddComponent<ScaloniJetpackMovementScript>();
+		jetpack.enabled = false;
+		jetpack.paused = true;
 		player.AddComponent<PlayerCollisionsHandler>();
 		player.AddComponent<PlayerInstanceController>();
 		return player;

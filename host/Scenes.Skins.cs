@@ -8,6 +8,7 @@ static partial class Scenes
 	/// <summary>
 	/// The skins, children of the manager's container in slider order: the random pick, the basic
 	/// ones, and one for each unlock rule; each but the random pick has its configuration asset.
+	/// A skin's model is a GAF clip with the sequences that the slider and the player's movement play.
 	/// </summary>
 	static void Skins()
 	{
@@ -28,6 +29,7 @@ static partial class Scenes
 			Skin(container, 5, "SKIN_FACEBOOK", s => s.isFacebook = true),
 			Skin(container, 6, "SKIN_JIMMY", s => { s.isGift = true; s.isFirstRandom = true; }),
 			Skin(container, 7, "SKIN_JESUS", s => s.isGift = true),
+			Skin(container, 8, "SKIN_FATMAN", s => s.scoreToUnlock = 50),
 		};
 		configurations.configurationPaths = Array.ConvertAll(Array.FindAll(skins, s => !s.isRandom), s =>
 		{
@@ -47,7 +49,11 @@ static partial class Scenes
 		skin.skinMaterial = new Material() { name = key };
 		skin.whiteSprite = Resources.Load<Sprite>("Skins/" + key);
 		skin.prefab = Prefab(key);
-		skin.prefab.AddComponent<PrefabScaloniSliderInstance>();
+		GAF.Core.GAFMovieClip model = Add<GAF.Core.GAFMovieClip>(skin.prefab, "Model");
+		model.AddSequence("Idle", 0, 11);
+		model.AddSequence("Up", 12, 17);
+		model.AddSequence("Down", 18, 23);
+		skin.prefab.AddComponent<PrefabScaloniSliderInstance>().movieClip = model;
 		set(skin);
 		return skin;
 	}

@@ -81,6 +81,14 @@ public class RunTests
 		Assert.Equal(1, Stage.BlocksCompleted);
 	}
 
+	static void Play(string skin)
+	{
+		TestGame.New();
+		TestGame.Run("wait 3");
+		SkinsManager.Instance.ChangeSkin(SkinsManager.Instance.GetSkins().First(s => s.nameKey == skin));
+		TestGame.Run("click Skip", "wait 3");
+	}
+
 	[Fact]
 	public void TapsLandOnPlatformsAndEachLandingScoresTimesTheMultiplier()
 	{
@@ -209,9 +217,13 @@ public class RunTests
 	}
 
 	[Fact]
-	public void AJumpIntoTheSeparatorsBoxStopsShortPaysACoinAndItsExplosionStartsTheNextBlock()
+	public void AJumpIntoTheSeparatorsBoxStopsShortPaysACoinAndItsExplosionPlaysTheSkinsPartyAndStartsTheNextBlock()
 	{
-		TestGame.Play();
+		Play("SKIN_FATMAN");
+		FatmanPartyController party = Stage.separatorsContainer.GetComponentsInChildren<FatmanPartyController>().Single();
+		Assert.All(party.items[0].positionLists[0].positions, p => Assert.Equal(1, p.childCount));
+		Func<bool> lightsOn = () => party.lightsAnimators.All(a => a.transform.GetChild(0).gameObject.activeSelf);
+		Assert.False(lightsOn());
 		for (int i = 0; i < 5; i++)
 			TestGame.Run("tap", "wait 0.7");
 		float y = Player.position.y;
@@ -222,6 +234,7 @@ public class RunTests
 		Assert.Equal(0, Stage.BlocksCompleted);
 		TestGame.Run("tap", "wait 1");
 		Assert.Equal(1, Stage.BlocksCompleted);
+		Assert.True(lightsOn());
 		Assert.Equal(2, Stage.stageScaloniController.CurrentBlockNumber);
 		Assert.Equal(y - 0.4f - 2.5f, Stage.lavaController.transform.position.y, 1);
 	}
@@ -238,10 +251,7 @@ public class RunTests
 	[Fact]
 	public void ASkinWithItsOwnStageLogicLaysItAlongTheBlocksAndAtTheParties()
 	{
-		TestGame.New();
-		TestGame.Run("wait 3");
-		SkinsManager.Instance.ChangeSkin(SkinsManager.Instance.GetSkins().First(s => s.nameKey == "SKIN_JESUS"));
-		TestGame.Run("click Skip", "wait 3");
+		Play("SKIN_JESUS");
 		Assert.Equal(2, Stage.GetComponentsInChildren<JesusStageBlockCustomLogic>().Length);
 		Assert.NotEmpty(Stage.separatorsContainer.GetComponentsInChildren<JesusPartyController>());
 		Assert.NotEmpty(Stage.GetComponentsInChildren<JesusAngelScript>());
