@@ -7,27 +7,9 @@ using Xunit;
 /// </summary>
 public class AfterRunTests
 {
-	/// <summary>
-	/// A new start on prefs that `set` writes first (the timers read the wall clock, so a test
-	/// moves their saved times instead of waiting).
-	/// </summary>
-	static void StartWith(Action set)
-	{
-		TestGame.New();
-		set();
-		GameStatePrefs.Save();
-		TestGame.Restart();
-	}
-
 	static void NoGiftReady()
 	{
 		GameStatePrefs.SaveLastFreeGiftTime(DateTime.Now);
-	}
-
-	static void LaterPlay()
-	{
-		GameStatePrefs.SaveFirstPlay(false);
-		NoGiftReady();
 	}
 
 	/// <summary>
@@ -36,7 +18,7 @@ public class AfterRunTests
 	/// </summary>
 	static string PlayToGameOver()
 	{
-		StartWith(NoGiftReady);
+		TestGame.New(NoGiftReady);
 		TestGame.Run("wait 3", "click Skip", "wait 3");
 		for (int i = 0; i < 60 && !TestGame.Run("tap", "wait 1.3", "show").Contains(" Quit"); i++)
 		{
@@ -76,7 +58,7 @@ public class AfterRunTests
 	[Fact]
 	public void AReadyFreeGiftPaysGiftMinToMaxCoinsAndRestartsItsTimer()
 	{
-		StartWith(() =>
+		TestGame.New(() =>
 		{
 			GameStatePrefs.SaveFirstPlay(false);
 			GameStatePrefs.TotalGifts = 1;
@@ -102,7 +84,7 @@ public class AfterRunTests
 	[Fact]
 	public void ARouletteSpinPaysItsPrizeAndTheLastSpinStartsTheCooldown()
 	{
-		StartWith(LaterPlay);
+		TestGame.New(TestGame.LaterPlay);
 		TestGame.Run("wait 3", "click Skip", "wait 6", "click Roulette", "wait 2", "click Spin", "wait 12");
 		string shown = TestGame.Run("show");
 		Assert.Contains("coinsNumber " + (Constants.INITIAL_COINS + 200), shown);
@@ -148,7 +130,7 @@ public class AfterRunTests
 	[Fact]
 	public void AGameOverWithNoCoinsOffersNoDoubleCoins()
 	{
-		StartWith(NoGiftReady);
+		TestGame.New(NoGiftReady);
 		TestGame.Run("wait 3", "click Skip", "wait 3");
 		TestGame.Manager.GameOver();
 		string shown = TestGame.Run("wait 3", "show");
@@ -161,7 +143,7 @@ public class AfterRunTests
 	[Fact]
 	public void TheFirstGiftBringsTheTotalToTheRandomSkinCostAndTheNextWaitsForItsTimer()
 	{
-		StartWith(() => GameStatePrefs.SaveFirstPlay(false));
+		TestGame.New(() => GameStatePrefs.SaveFirstPlay(false));
 		TestGame.Run("wait 3", "click Skip", "wait 10");
 		Assert.InRange(GameStatePrefs.GetTotalCoins(), Constants.UNLOCK_SKIN_RANDOM_COST + 1, Constants.UNLOCK_SKIN_RANDOM_COST + 14);
 		Assert.Equal(1, GameStatePrefs.TotalGifts);
@@ -177,7 +159,7 @@ public class AfterRunTests
 	[Fact]
 	public void TheRouletteStaysClosedDuringItsCooldownAndOpensAfterIt()
 	{
-		StartWith(() => { LaterPlay(); GameStatePrefs.SaveLastRouletteSpinTime(DateTime.Now - TimeSpan.FromHours(1)); });
+		TestGame.New(() => { TestGame.LaterPlay(); GameStatePrefs.SaveLastRouletteSpinTime(DateTime.Now - TimeSpan.FromHours(1)); });
 		string shown = TestGame.Run("wait 3", "click Skip", "wait 6", "show");
 		Assert.False(TestGame.Manager.CanSpinRoulette());
 		Assert.Contains("Timer 4:59:", shown);

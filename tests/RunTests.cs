@@ -195,12 +195,7 @@ public class RunTests
 	[Fact]
 	public void TheTutorialShowsEachStepAndRecordsItAsCompleted()
 	{
-		TestGame.New();
-		GameStatePrefs.SaveFirstPlay(false);
-		GameStatePrefs.SaveTotalDeaths(2);
-		GameStatePrefs.SaveLastFreeGiftTime(System.DateTime.Now);
-		GameStatePrefs.Save();
-		TestGame.Restart();
+		TestGame.New(() => { TestGame.LaterPlay(); GameStatePrefs.SaveTotalDeaths(2); });
 		TestGame.Run("wait 3", "click Skip", "wait 8");
 		TutorialController tutorial = TutorialController.Instance;
 		Assert.True(tutorial.IsRouletteButtonActive);

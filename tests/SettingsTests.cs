@@ -1,4 +1,3 @@
-using System;
 using System.Text.RegularExpressions;
 using DarkTonic.MasterAudio;
 using Xunit;
@@ -15,13 +14,9 @@ public class SettingsTests
 	static void ToSkinsMenu(bool newPrefs = true)
 	{
 		if (newPrefs)
-		{
-			TestGame.New();
-			GameStatePrefs.SaveFirstPlay(false);
-			GameStatePrefs.SaveLastFreeGiftTime(DateTime.Now);
-			GameStatePrefs.Save();
-		}
-		TestGame.Restart();
+			TestGame.New(TestGame.LaterPlay);
+		else
+			TestGame.Restart();
 		TestGame.Run("wait 1.5", "click Skip", "wait 2.5");
 		Assert.Equal(GameStateType.SKINS_MENU, TestGame.Info.CurrentState);
 	}

@@ -14,12 +14,7 @@ public class SkinsTests
 	/// </summary>
 	static string ToSkinsMenu(bool giftReady = false)
 	{
-		TestGame.New();
-		GameStatePrefs.SaveFirstPlay(false);
-		if (!giftReady)
-			GameStatePrefs.SaveLastFreeGiftTime(DateTime.Now);
-		GameStatePrefs.Save();
-		TestGame.Restart();
+		TestGame.New(giftReady ? () => GameStatePrefs.SaveFirstPlay(false) : TestGame.LaterPlay);
 		return Enter();
 	}
 

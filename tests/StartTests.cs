@@ -26,10 +26,7 @@ public class StartTests
 	[Fact]
 	public void SkipOnALaterPlayGoesToTheSkinsMenu()
 	{
-		TestGame.New();
-		GameStatePrefs.SaveFirstPlay(false);
-		GameStatePrefs.Save();
-		TestGame.Restart();
+		TestGame.New(() => GameStatePrefs.SaveFirstPlay(false));
 		TestGame.Run("wait 3", "click Skip", "wait 3");
 		Assert.Equal(GameStateType.SKINS_MENU, TestGame.Info.CurrentState);
 	}

@@ -23,6 +23,27 @@ public static class TestGame
 	}
 
 	/// <summary>
+	/// A first start, then a new start on the prefs that `set` writes (the timers read the wall
+	/// clock, so a test moves their saved times instead of waiting).
+	/// </summary>
+	public static void New(Action set)
+	{
+		New();
+		set();
+		GameStatePrefs.Save();
+		Restart();
+	}
+
+	/// <summary>
+	/// Prefs of a later play whose free gift has just been given: Skip opens the skins menu.
+	/// </summary>
+	public static void LaterPlay()
+	{
+		GameStatePrefs.SaveFirstPlay(false);
+		GameStatePrefs.SaveLastFreeGiftTime(DateTime.Now);
+	}
+
+	/// <summary>
 	/// A new start on the same prefs file.
 	/// </summary>
 	public static void Restart()
