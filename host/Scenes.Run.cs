@@ -462,7 +462,8 @@ static partial class Scenes
 		hud.livesScores.scoreItemPrefab = item;
 		PauseUIController pause = Add<PauseUIController>(canvas, "Pause");
 		pause.gameObject.AddComponent<CanvasGroup>();
-		pause.animator = pause.gameObject.AddComponent<Animator>();
+		pause.gameObject.AddComponent<AnimatedChildren>();
+		pause.animator = pause.gameObject.AddComponent<Animator>().Clip("ShowPause", 0.35f, ("HideChild", 0f, "Countdown")).Clip("Countdown", 0.4f, ("ShowChild", 0f, "Countdown"));
 		pause.pauseText = FloatingText(pause.gameObject, "PauseText", "PAUSE");
 		pause.countdownText = Label(pause.gameObject, "Countdown", "");
 		Button(pause.gameObject, "Resume", () => pause.Hide(null));

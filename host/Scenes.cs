@@ -163,7 +163,7 @@ static partial class Scenes
 
 		GiftScreenUIController roulette = Menu<GiftScreenUIController>(root, "GiftScreen", GameStateType.GIFT_SCREEN);
 		roulette.gameObject.AddComponent<AnimatedChildren>();
-		roulette.GetComponent<Animator>().Clip(1, "ShowSpin", 0.35f, ("ShowChild", 0f, "Spin"), ("OnShowSpinCompleted", 0.35f, null)).Clip(1, "HideSpin", 0.35f, ("HideChild", 0.35f, "Spin"));
+		roulette.GetComponent<Animator>().Clip(1, "ShowSpin", 0.35f, ("ShowChild", 0f, "Spin"), ("OnShowSpinCompleted", 0.35f, null)).Clip(1, "HideSpin", 0.35f, ("HideChild", 0f, "Spin"));
 		roulette.skinsMenu = skins;
 		// The speed-up and slow-down phases count a frame a hop.
 		roulette.incrementTime = roulette.decrementTime = 0.2f;

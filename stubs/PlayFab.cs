@@ -1,10 +1,14 @@
-// Stand-in for the PlayFab client SDK (PlayFab, PlayFab.ClientModels): a plain in-memory game server for this process.
-// Facebook login opens (or creates) the account of that access token; the player's display name, avatar and reported
-// statistics are kept (last value reported wins), and the world and friends leaderboards are built from them (the
-// only friend is the player; the Facebook friends list is empty). Each call answers at once through its callbacks.
+// Stand-in for the PlayFab client SDK (PlayFab, PlayFab.ClientModels): a plain local game server. Facebook login opens
+// (or creates) the account of that access token; the player's display name, avatar and reported statistics are kept
+// (last value reported wins), and the world and friends leaderboards are built from them (the only friend is the
+// player; the Facebook friends list is empty). Each call answers at once through its callbacks. The server outlives
+// the game: its accounts are kept in the JSON file named by GAME_PREFS (default prefs.json) with ".playfab" after it,
+// read at each start and written when they change.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using PlayFab.ClientModels;
 
 namespace PlayFab.ClientModels
@@ -51,15 +55,19 @@ namespace PlayFab
 		}
 
 		// The accounts by Facebook access token, and the one signed in.
-		static readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
+		static Dictionary<string, Player> players = new Dictionary<string, Player>();
 		static Player me;
+		static readonly JsonSerializerOptions json = new JsonSerializerOptions { IncludeFields = true };
+		static string FilePath => (Environment.GetEnvironmentVariable("GAME_PREFS") is string p && p != "" ? p : "prefs.json") + ".playfab";
 
-		// A new start of the game is a new process: nobody signed in, nothing kept.
+		// A new start of the game is a new process: nobody signed in, the accounts read back.
 		internal static void Reset()
 		{
-			players.Clear();
+			players = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, Player>>(File.ReadAllText(FilePath), json) : new Dictionary<string, Player>();
 			me = null;
 		}
+
+		static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(players, json));
 
 		public static bool IsClientLoggedIn()
 		{
@@ -77,7 +85,10 @@ namespace PlayFab
 		public static void LoginWithFacebook(LoginWithFacebookRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
 		{
 			if (!players.TryGetValue(request.AccessToken, out me))
+			{
 				players[request.AccessToken] = me = new Player { Id = "PF" + (players.Count + 1).ToString("D6") };
+				Save();
+			}
 			resultCallback?.Invoke(new LoginResult { PlayFabId = me.Id });
 		}
 
@@ -86,6 +97,7 @@ namespace PlayFab
 			if (!LoggedIn(errorCallback))
 				return;
 			me.DisplayName = request.DisplayName;
+			Save();
 			resultCallback?.Invoke(new UpdateUserTitleDisplayNameResult());
 		}
 
@@ -94,6 +106,7 @@ namespace PlayFab
 			if (!LoggedIn(errorCallback))
 				return;
 			me.AvatarUrl = request.ImageUrl;
+			Save();
 			resultCallback?.Invoke(new EmptyResult());
 		}
 
@@ -103,6 +116,7 @@ namespace PlayFab
 				return;
 			foreach (StatisticUpdate s in request.Statistics)
 				me.Statistics[s.StatisticName] = s.Value;
+			Save();
 			resultCallback?.Invoke(new UpdatePlayerStatisticsResult());
 		}
 

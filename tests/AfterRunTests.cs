@@ -85,8 +85,9 @@ public class AfterRunTests
 	public void ARouletteSpinPaysItsPrizeAndTheLastSpinStartsTheCooldown()
 	{
 		TestGame.New(TestGame.LaterPlay);
-		TestGame.Run("wait 3", "click Skip", "wait 6", "click Roulette", "wait 2", "click Spin", "wait 12");
-		string shown = TestGame.Run("show");
+		TestGame.Run("wait 3", "click Skip", "wait 6", "click Roulette", "wait 2", "click Spin");
+		Assert.Equal("no button Spin\n", GameHost.Run("click Spin"));
+		string shown = TestGame.Run("wait 12", "show");
 		Assert.Contains("coinsNumber " + (Constants.INITIAL_COINS + 200), shown);
 		Assert.Equal(Constants.INITIAL_COINS + 200, GameStatePrefs.GetTotalCoins());
 

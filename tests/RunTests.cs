@@ -190,6 +190,7 @@ public class RunTests
 		TestGame.Run("click Resume", "wait 2", "tap", "wait 1");
 		Assert.True(lava.position.y > y);
 		Assert.Equal(2, TestGame.Info.Score);
+		Assert.Contains("texts: PauseText PAUSE\n", TestGame.Run("click Pause", "wait 0.5", "show"));
 	}
 
 	[Fact]

@@ -155,6 +155,8 @@ public class TournamentTests
 		Assert.Equal("Local Player 20", FriendsOnPlayFab());
 		FacebookManager.Instance.ReportScore(30);
 		Assert.Equal("Local Player 30", FriendsOnPlayFab());
+		LaterStart("tap");
+		Assert.Equal("PF000001 30", string.Join(", ", FacebookManager.Instance.GetFriends().Select(p => p.userId + " " + p.score)));
 	}
 
 	[Fact]
