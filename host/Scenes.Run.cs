@@ -37,6 +37,7 @@ static partial class Scenes
 		lava.defaultYOffset = -2.5f;
 		lava.maxYDistance = 6f;
 		Box(lava.gameObject, null, 20f, 4f).offset = new Vector2(0f, -2f);
+		Add<LavaMovementYScript>(lava.gameObject, "Surface");
 		stage.lavaController = blocks.lavaController = lava;
 		PlatformScript floor = Tile<PlatformScript>("Floor", 2f);
 		floor.giveScoreOnJump = false;
@@ -72,6 +73,7 @@ static partial class Scenes
 			Rows("Explosives", rows, ExplosivesRow(), 3, 5, 0, 14, c => c.deathCount = new[] { 1 }),
 			Rows("FiresRotation", rows, RingRow<FiresRotationBlockInstanceScript>("FiresRotationRow"), 3, 5, 0, 15, c => c.deathCount = new[] { 1, 1, 1, 1, 1, 1, 2 }),
 			Rows("SuperJump", fireJump, RingRow<SuperJumpFiresBlockInstanceScript>("SuperJumpRow"), 2, 6, 0, 16, c => c.deathCount = new[] { 2 }, 2f),
+			Block<StageBlockPrefab>("Moving", MovingRows(), 3, 7, 17, c => c.speedMultiplier = new[] { 1f, 1f, 1f, 1f, 1.2f, 1.4f }),
 		};
 		SkinStageLogic();
 		return root;
@@ -80,8 +82,8 @@ static partial class Scenes
 	/// <summary>
 	/// The stage logic of the skins that have their own, on their configuration assets: Jesus's
 	/// angels up each block (laid with the separator before it) and at its parties; Jimmy's wall,
-	/// neons and windows, made as each block starts; Fatman's party of fans, whose lights turn on
-	/// when it plays.
+	/// neons and windows (as its floor's), made as each block starts; Fatman's party of fans with
+	/// the skin's accessories, whose lights turn on when it plays.
 	/// </summary>
 	static void SkinStageLogic()
 	{
@@ -96,7 +98,8 @@ static partial class Scenes
 
 		JimmyStageBlockCustomLogic walls = Prefab("JimmyBlockLogic").AddComponent<JimmyStageBlockCustomLogic>();
 		walls.wallSprites = new[] { Resources.Load<Sprite>("Skins/JimmyWall") };
-		walls.windowSprites = new[] { Resources.Load<Sprite>("Skins/JimmyWindows") };
+		walls.windowSprites = new[] { Resources.Load<Sprite>("Skins/JimmyWindows1"), Resources.Load<Sprite>("Skins/JimmyWindows2") };
+		Add<JimmyBackgroundFloorScript>(walls.gameObject, "Floor").windowSprites = walls.windowSprites;
 		walls.neonPrefabs = new[] { Prefab("Neon").AddComponent<JimmyNeonScript>().gameObject };
 		walls.topElements = new[] { Go("Top", walls.gameObject) };
 		walls.bottomElements = new[] { Go("Bottom", walls.gameObject) };
@@ -114,9 +117,13 @@ static partial class Scenes
 			return light.AddComponent<Animator>().Clip("TurnOn", 0.3f, ("ShowChild", 0f, "Glow"));
 		});
 		GameObject fans = Go("Fans", fatman.gameObject);
-		fatman.items = new[] { new PartyItem { key = "Characters", prefabs = new[] { Prefab("Fan") },
+		GameObject fan = Prefab("Fan");
+		fan.AddComponent<PartyCharacterScript>();
+		fatman.items = new[] { new PartyItem { key = "Characters", prefabs = new[] { fan },
 			positionLists = new System.Collections.Generic.List<PartyItemPositions> { new PartyItemPositions { positions = Array.ConvertAll(new[] { -1.5f, 1.5f }, x => At(fans, "Spot", x, 0.3f).transform) } } } };
-		Resources.Load<SkinConfigurationData>("SkinConfigurations/SKIN_FATMAN").party = new SkinPartyConfiguration { partyPrefabs = new[] { fatman.gameObject } };
+		SkinConfigurationData fatmanConfiguration = Resources.Load<SkinConfigurationData>("SkinConfigurations/SKIN_FATMAN");
+		fatmanConfiguration.party = new SkinPartyConfiguration { partyPrefabs = new[] { fatman.gameObject } };
+		fatmanConfiguration.accessories = new SkinCharacterAccessoryConfiguration { skinKey = "SKIN_FATMAN", types = new System.Collections.Generic.List<PartyType>(), prefabs = new[] { Prefab("Scarf") } };
 	}
 
 	/// <summary>
@@ -149,6 +156,15 @@ static partial class Scenes
 	{
 		GameObject go = At(parent, name, x, y);
 		Box(go, layer, size, size);
+		return go;
+	}
+
+	/// <summary>
+	/// Marks a fire, trap or laser beam as deadly to the touch (PlayerCollisionsHandler).
+	/// </summary>
+	static GameObject Deadly(GameObject go)
+	{
+		go.tag = "Death";
 		return go;
 	}
 
@@ -229,6 +245,24 @@ static partial class Scenes
 		return row;
 	}
 
+	/// <summary>
+	/// Three rows of moving platforms laid in the block itself, whose speed configurator sets their
+	/// speed multiplier by difficulty.
+	/// </summary>
+	static GameObject MovingRows()
+	{
+		BlockPrefabScript block = Prefab("MovingRows").AddComponent<BlockPrefabScript>();
+		block.endPosition = At(block.gameObject, "End", 0f, 3 * Row).transform;
+		block.speedBlockConfigurator = block.gameObject.AddComponent<SpeedBlockConfigurator>();
+		block.speedBlockConfigurator.platforms = Array.ConvertAll(new[] { 0, 1, 2 }, i =>
+		{
+			PlatformController mover = Mover(block.gameObject, 1.5f, 1.5f);
+			mover.transform.localPosition = new Vector3(0f, i * Row, 0f);
+			return mover;
+		});
+		return block.gameObject;
+	}
+
 	static GameObject StepsRow()
 	{
 		GameObject row = Instance<BlockInstanceScript>("StepsRow", 0f, 0f).gameObject;
@@ -272,7 +306,7 @@ static partial class Scenes
 	static GameObject FiresRow()
 	{
 		FiresBlockInstanceScript row = Instance<FiresBlockInstanceScript>("FiresRow", 0f, 0f);
-		row.deathMov = Box(row.gameObject, "Fire", "Obstacles", 0f, 0.9f, 0.4f).AddComponent<FloatingMov>();
+		row.deathMov = Deadly(Box(row.gameObject, "Fire", "Obstacles", 0f, 0.9f, 0.4f)).AddComponent<FloatingMov>();
 		row.deathMov.direction = Vector3.right;
 		row.deathMov.maxMovement = 1.5f;
 		row.deathMov.speed = 1.5f;
@@ -282,7 +316,7 @@ static partial class Scenes
 	static GameObject FiresMiddleRow()
 	{
 		FiresInTheMiddleBlockInstanceScript row = Instance<FiresInTheMiddleBlockInstanceScript>("FiresInTheMiddleRow", 2f, 1.8f);
-		row.death = Box(row.gameObject, "Fire", "Obstacles", 0f, 0.9f, 0.4f);
+		row.death = Deadly(Box(row.gameObject, "Fire", "Obstacles", 0f, 0.9f, 0.4f));
 		return row.gameObject;
 	}
 
@@ -291,9 +325,9 @@ static partial class Scenes
 		TrapBlockInstanceScript row = Instance<TrapBlockInstanceScript>("TrapsRow", 0f, 0f);
 		row.traps = Array.ConvertAll(new[] { -1f, 1f }, side =>
 		{
-			TrapController trap = Box(row.gameObject, "Trap", "Obstacles", 2.5f * side, 0.9f, 0.6f).AddComponent<TrapController>();
+			TrapController trap = Deadly(Box(row.gameObject, "Trap", "Obstacles", 2.5f * side, 0.4f, 0.6f)).AddComponent<TrapController>();
 			trap.finalPosition = Go("Closed", row.gameObject).transform;
-			trap.finalPosition.localPosition = new Vector3(0.8f * side, 0.9f, 0f);
+			trap.finalPosition.localPosition = new Vector3(0.35f * side, 0.4f, 0f);
 			trap.delay = 0.5f;
 			return trap;
 		});
@@ -310,7 +344,7 @@ static partial class Scenes
 		laser.AddComponent<AnimatedChildren>();
 		row.laser = laser.AddComponent<LaserOfDeathController>();
 		row.laser.animator = laser.AddComponent<Animator>().Clip("Idle", 0.1f, ("HideChild", 0f, "Beam")).Clip("Load", 0.1f).Clip("Active", 0.1f, ("ShowChild", 0f, "Beam"));
-		Box(Go("Beam", laser), "Obstacles", 6f, 0.2f).transform.localPosition = new Vector3(0f, 0.9f, 0f);
+		Deadly(Box(Go("Beam", laser), "Obstacles", 6f, 0.2f).gameObject).transform.localPosition = new Vector3(0f, 0.9f, 0f);
 		return row.gameObject;
 	}
 
@@ -344,24 +378,25 @@ static partial class Scenes
 	}
 
 	/// <summary>
-	/// A ring of fires turning around the way up, over a platform that stands still.
+	/// A ring of fires turning around the player standing on a platform that stands still.
 	/// </summary>
 	static GameObject RingRow<T>(string name) where T : BlockInstanceScript
 	{
 		T row = Instance<T>(name, 0f, 0f);
 		RotationScript ring = Go("Ring", row.gameObject).AddComponent<RotationScript>();
-		ring.transform.localPosition = new Vector3(0f, 0.9f, 0f);
-		GameObject[] fires = Array.ConvertAll(new[] { 0, 1, 2 }, i => Box(ring.gameObject, "Fire", "Obstacles", 0f, 0f, 0.4f));
+		ring.transform.localPosition = new Vector3(0f, 0.4f, 0f);
+		GameObject[] fires = Array.ConvertAll(new[] { 0, 1, 2 }, i => Deadly(Box(ring.gameObject, "Fire", "Obstacles", 0f, 0f, 0.4f)));
 		if (row is FiresRotationBlockInstanceScript rotation)
 		{
 			rotation.rotationScript = ring;
 			rotation.fires = fires;
+			rotation.radius = 0.75f;
 		}
 		else if (row is SuperJumpFiresBlockInstanceScript superJump)
 		{
 			superJump.deathMov = ring;
 			superJump.fires = fires;
-			superJump.radius = 1.2f;
+			superJump.radius = 0.75f;
 		}
 		return row.gameObject;
 	}
@@ -408,16 +443,62 @@ static partial class Scenes
 		StageBlockPlatformSpawnerNew block = Block<StageBlockPlatformSpawnerNew>("Spawner", null, 2, 6, 9);
 		block.minYOffset = Row;
 		block.separatorTile = platform;
-		GameObject spawned = Mover(Prefab("SpawnedPlatform"), 0f, 1.5f).gameObject;
 		block.modes = Array.ConvertAll(new[] { 2, 3 }, n =>
 		{
 			ZoiTileSpawnerPlatformsNew mode = Add<ZoiTileSpawnerPlatformsNew>(block.gameObject, "Mode");
 			mode.tilesPerImplementation = mode.tilesPerDirection = n;
-			mode.prefabToSpawn = spawned;
+			PlatformController spawned = Mover(Prefab("SpawnedPlatform"), 0f, 1.5f);
+			spawned.platformPrefab = n == 2 ? LightTile() : PairTile();
+			mode.prefabToSpawn = spawned.gameObject;
 			mode.delaysToSpawn = new[] { 0.3f };
 			return (ZoiTileSpawnerImplementation)mode;
 		});
 		return block;
+	}
+
+	/// <summary>
+	/// A spawner's tile whose light turns on when the player lands on it.
+	/// </summary>
+	static GameObject LightTile()
+	{
+		PlatformScript tile = Tile<PlatformScript>("LightPlatform", 1.4f);
+		tile.gameObject.AddComponent<ZoiTilePlatformScript>();
+		GameObject light = Go("Light", tile.gameObject);
+		light.SetActive(false);
+		tile.gameObject.AddComponent<OnPlatformJumpOnEvent>().activateThese = new[] { light };
+		return tile.gameObject;
+	}
+
+	/// <summary>
+	/// A spawner's tile grouped as one, which may carry a coin.
+	/// </summary>
+	static GameObject PairTile()
+	{
+		PlatformScript tile = Tile<PlatformScript>("PairPlatform", 1.4f);
+		PlatformX2Script pair = tile.gameObject.AddComponent<PlatformX2Script>();
+		pair.platforms = new[] { tile };
+		pair.randomPrefabs = new[] { coin };
+		return tile.gameObject;
+	}
+
+	/// <summary>
+	/// The stage's background: clouds passing by the camera, and a skyline that the culling shows
+	/// near the ground only, one of its buildings left out at random.
+	/// </summary>
+	static BackgroundScript Background(GameObject parent)
+	{
+		BackgroundScript background = Add<BackgroundScript>(parent, "Background");
+		CloudsSpawnerScript clouds = Add<CloudsSpawnerScript>(background.gameObject, "Clouds");
+		clouds.prefabs = new[] { Prefab("Cloud") };
+		clouds.parent = clouds.transform;
+		GameObject skyline = Go("Skyline", background.gameObject);
+		RandomDisableObjects buildings = skyline.AddComponent<RandomDisableObjects>();
+		buildings.objects = Array.ConvertAll(new[] { -1.5f, 0f, 1.5f }, x => At(skyline, "Building", x, 1f));
+		buildings.maxDisabledCount = 1;
+		ParallaxObjectCulling culling = Add<ParallaxObjectCulling>(background.gameObject, "Culling");
+		culling.target = skyline;
+		culling.maxY = 15f;
+		return background;
 	}
 
 	static GameObject PlayerPrefab()
@@ -433,6 +514,11 @@ static partial class Scenes
 		player.AddComponent<HealthScript>().explosion = explosion;
 		ScaloniMovementController movement = player.AddComponent<ScaloniMovementController>();
 		movement.jumpDistance = 2f;
+		movement.jumpParticlePrefab = Prefab("JumpEffect");
+		GAF.Core.GAFMovieClip puff = Add<GAF.Core.GAFMovieClip>(movement.jumpParticlePrefab, "Puff");
+		puff.AddSequence("Puff", 0, 8);
+		puff.setSequence("Puff", true);
+		movement.jumpParticlePrefab.AddComponent<ScaloniOneShotMovieclip>();
 		ScaloniJetpackMovementScript jetpack = player.AddComponent<ScaloniJetpackMovementScript>();
 		jetpack.enabled = false;
 		jetpack.paused = true;

@@ -17,6 +17,7 @@ static partial class Scenes
 		SkinConfigurationManager configurations = root.AddComponent<SkinConfigurationManager>();
 		configurations.basePath = "SkinConfigurations";
 		configurations.defaultSprites = new SkinSpritesConfiguration { platformsBySize = Array.ConvertAll(new[] { 2, 3, 4, 5 }, n => Resources.Load<Sprite>("Platforms/Platform" + n)) };
+		configurations.defaultAccessories = new[] { new SkinCharacterAccessoryConfiguration { prefabs = new[] { Prefab("Hat"), Prefab("Flag") } } };
 		GameObject container = Go("Skins", root);
 		manager.skinsContainer = container.transform;
 		Skin[] skins =

@@ -54,7 +54,7 @@ static partial class Scenes
 		GameObject cam = Root("Main Camera", "MainCamera");
 		cam.AddComponent<CameraController>().cam = cam.AddComponent<Camera>();
 		BackgroundController backgrounds = Root("Backgrounds").AddComponent<BackgroundController>();
-		backgrounds.backgrounds = new[] { Add<BackgroundScript>(backgrounds.gameObject, "Background") };
+		backgrounds.backgrounds = new[] { Background(backgrounds.gameObject) };
 		Skins();
 
 		StageController stages = Root("StageController", "StageController").AddComponent<StageController>();

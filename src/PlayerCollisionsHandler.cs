@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Kills the player on touching the lava, as the reaper platform does, unless in god mode (the
-/// jetpack's flight).
+/// Kills the player on touching the lava or a deadly obstacle (tagged "Death": fires, traps, laser
+/// beams while on), as the reaper platform does, unless in god mode (the jetpack's flight).
 /// </summary>
 public class PlayerCollisionsHandler : MonoBehaviour
 {
@@ -12,7 +12,7 @@ public class PlayerCollisionsHandler : MonoBehaviour
 	void OnTriggerEnter2D(Collider2D collisionInfo)
 	{
 		HealthScript health = GetComponent<HealthScript>();
-		if (godMode || !health.IsAlive || collisionInfo.GetComponent<LavaController>() == null)
+		if (godMode || !health.IsAlive || (collisionInfo.GetComponent<LavaController>() == null && collisionInfo.gameObject.tag != "Death"))
 			return;
 		transform.SetParent(null);
 		health.Destroy(true);

@@ -9,7 +9,7 @@ using Xunit;
 /// </summary>
 public class RunTests
 {
-	const int TwoPaths = 2, Rockets = 4, Spawner = 8;
+	const int TwoPaths = 2, Rockets = 4, Fires = 6, Spawner = 8;
 
 	static Transform Player => PlayerController.Instance.GetPlayerInstance().transform;
 
@@ -159,6 +159,41 @@ public class RunTests
 		shown = TestGame.Run("click Quit", "wait 1", "show");
 		Assert.Contains("state: GAME_OVER", shown);
 		Assert.Contains("menu GameOverMenu", shown);
+	}
+
+	/// <summary>
+	/// Waits until the nearest fire above the player is within or beyond the distance in x.
+	/// </summary>
+	static void WaitForFire(Func<float, bool> at)
+	{
+		for (int i = 0; i < 200; i++)
+		{
+			GameObject fire = Engine.AllObjects.Where(g => g.name == "Fire" && g.activeInHierarchy && g.transform.position.y > Player.position.y)
+				.OrderBy(g => g.transform.position.y).First();
+			if (at(Math.Abs(fire.transform.position.x - Player.position.x)))
+				return;
+			TestGame.Run("wait 0.02");
+		}
+	}
+
+	[Fact]
+	public void AJumpIntoAFireKillsButAFireOnTheJetpacksFlightDoesNot()
+	{
+		Start(Fires);
+		WaitForFire(dx => dx > 1.2f);
+		TestGame.Run("tap", "wait 0.7");
+		Assert.NotNull(PlayerController.Instance.GetPlayerInstance());
+		WaitForFire(dx => dx < 0.2f);
+		TestGame.Run("tap", "wait 0.5");
+		Assert.True(PlayerController.Instance.GetPlayerInstance() == null);
+
+		TestGame.Run("wait 2");
+		GameObject fire = Engine.AllObjects.First(g => g.name == "Fire" && g.activeInHierarchy);
+		for (int i = 0; i < 3; i++)
+			TestGame.Manager.AddBonusBox(1);
+		UnityEngine.Object.Instantiate(fire, Player.position, Quaternion.identity);
+		TestGame.Run("wait 0.5");
+		Assert.True(Player.GetComponent<HealthScript>().IsAlive);
 	}
 
 	[Fact]
