@@ -303,10 +303,14 @@ static partial class Scenes
 		return row.gameObject;
 	}
 
+	/// <summary>
+	/// A fire moving across the way up from the row, under the next row: a jump from the row meets
+	/// it, the player standing on either row does not.
+	/// </summary>
 	static GameObject FiresRow()
 	{
 		FiresBlockInstanceScript row = Instance<FiresBlockInstanceScript>("FiresRow", 0f, 0f);
-		row.deathMov = Deadly(Box(row.gameObject, "Fire", "Obstacles", 0f, 0.9f, 0.4f)).AddComponent<FloatingMov>();
+		row.deathMov = Deadly(Box(row.gameObject, "Fire", "Obstacles", 0f, 1.4f, 0.4f)).AddComponent<FloatingMov>();
 		row.deathMov.direction = Vector3.right;
 		row.deathMov.maxMovement = 1.5f;
 		row.deathMov.speed = 1.5f;
@@ -316,7 +320,7 @@ static partial class Scenes
 	static GameObject FiresMiddleRow()
 	{
 		FiresInTheMiddleBlockInstanceScript row = Instance<FiresInTheMiddleBlockInstanceScript>("FiresInTheMiddleRow", 2f, 1.8f);
-		row.death = Deadly(Box(row.gameObject, "Fire", "Obstacles", 0f, 0.9f, 0.4f));
+		row.death = Deadly(Box(row.gameObject, "Fire", "Obstacles", 0f, 1.4f, 0.4f));
 		return row.gameObject;
 	}
 
@@ -335,7 +339,7 @@ static partial class Scenes
 	}
 
 	/// <summary>
-	/// A laser across the way: its beam is on only in the Active state.
+	/// A laser across the way up, under the next row: its beam is on only in the Active state.
 	/// </summary>
 	static GameObject LasersRow()
 	{
@@ -344,7 +348,7 @@ static partial class Scenes
 		laser.AddComponent<AnimatedChildren>();
 		row.laser = laser.AddComponent<LaserOfDeathController>();
 		row.laser.animator = laser.AddComponent<Animator>().Clip("Idle", 0.1f, ("HideChild", 0f, "Beam")).Clip("Load", 0.1f).Clip("Active", 0.1f, ("ShowChild", 0f, "Beam"));
-		Deadly(Box(Go("Beam", laser), "Obstacles", 6f, 0.2f).gameObject).transform.localPosition = new Vector3(0f, 0.9f, 0f);
+		Deadly(Box(Go("Beam", laser), "Obstacles", 6f, 0.2f).gameObject).transform.localPosition = new Vector3(0f, 1.4f, 0f);
 		return row.gameObject;
 	}
 
@@ -390,13 +394,13 @@ static partial class Scenes
 		{
 			rotation.rotationScript = ring;
 			rotation.fires = fires;
-			rotation.radius = 0.75f;
+			rotation.radius = 0.85f;
 		}
 		else if (row is SuperJumpFiresBlockInstanceScript superJump)
 		{
 			superJump.deathMov = ring;
 			superJump.fires = fires;
-			superJump.radius = 0.75f;
+			superJump.radius = 0.85f;
 		}
 		return row.gameObject;
 	}
