@@ -92,32 +92,29 @@ namespace PlayFab
 			resultCallback?.Invoke(new LoginResult { PlayFabId = me.Id });
 		}
 
+		// A change to the signed-in player's account: kept, written, then answered.
+		static void Change<T>(Action<PlayFabError> error, Action change, Action<T> result, T answer)
+		{
+			if (!LoggedIn(error))
+				return;
+			change();
+			Save();
+			result?.Invoke(answer);
+		}
+
 		public static void UpdateUserTitleDisplayName(UpdateUserTitleDisplayNameRequest request, Action<UpdateUserTitleDisplayNameResult> resultCallback, Action<PlayFabError> errorCallback)
 		{
-			if (!LoggedIn(errorCallback))
-				return;
-			me.DisplayName = request.DisplayName;
-			Save();
-			resultCallback?.Invoke(new UpdateUserTitleDisplayNameResult());
+			Change(errorCallback, () => me.DisplayName = request.DisplayName, resultCallback, new UpdateUserTitleDisplayNameResult());
 		}
 
 		public static void UpdateAvatarUrl(UpdateAvatarUrlRequest request, Action<EmptyResult> resultCallback, Action<PlayFabError> errorCallback)
 		{
-			if (!LoggedIn(errorCallback))
-				return;
-			me.AvatarUrl = request.ImageUrl;
-			Save();
-			resultCallback?.Invoke(new EmptyResult());
+			Change(errorCallback, () => me.AvatarUrl = request.ImageUrl, resultCallback, new EmptyResult());
 		}
 
 		public static void UpdatePlayerStatistics(UpdatePlayerStatisticsRequest request, Action<UpdatePlayerStatisticsResult> resultCallback, Action<PlayFabError> errorCallback)
 		{
-			if (!LoggedIn(errorCallback))
-				return;
-			foreach (StatisticUpdate s in request.Statistics)
-				me.Statistics[s.StatisticName] = s.Value;
-			Save();
-			resultCallback?.Invoke(new UpdatePlayerStatisticsResult());
+			Change(errorCallback, () => request.Statistics.ForEach(s => me.Statistics[s.StatisticName] = s.Value), resultCallback, new UpdatePlayerStatisticsResult());
 		}
 
 		static GetLeaderboardResult Board(IEnumerable<Player> from, string statistic, int max, PlayerProfileViewConstraints show)
