@@ -452,7 +452,7 @@ static partial class Scenes
 			ZoiTileSpawnerPlatformsNew mode = Add<ZoiTileSpawnerPlatformsNew>(block.gameObject, "Mode");
 			mode.tilesPerImplementation = mode.tilesPerDirection = n;
 			PlatformController spawned = Mover(Prefab("SpawnedPlatform"), 0f, 1.5f);
-			spawned.platformPrefab = n == 2 ? LightTile() : PairTile();
+			spawned.platformPrefab = n == 2 ? LightTile() : platform;
 			mode.prefabToSpawn = spawned.gameObject;
 			mode.delaysToSpawn = new[] { 0.3f };
 			return (ZoiTileSpawnerImplementation)mode;
@@ -466,22 +466,9 @@ static partial class Scenes
 	static GameObject LightTile()
 	{
 		PlatformScript tile = Tile<PlatformScript>("LightPlatform", 1.4f);
-		tile.gameObject.AddComponent<ZoiTilePlatformScript>();
 		GameObject light = Go("Light", tile.gameObject);
 		light.SetActive(false);
 		tile.gameObject.AddComponent<OnPlatformJumpOnEvent>().activateThese = new[] { light };
-		return tile.gameObject;
-	}
-
-	/// <summary>
-	/// A spawner's tile grouped as one, which may carry a coin.
-	/// </summary>
-	static GameObject PairTile()
-	{
-		PlatformScript tile = Tile<PlatformScript>("PairPlatform", 1.4f);
-		PlatformX2Script pair = tile.gameObject.AddComponent<PlatformX2Script>();
-		pair.platforms = new[] { tile };
-		pair.randomPrefabs = new[] { coin };
 		return tile.gameObject;
 	}
 
