@@ -6,6 +6,13 @@ using static Build;
 static partial class Scenes
 {
 	const float Row = 1.5f;
+	/// <summary>
+	/// The height of a fire or laser beam over its row, and a fire's size: in the gap between the
+	/// highest that a jump from the row below takes the player's head (1.15 over this row, the
+	/// jump's peak) and the lowest that a landing on the next row takes its feet (1.55: the fall's
+	/// last step, the tile's dip), so that only a jump from this row to the next meets it.
+	/// </summary>
+	const float Gap = 1.35f, Fire = 0.3f;
 	static GameObject platform, smallPlatform, explosivePlatform, coin, rocket, balance;
 
 	/// <summary>
@@ -304,13 +311,13 @@ static partial class Scenes
 	}
 
 	/// <summary>
-	/// A fire moving across the way up from the row, under the next row: a jump from the row meets
-	/// it, the player standing on either row does not.
+	/// A fire moving across the way up from the row, in the gap under the next row: a jump from the
+	/// row meets it, the player standing on or landing on either row does not.
 	/// </summary>
 	static GameObject FiresRow()
 	{
 		FiresBlockInstanceScript row = Instance<FiresBlockInstanceScript>("FiresRow", 0f, 0f);
-		row.deathMov = Deadly(Box(row.gameObject, "Fire", "Obstacles", 0f, 1.4f, 0.4f)).AddComponent<FloatingMov>();
+		row.deathMov = Deadly(Box(row.gameObject, "Fire", "Obstacles", 0f, Gap, Fire)).AddComponent<FloatingMov>();
 		row.deathMov.direction = Vector3.right;
 		row.deathMov.maxMovement = 1.5f;
 		row.deathMov.speed = 1.5f;
@@ -320,7 +327,7 @@ static partial class Scenes
 	static GameObject FiresMiddleRow()
 	{
 		FiresInTheMiddleBlockInstanceScript row = Instance<FiresInTheMiddleBlockInstanceScript>("FiresInTheMiddleRow", 2f, 1.8f);
-		row.death = Deadly(Box(row.gameObject, "Fire", "Obstacles", 0f, 1.4f, 0.4f));
+		row.death = Deadly(Box(row.gameObject, "Fire", "Obstacles", 0f, Gap, Fire));
 		return row.gameObject;
 	}
 
@@ -339,7 +346,8 @@ static partial class Scenes
 	}
 
 	/// <summary>
-	/// A laser across the way up, under the next row: its beam is on only in the Active state.
+	/// A laser across the way up, in the gap under the next row: its beam is on only in the Active
+	/// state.
 	/// </summary>
 	static GameObject LasersRow()
 	{
@@ -348,7 +356,7 @@ static partial class Scenes
 		laser.AddComponent<AnimatedChildren>();
 		row.laser = laser.AddComponent<LaserOfDeathController>();
 		row.laser.animator = laser.AddComponent<Animator>().Clip("Idle", 0.1f, ("HideChild", 0f, "Beam")).Clip("Load", 0.1f).Clip("Active", 0.1f, ("ShowChild", 0f, "Beam"));
-		Deadly(Box(Go("Beam", laser), "Obstacles", 6f, 0.2f).gameObject).transform.localPosition = new Vector3(0f, 1.4f, 0f);
+		Deadly(Box(Go("Beam", laser), "Obstacles", 6f, 0.2f).gameObject).transform.localPosition = new Vector3(0f, Gap, 0f);
 		return row.gameObject;
 	}
 

@@ -161,6 +161,9 @@ public class RunTests
 		Assert.Contains("menu GameOverMenu", shown);
 	}
 
+	static GameObject FireAbove() => Engine.AllObjects.Where(g => g.name == "Fire" && g.activeInHierarchy && g.transform.position.y > Player.position.y)
+		.OrderBy(g => g.transform.position.y).First();
+
 	/// <summary>
 	/// Waits until the nearest fire above the player is within or beyond the distance in x.
 	/// </summary>
@@ -168,9 +171,7 @@ public class RunTests
 	{
 		for (int i = 0; i < 200; i++)
 		{
-			GameObject fire = Engine.AllObjects.Where(g => g.name == "Fire" && g.activeInHierarchy && g.transform.position.y > Player.position.y)
-				.OrderBy(g => g.transform.position.y).First();
-			if (at(Math.Abs(fire.transform.position.x - Player.position.x)))
+			if (at(Math.Abs(FireAbove().transform.position.x - Player.position.x)))
 				return;
 			TestGame.Run("wait 0.02");
 		}
@@ -182,7 +183,15 @@ public class RunTests
 		Start(Fires);
 		WaitForFire(dx => dx > 1.2f);
 		TestGame.Run("tap", "wait 0.7");
-		Assert.NotNull(PlayerController.Instance.GetPlayerInstance());
+		WaitForFire(dx => dx > 1.2f);
+		GameObject under = FireAbove();
+		TestGame.Run("tap", "wait 0.3");
+		under.GetComponent<FloatingMov>().Stop();
+		under.transform.position = new Vector3(Player.position.x, under.transform.position.y, 0f);
+		TestGame.Run("wait 0.4");
+		Assert.True(Player.GetComponent<HealthScript>().IsAlive);
+		Assert.Equal(2, TestGame.Info.Score);
+		TestGame.Run("tap", "wait 0.7");
 		WaitForFire(dx => dx < 0.2f);
 		TestGame.Run("tap", "wait 0.5");
 		Assert.True(PlayerController.Instance.GetPlayerInstance() == null);
