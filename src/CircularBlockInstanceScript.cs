@@ -23,6 +23,10 @@ public class CircularBlockInstanceScript : BlockInstanceScript
 			platformController.platformPrefab = prefab;
 			platformController.CreatePlatform();
 		}
+		for (int j = 0; j < circularMovements.Count; j++)
+		{
+			circularMovements[j].speedMultiplier = speedMultiplier;
+		}
 		if (movementDelayBetweenBlocks != 0f)
 		{
 			// Offsets each block's circular phase by its place in the row. Index 3 with delay 0.2
@@ -31,7 +35,6 @@ public class CircularBlockInstanceScript : BlockInstanceScript
 			for (int j = 0; j < circularMovements.Count; j++)
 			{
 				CircularPlatformMovementScript circularPlatformMovementScript = circularMovements[j];
-				circularPlatformMovementScript.speedMultiplier = speedMultiplier;
 				circularPlatformMovementScript.SetMovementTime(num);
 			}
 		}

@@ -16,7 +16,7 @@ public class LeftToRightStageBlockPrefab : StageBlockPrefab
     {
         int amount = childBlockCount;
         if (configurationProvider) {
-            amount = configurationProvider.GetBlockCount(StageController.GetDifficultyByBlockNumber(blockNum), blockNum);
+            amount = configurationProvider.GetBlockCount(StageController.GetDifficultyByBlockNumber(blockNum), childBlockCount);
         }
         // Height is child count times spacing plus a fixed 1.1 margin, the separator offset and
         // the start area; with 15 blocks, spacing 2 and zero extras that is 31.1.

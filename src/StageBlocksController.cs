@@ -76,7 +76,7 @@ public class StageBlocksController : MonoBehaviour
     int prevGroup = -1;
 
     /// <summary>
-    /// Resets the no-repeat history and group filter so a new run starts fresh.
+    /// Resets the no-repeat history, group filter and look-ahead pick so a new run starts fresh.
     /// </summary>
     public void StartBlocks(int baseBlockNumber, Vector3 position, bool isFirst)
     {
@@ -87,6 +87,7 @@ public class StageBlocksController : MonoBehaviour
         // Parses as currentBlock = -1; with randomize off the first pick is index 0.
         currentBlock =- 1;
         prevGroup = -1;
+        nextBlock = -1;
         currentBlock = CalculateNextBlock();
         currentBlockPosition = position;
         blockCount = 0;
@@ -194,6 +195,8 @@ public class StageBlocksController : MonoBehaviour
             nextBlock = CalculateNextBlock(currentBlockNumber);
 		}
 
+        // The preview follows the block just picked.
+        currentBlock = nextBlock;
         this.nextBlock = CalculateNextBlock(currentBlockNumber + 1);
 		   
         return nextBlock;
@@ -237,8 +240,8 @@ public class StageBlocksController : MonoBehaviour
         int added = 0;
         if (randomize)
         {
-            // Throws when no block passes the filters, as Range(0,0) returns 0 and the list is
-            // empty.
+            // When no block passes the filters Range(0,0) returns 0 and the fallback below takes
+            // block 0.
             added = UnityEngine.Random.Range(0, availableBlocks.Count);
 
             // Skipping played blocks only runs while an unplayed candidate remains, so the loop
@@ -255,7 +258,7 @@ public class StageBlocksController : MonoBehaviour
         }
         else
         {
-            added = (currentBlock + 1) % availableBlocks.Count;
+            added = availableBlocks.Count > 0 ? (currentBlock + 1) % availableBlocks.Count : 0;
         }
 
         if (availableBlocks.Count > added)
@@ -285,6 +288,8 @@ public class StageBlocksController : MonoBehaviour
         DestroyCurrentBlock();
 
         isFirstBlock = true;
+        // The same block again, so it does not count towards maxBlocks once more.
+        blockCount--;
         StartBlock(blocks[currentBlock], currentBlockPosition);
     }
 

@@ -140,6 +140,7 @@ public class StageController : MonoBehaviour
         if (currentStage != null)
         {
             PoolManager2.ReturnToPoolOrDestroy(currentStage.gameObject);
+            currentStage = null;
         }
 	}
 

@@ -258,7 +258,7 @@ public class StageScaloni : Stage
         StageBlockCustomLogic stageBlockCustom = PoolManager2.Spawn(customStageBlockLogicPrefab).GetComponent<StageBlockCustomLogic>();
         stageBlockCustom.transform.SetParent(transform);
         stageBlockCustom.transform.position = position;
-        stageBlockCustom.CreateStage(blockNumber, block.GetStageBlockSize(blockNumber));
+        stageBlockCustom.CreateStage(blockNumber, block != null ? block.GetStageBlockSize(blockNumber) : 0f);
 
         // Removal happens before the new entry is added, so the new logic can never be picked as
         // the oldest.

@@ -9,7 +9,7 @@ using Xunit;
 /// </summary>
 public class RunTests
 {
-	const int TwoPaths = 2, Rockets = 4, Fires = 6, Spawner = 8;
+	const int TwoPaths = 2, Rockets = 4, Fires = 6, Spawner = 8, Circular = 11;
 
 	static Transform Player => PlayerController.Instance.GetPlayerInstance().transform;
 
@@ -311,5 +311,76 @@ public class RunTests
 		}
 		Die();
 		Assert.Equal(GameStateType.GAME_OVER, TestGame.Info.CurrentState);
+	}
+
+	[Fact]
+	public void ACircularBlockWithoutADelayStillTakesItsDifficultysSpeed()
+	{
+		TestGame.New();
+		TestGame.Run("wait 3");
+		GameBalanceConfiguration circular = Global.Instance.gameBalance.GetConfiguration("Circular");
+		circular.delay = new[] { 0f };
+		circular.speedMultiplier = new[] { 2f };
+		StageController.Instance.DebugBlock = Circular;
+		TestGame.Run("click Skip", "wait 3");
+		Assert.All(Stage.stageScaloniController.CurrentBlock.GetComponentsInChildren<CircularPlatformMovementScript>(), c => Assert.Equal(2f, c.speedMultiplier));
+	}
+
+	[Fact]
+	public void ASkinsBlockLogicMadeAtTheBlocksStartSpansItsRows()
+	{
+		Play("SKIN_JIMMY");
+		SpriteRenderer wall = Stage.GetComponentsInChildren<JimmyStageBlockCustomLogic>().Single().wall;
+		StageBlock block = Stage.stageScaloniController.CurrentBlock;
+		float top = block.GetComponentsInChildren<PlatformScript>().Max(p => p.transform.position.y);
+		Assert.True(block.transform.position.y + wall.size.y > top, wall.size.y + " " + top);
+	}
+
+	static StageBlocksController Blocks => StageController.Instance.stagePrefabs[0].GetComponent<StageBlocksController>();
+
+	[Fact]
+	public void InOrderADifficultyWithNoOtherBlockStartsTheRunAndRepeatsItsBlock()
+	{
+		TestGame.New(TestGame.LaterPlay);
+		TestGame.Run("wait 3", "click Skip", "wait 3");
+		Blocks.randomize = false;
+		Assert.Contains("Stage Steps - diff 0", TestGame.Run("pick DebugDifficulty 1", "click Select", "wait 3", "show"));
+		for (int i = 0; i < 12 && Stage.BlocksCompleted == 0; i++)
+			TestGame.Run("tap", "wait 0.7");
+		Assert.Contains("Stage Steps - diff 0", TestGame.Run("show"));
+	}
+
+	[Fact]
+	public void InOrderTheFirstBlockIsFollowedByTheNextOne()
+	{
+		TestGame.New(TestGame.LaterPlay);
+		TestGame.Run("wait 3", "click Skip", "wait 3");
+		Blocks.randomize = false;
+		foreach (StageBlock block in Blocks.blocks)
+			block.group = 0;
+		Assert.Contains("Stage Steps - diff 1", TestGame.Run("pick DebugDifficulty 2", "click Select", "wait 3", "show"));
+		for (int i = 0; i < 12 && Stage.BlocksCompleted == 0; i++)
+			TestGame.Run("tap", "wait 0.7");
+		Assert.Contains("Stage Line - diff 1", TestGame.Run("show"));
+	}
+
+	[Fact]
+	public void AContinuedBlockCountsOnceTowardsTheRunsBlocks()
+	{
+		TestGame.New();
+		TestGame.Run("wait 3");
+		Blocks.maxBlocks = 3;
+		StageController.Instance.DebugBlock = TwoPaths;
+		TestGame.Run("click Skip", "wait 3");
+		CompleteFirstBlock(4);
+		Die();
+		TestGame.Run("click Continue", "wait 1");
+		StageBlock second = Stage.stageScaloniController.CurrentBlock;
+		for (int i = 0; i < 4; i++)
+			Jump();
+		for (int i = 0; i < 12 && Stage.BlocksCompleted == 1; i++)
+			TestGame.Run("tap", "wait 0.6");
+		Assert.Equal(2, Stage.BlocksCompleted);
+		Assert.NotSame(second, Stage.stageScaloniController.CurrentBlock);
 	}
 }
