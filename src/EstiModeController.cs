@@ -145,6 +145,7 @@ public class EstiModeController : MonoBehaviour
 	{
 		currentScalonCooldown = Random.Range(minTimeForScalonMode, maxTimeForScalonMode);
 		scalonMode = false;
+		sideProbability = 0.5f;
 		timeCooldown = difficultyIncreaseTime;
 		// Restart puts difficulty back at zero, which Init alone does not.
 		difficulty = 0;
@@ -184,12 +185,18 @@ public class EstiModeController : MonoBehaviour
 		}
 		difficulty++;
 
-		// In scalon mode the new max delay is stored for restoring later, so the scalon values
-		// stay in force. Only the max is updated, and the min delay stays at its old value.
+		// In scalon mode the new delays are stored for restoring later, so the scalon values
+		// stay in force.
 		if(scalonMode)
+        {
+            minPanchoDelayBeforeScalon = settingsByDifficulty[difficulty]["minPanchoDelay"];
             maxPanchoDelayBeforeScalon = settingsByDifficulty[difficulty]["maxPanchoDelay"];
+        }
         else
+        {
+            minPanchoDelay = settingsByDifficulty[difficulty]["minPanchoDelay"];
             maxPanchoDelay = settingsByDifficulty[difficulty]["maxPanchoDelay"];
+        }
 		maxMovementTime = settingsByDifficulty[difficulty]["maxMovementTime"];
 		minMovementTime = settingsByDifficulty[difficulty]["minMovementTime"];	
 	}

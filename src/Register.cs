@@ -95,6 +95,7 @@ public class Register: MonoBehaviour
 	{
 		currentScalonCooldown = Random.Range(minTimeForScalonMode, maxTimeForScalonMode);
 		scalonMode = false;
+		sideProbability = .5f;
 		timeCooldown = difficultyIncreaseTime;
 		difficulty = 1f;
 
@@ -146,7 +147,7 @@ public class Register: MonoBehaviour
 		// increment of 0.1 shrinks it by 0.16 per step.
 		maxMovementTime -= normalModeSettings["maxMovementTime"] * difficultyIncrement;
 
-		// Clamps keep each max from falling below its min.
+		// Clamps keep each max, and the saved one in scalon mode, from falling below its min.
 		if (maxPanchoDelay < minPanchoDelay)
 		{
 			maxPanchoDelay = minPanchoDelay;
@@ -155,6 +156,11 @@ public class Register: MonoBehaviour
 		if (maxMovementTime < minMovementTime)
 		{
 			maxMovementTime = minMovementTime;
+		}
+
+		if (scalonMode && maxPanchoDelayBeforeScalon < minPanchoDelayBeforeScalon)
+		{
+			maxPanchoDelayBeforeScalon = minPanchoDelayBeforeScalon;
 		}
 	}
 
