@@ -62,7 +62,7 @@ public class ExplosionController : MonoBehaviour {
 	
 	private void InternalExplode(int pos){
 
-		if (explosionPrefab != null) {
+		if (newDeathClipPrefab != null) {
 
 			Vector3 position = transform.position;
 			// A negative or out-of-range index falls back to this object's own position.
@@ -91,7 +91,7 @@ public class ExplosionController : MonoBehaviour {
 			}
 		}
 		
-		// Raised even when no explosionPrefab is set and nothing was spawned.
+		// Raised even when no newDeathClipPrefab is set and nothing was spawned.
 		if (onExplosionCompletedEvent != null) {
 			onExplosionCompletedEvent();
 		}

@@ -520,7 +520,7 @@ public class GameStateManager : MonoBehaviour
     /// </summary>
     public void AddCoinsIngame(int coins)
     {
-        coins *= coinsMultiplier;
+        coins *= GetCoinsMultiplier();
         gameInfo.CurrentGameCoins += coins;
     }
 

@@ -59,6 +59,7 @@ public class LaserOfDeathController : MonoBehaviour {
     }
     private void TurnOff()
     {
+        turningOn = false;
         isOn = false;
         animator.Play("Idle");
     }

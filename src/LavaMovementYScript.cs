@@ -15,7 +15,7 @@ public class LavaMovementYScript : MonoBehaviour
         Play();
     }
 
-    void OnStop()
+    void OnDisable()
     {
         LeanTween.cancel(this.gameObject);
     }

@@ -43,8 +43,6 @@ public class PlatformExplosiveScript : PlatformScript
     public override void OnStop()
     {
         base.OnStop();
-        // Once stopped or triggered, the reaper no longer turns with movement.
-        completed = true;
     }
 
     void OnChangeMovingDirection(int sign)

@@ -331,7 +331,7 @@ public class ScaloniMovementController : MonoBehaviour {
 			movieClip.setSequence("Idle", true);
 		}
 
-        if (autoJumpOnFloor) {
+        if (autoJumpOnFloor && !isDisabled) {
             Jump();
         }
 	}

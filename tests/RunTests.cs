@@ -9,7 +9,7 @@ using Xunit;
 /// </summary>
 public class RunTests
 {
-	const int TwoPaths = 2, Rockets = 4, Fires = 6, Spawner = 8;
+	const int TwoPaths = 2, Rockets = 4, Fires = 6, Spawner = 8, Lasers = 10, Explosives = 13;
 
 	static Transform Player => PlayerController.Instance.GetPlayerInstance().transform;
 
@@ -297,6 +297,38 @@ public class RunTests
 		Assert.NotEmpty(Stage.GetComponentsInChildren<JesusAngelScript>());
 		TestGame.Run("tap", "wait 0.5");
 		Assert.Equal(1, TestGame.Info.Score);
+	}
+
+	[Fact]
+	public void AfterAPauseTheReapersStillTurnWithTheirPlatforms()
+	{
+		Start(Explosives);
+		TestGame.Run("click Pause", "wait 0.5", "click Resume");
+		Transform[] reapers = Stage.GetComponentsInChildren<PlatformExplosiveScript>().Select(p => p.reaperContainer.transform).ToArray();
+		float[] sides = reapers.Select(r => r.localScale.x).ToArray();
+		TestGame.Run("wait 3");
+		Assert.Contains(reapers, r => r.localScale.x != sides[Array.IndexOf(reapers, r)]);
+	}
+
+	[Fact]
+	public void ALaserResetWhileLoadingLoadsAgainBeforeItFires()
+	{
+		Start(Lasers);
+		LaserOfDeathController laser = Stage.GetComponentsInChildren<LaserOfDeathController>().First();
+		GameObject beam = laser.GetComponentsInChildren<Transform>(true).First(t => t.name == "Beam").gameObject;
+		for (int i = 0; i < 200 && !beam.activeSelf; i++)
+			TestGame.Run("wait 0.02");
+		for (int i = 0; i < 200 && beam.activeSelf; i++)
+			TestGame.Run("wait 0.02");
+		// Off for offTime, then loading for turningOnTime; reset halfway through the loading with
+		// the balance's default delay, 0.
+		TestGame.Run("wait 1.25");
+		laser.randomMaxDelay = 0f;
+		laser.Reset();
+		TestGame.Run("wait 0.3");
+		Assert.False(beam.activeSelf);
+		TestGame.Run("wait 0.3");
+		Assert.True(beam.activeSelf);
 	}
 
 	[Fact]
