@@ -47,7 +47,7 @@ public class SliderController : MonoBehaviour
 		get { return _tutorialEnable; }
 		set
 		{
-			if (_tutorialEnable && InputEnable)
+			if (value && InputEnable)
 			{
 				OnDisableInput();
 			}
@@ -161,10 +161,10 @@ public class SliderController : MonoBehaviour
 		{
 			inertia			= false;
 			Vector3 pos		= Camera.main.ScreenToViewportPoint(Input.mousePosition);
-			if (!begin)
+			if (!begin && prevTouching)
 			{
-				// The first frame of a touch yields zero, so a stale previous position cannot
-				// cause a jump.
+				// The first frame of a touch in the band yields zero, so a stale previous
+				// position cannot cause a jump.
 				deltaX = pos.x - prevMousePosition.x;
 			}
 			prevMousePosition	= pos;

@@ -63,6 +63,19 @@ public class SkinsTests
 	}
 
 	[Fact]
+	public void ATouchPressedBelowTheSliderAndDraggedIntoItDoesNotMoveIt()
+	{
+		ToSkinsMenu();
+		UnityEngine.Engine.MouseDown(0, new UnityEngine.Vector3(UnityEngine.Screen.width * 0.9f, UnityEngine.Screen.height * 0.1f, 0f));
+		for (int i = 0; i < 5; i++)
+		{
+			UnityEngine.Engine.Step();
+			UnityEngine.Engine.MouseHold(0, new UnityEngine.Vector3(UnityEngine.Screen.width * 0.9f, UnityEngine.Screen.height * 0.4f, 0f));
+		}
+		Assert.Contains("SkinName SCALONI", TestGame.Run("wait 0.5", "show"));
+	}
+
+	[Fact]
 	public void AScorePastASkinsThresholdMakesItNewAndGettingItUnlocksIt()
 	{
 		ToSkinsMenu();
