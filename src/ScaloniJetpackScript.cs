@@ -36,10 +36,14 @@ public class ScaloniJetpackScript : MonoBehaviour {
         jetpackExplosion.SetActive(true);
 
         jetpackExplosion.GetComponent<GAF.Core.GAFMovieClip>().setSequence("Default", true);
-        // This adds a new handler every time the jetpack explodes, and none is ever removed.
-        jetpackExplosion.GetComponent<GAF.Core.GAFMovieClip>().on_stop_play += obj => {
-            jetpackExplosion.SetActive(false);
-        };
+        // Removed before it is added, so one handler hides the explosion however often the
+        // jetpack explodes.
+        jetpackExplosion.GetComponent<GAF.Core.GAFMovieClip>().on_stop_play -= HideExplosion;
+        jetpackExplosion.GetComponent<GAF.Core.GAFMovieClip>().on_stop_play += HideExplosion;
+    }
+
+    void HideExplosion(GAFInternal.Core.IGAFMovieClip obj) {
+        jetpackExplosion.SetActive(false);
     }
 
     public void ActivateJetpack() {

@@ -42,12 +42,16 @@ public class ScaloniMechaScript : MonoBehaviour {
         mechaExplosion.SetActive(true);
 
         mechaExplosion.GetComponent<GAF.Core.GAFMovieClip>().setSequence("Default", true);
-        // Each explosion adds another handler that is never removed.
-        mechaExplosion.GetComponent<GAF.Core.GAFMovieClip>().on_stop_play += obj => {
-            mechaExplosion.SetActive(false);
-        };
+        // Removed before it is added, so one handler hides the explosion however often the
+        // mecha explodes.
+        mechaExplosion.GetComponent<GAF.Core.GAFMovieClip>().on_stop_play -= HideExplosion;
+        mechaExplosion.GetComponent<GAF.Core.GAFMovieClip>().on_stop_play += HideExplosion;
 
         MasterAudio.PlaySound("death");
+    }
+
+    void HideExplosion(GAFInternal.Core.IGAFMovieClip obj) {
+        mechaExplosion.SetActive(false);
     }
 
     public void ActivateMecha() {
