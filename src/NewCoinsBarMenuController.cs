@@ -139,12 +139,10 @@ public class NewCoinsBarMenuController : MonoBehaviour {
         glowNormal.gameObject.SetActive(true);
         NewCoinsBarUIControllerV3.FadeImage(glowNormal, 0, 1, 0.5f, 1);
 
-        // Clamped to the cost so percentages never pass 1, even when total coins exceed the unlock
-        // price.
-        toCoins = Mathf.Min(Constants.UNLOCK_SKIN_RANDOM_COST, toCoins);
-
-        float startPercentage = (float)fromCoins / Constants.UNLOCK_SKIN_RANDOM_COST;
-        float finalPercentage = (float)toCoins / Constants.UNLOCK_SKIN_RANDOM_COST;
+        // Percentages are clamped to 1, even when total coins exceed the unlock price; the counter
+        // still runs to the total.
+        float startPercentage = Mathf.Min(1, (float)fromCoins / Constants.UNLOCK_SKIN_RANDOM_COST);
+        float finalPercentage = Mathf.Min(1, (float)toCoins / Constants.UNLOCK_SKIN_RANDOM_COST);
 
         float barCoinsInitialDelay = 0.5f;
         float barCoinsDelay = 1.3f;
@@ -175,6 +173,7 @@ public class NewCoinsBarMenuController : MonoBehaviour {
 			if (gameInfo.TotalCoins - bar.CurrentCoinsCount < 50 && gameInfo.TotalCoins < Constants.UNLOCK_SKIN_RANDOM_COST) {
 
 				this.completedCallback = completedCallback;
+				this.updateCallback = null;
 
 				this.ShowOnTop();
 
@@ -265,7 +264,7 @@ public class NewCoinsBarMenuController : MonoBehaviour {
 		// The button stays non-interactable until the slide-in ends, so taps during the tween are
 		// ignored.
 		buttons.interactable = false;
-		buttons.transform.position = Vector3.up * -120;
+		buttons.transform.localPosition = Vector3.up * -120;
 
 		LeanTween.value(buttons.gameObject, (float val, object obj) => {
 

@@ -257,17 +257,19 @@ public class SkinsManager : MonoBehaviour
         GameStatePrefs.SaveSelectedSkin(selectedSkin.ID);
         GameStatePrefs.Save();
 
+        randomSelectedSkin = null;
         OnSkinChanged();
     }
 
     void OnSkinChanged()
     {
-        // The random skin is picked again only when someone is listening.
+        // A choice of the random skin is picked here only when someone is listening; a skin just
+        // unlocked stays the pick.
         if (EventChangeSkin != null)
         {
             if (selectedSkin.isRandom)
             {
-                randomSelectedSkin = GetRandomSkin();
+                if (randomSelectedSkin == null) randomSelectedSkin = GetRandomSkin();
                 EventChangeSkin(randomSelectedSkin);
             }
             else
@@ -279,8 +281,9 @@ public class SkinsManager : MonoBehaviour
 
     public bool CanBuySkin()
     {
-        // Needs at least one locked skin and coins of at least the unlock cost.
-        return lockedSkins.Count > 0 && !(GameStateManager.Instance.GetGameInfo().TotalCoins < Constants.UNLOCK_SKIN_RANDOM_COST);
+        // Needs at least one gift skin, the ones a random unlock draws from, and coins of at least
+        // the unlock cost.
+        return giftSkins.Count > 0 && !(GameStateManager.Instance.GetGameInfo().TotalCoins < Constants.UNLOCK_SKIN_RANDOM_COST);
     }
 
     public bool CanUnlockSkinRandom()

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -106,6 +107,27 @@ public class SkinsTests
 	}
 
 	[Fact]
+	public void CoinsWonOnABarAlreadyPastTheCostCountUpToTheTotal()
+	{
+		TestGame.New(() =>
+		{
+			GameStatePrefs.SaveFirstPlay(false);
+			GameStatePrefs.TotalGifts = 1;
+			GameStatePrefs.SaveTotalCoins(1200);
+		});
+		TestGame.Run("wait 1.5", "click Skip");
+		int shown = 1200;
+		for (int i = 0; i < 40; i++)
+		{
+			Match m = Regex.Match(TestGame.Run("wait 0.25", "show"), @"currentCoins (\d+)");
+			Assert.True(!m.Success || int.Parse(m.Groups[1].Value) >= shown, m.Value + " after " + shown);
+			shown = m.Success ? int.Parse(m.Groups[1].Value) : shown;
+		}
+		Assert.True(TestGame.Info.TotalCoins > 1200);
+		Assert.Equal(TestGame.Info.TotalCoins, shown);
+	}
+
+	[Fact]
 	public void ScoreTotalScoreAndFacebookMarkSkinsNewAndTheirReasonLastsARestart()
 	{
 		Start();
@@ -149,6 +171,16 @@ public class SkinsTests
 		Assert.Same(pick, skins.GetSelectedSkin());
 		int[] picks = Enumerable.Range(0, 20).Select(i => { skins.OnGameOver(); return skins.GetSelectedSkin().ID; }).Distinct().OrderBy(i => i).ToArray();
 		Assert.Equal(new[] { 1, 2 }, picks);
+	}
+
+	[Fact]
+	public void ASkinUnlockedWhileTheRandomSkinIsChosenIsThisRunsPick()
+	{
+		Start();
+		UnityEngine.Random.InitState(1);
+		SkinsManager.Instance.ChangeSkin(SkinOf("SKIN_RANDOM"));
+		SkinsManager.Instance.UnlockSkin(SkinOf("SKIN_JIMMY"));
+		Assert.Equal("SKIN_JIMMY", SkinsManager.Instance.GetSelectedSkin().nameKey);
 	}
 
 	[Fact]
