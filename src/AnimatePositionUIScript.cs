@@ -24,6 +24,10 @@ public class AnimatePositionUIScript : MonoBehaviour
 
 	void OnDisable()
 	{
+		// Stops the show tween and puts the element back at rest, so the next Show reads its rest
+		// position.
+		LeanTween.cancel(rectTransform.gameObject);
+		rectTransform.position = defaultPosition;
 		Hide();
 	}
 

@@ -13,6 +13,8 @@ public class ButtonUI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 	public Sprite[] icons;
 	
 	private bool pressed = false;
+	// Set while the pointer that pressed the button is held outside it.
+	private bool held = false;
 	private float onPressMovementY = 7;
 
 	public bool checkButtonInteractable;
@@ -35,13 +37,14 @@ public class ButtonUI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 	}
 	
 	public void OnPointerEnter(PointerEventData eventData) {
-		if(pressed) {
+		if(held) {
 			OnPointerDown(eventData);
 		}
 	}
 	public void OnPointerExit(PointerEventData eventData) {
 		if(pressed) {
 			OnPointerUp(eventData);
+			held = true;
 		}
 	}
 	public void OnPointerDown(PointerEventData eventData) {
@@ -63,6 +66,7 @@ public class ButtonUI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 		}
 	}
 	public void OnPointerUp(PointerEventData eventData) {
+		held = false;
 		if(checkButtonInteractable && !button.interactable) {
 			return;
 		}

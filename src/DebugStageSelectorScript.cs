@@ -70,7 +70,8 @@ public class DebugStageSelectorScript : MonoBehaviour {
     private void UpdateCaption(StageBlocksController blocksControllers){
         if(StageController.Instance.DebugBlock >= 0 && blocksControllers != null){
             if(blocksControllers.blocks.Length > StageController.Instance.DebugBlock){
-                blockCombo.captionText.text = blocksControllers.blocks[StageController.Instance.DebugBlock].blockName;
+                StageBlock block = blocksControllers.blocks[StageController.Instance.DebugBlock];
+                blockCombo.captionText.text = string.IsNullOrEmpty(block.blockName)?block.name:block.blockName;
             }else{
                 blockCombo.captionText.text = "-";
             }

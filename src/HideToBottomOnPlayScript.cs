@@ -31,9 +31,8 @@ public class HideToBottomOnPlayScript : MonoBehaviour {
 			gameStateInfo = GameStateManager.Instance.GetGameInfo();
 		}
 
-		// Outside the PLAYING state nothing is moved, so the object keeps whichever position it
-		// last had.
-		if(gameStateInfo.CurrentState != GameStateType.PLAYING) {
+		// Outside the PLAYING state a visible object is left where it is; a hidden one slides back.
+		if(gameStateInfo.CurrentState != GameStateType.PLAYING && visible) {
 			return;
 		}
 

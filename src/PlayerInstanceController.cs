@@ -128,6 +128,7 @@ public class PlayerInstanceController : MonoBehaviour {
         if (skinInstance != null)
         {
             PoolManager2.ReturnToPoolOrDestroy(skinInstance);
+            skinInstance = null;
         }
 
         GameObject skinPrefab = skin.GetPrefab();

@@ -14,6 +14,12 @@ public class SkinCharacterAccessoriesProvider : MonoBehaviour
         SkinsManager.Instance.EventChangeSkin += SetSkin;
     }
 
+    void OnDestroy()
+    {
+        // The manager may already be gone during scene teardown, hence the null check.
+        if (SkinsManager.Instance != null) SkinsManager.Instance.EventChangeSkin -= SetSkin;
+    }
+
     /// <summary>
     /// Fills the caller's list in place: cleared first, then default groups whose types include the
     /// party type, then the selected skin's groups.

@@ -21,6 +21,12 @@ public class SkinConfigurationManager : MonoBehaviour
         SkinsManager.Instance.EventChangeSkin += SetSkin;
     }
 
+    void OnDestroy()
+    {
+        // The manager may already be gone during scene teardown, hence the null check.
+        if (SkinsManager.Instance != null) SkinsManager.Instance.EventChangeSkin -= SetSkin;
+    }
+
     public void SetSkin(Skin skin)
     {
         // Assets are unloaded only when moving off a loaded configuration onto a skin without a

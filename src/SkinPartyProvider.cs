@@ -29,6 +29,12 @@ public class SkinPartyProvider : MonoBehaviour
         SetSkin(SkinsManager.Instance.GetSelectedSkin());
 		SkinsManager.Instance.EventChangeSkin += SetSkin;
     }
+
+    void OnDestroy()
+    {
+        // The manager may already be gone during scene teardown, hence the null check.
+        if (SkinsManager.Instance != null) SkinsManager.Instance.EventChangeSkin -= SetSkin;
+    }
     
 	/// <summary>
 	/// Null until a skin with a matching configuration has been set.

@@ -25,6 +25,12 @@ public class SkinSpritesProvider : MonoBehaviour
         SkinsManager.Instance.EventChangeSkin += SetSkin;
     }
 
+    void OnDestroy()
+    {
+        // The manager may already be gone during scene teardown, hence the null check.
+        if (SkinsManager.Instance != null) SkinsManager.Instance.EventChangeSkin -= SetSkin;
+    }
+
     public Sprite GetPlatformSprite(int size)
     {
         if (currentConfiguration == null)
