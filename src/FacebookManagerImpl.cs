@@ -433,6 +433,12 @@ public class FacebookManagerImpl : FacebookManager
         Debug.Log("FetchProfilePic url = " + url + " - user = " + user_id);
         var www = new WWW(url);
         yield return www;
+        // A failed download leaves the player's avatar as it was.
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            www.Dispose();
+            yield break;
+        }
 
         for (int i = 0; i < friends.Count; i++)
         {
@@ -446,6 +452,7 @@ public class FacebookManagerImpl : FacebookManager
                 break;
             }
         }
+        www.Dispose();
     }
     #endregion
 }

@@ -46,6 +46,7 @@ public static class ServicesManager
     public static void Logout()
     {
         GameStatePrefs.SocialLogin = false;
+        PlayGamesPlatform.Instance.SignOut();
     }
 
     public static void ShowAchievements()

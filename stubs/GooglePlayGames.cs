@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plugin (GooglePlayGames, GooglePlayGames.BasicApi): PlayGamesPlatform is the Social
-// platform that signs in one local user, keeps score reports and records the screens asked for (see Social).
+// platform that signs in (and out) one local user, keeps score reports and records the screens asked for (see Social).
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -31,5 +31,9 @@ namespace GooglePlayGames
 			Social.Active = instance ??= new PlayGamesPlatform();
 			return instance;
 		}
+
+		public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform();
+
+		public void SignOut() { localUser.authenticated = false; }
 	}
 }

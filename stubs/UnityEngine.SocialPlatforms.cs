@@ -9,7 +9,7 @@ namespace UnityEngine.SocialPlatforms
 	public class LocalUser
 	{
 		public string userName => "Local Player";
-		public bool authenticated { get; private set; }
+		public bool authenticated { get; internal set; }
 
 		public void Authenticate(Action<bool> callback)
 		{

@@ -344,11 +344,13 @@ namespace UnityEngine
 	}
 
 	// A download: there is no network, so it is done at once with a blank texture.
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		public readonly Texture2D texture;
+		public string error { get; }
 		public WWW(string url) { texture = new Texture2D { name = url, width = 1, height = 1 }; }
 		public override bool keepWaiting => false;
+		public void Dispose() { }
 	}
 
 	public static class Time
