@@ -108,7 +108,6 @@ public class LeaderboardItemViewUI : MonoBehaviour
         // The flag shows only on rows without a prize, and then the prize icon is hidden.
         flag.enabled = !hasPrize;
         if (!hasPrize) {
-            flag.enabled = false;
             prizeIcon.enabled = false;
         }
     }

@@ -18,6 +18,7 @@ public class LeaderboardPanelView : MonoBehaviour{
             animator.Play("Show");
         } else {
             animator.Play("Show", - 1, 1);
+            showAnimationCallback = callback;
             OnShowAnimationCompleted();    
         }
     }

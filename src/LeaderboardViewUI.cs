@@ -614,9 +614,12 @@ public class LeaderboardViewUI : MonoBehaviour
         prevPlayerPosition = playerPositionIndex;
         playerPositionIndex = UpdatePlayerPosition(true);
 
-        // When the rank did not change there is no animation, so input stays disabled here.
+        // When the rank did not change there is no animation, so input is turned back on here.
         if(playerPositionIndex == prevPlayerPosition)
+        {
+            tournamentController.SetInputEnabled(true);
             return;
+        }
 
         StartCoroutine(ReorderCoroutine());
     }

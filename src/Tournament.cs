@@ -41,7 +41,7 @@ public class Tournament
 
     public int GetPositionPrice(int positionIndex)
     {
-        if (prices == null)
+        if (prices == null || prices.Length == 0)
         {
             return 0;
         }

@@ -82,8 +82,8 @@ public class TournamentManager {
 		string jsonLocal = GameStatePrefs.GetTournamentJson("local");
 		if(!string.IsNullOrEmpty(jsonLocal)) {
 			localTournament = JsonUtility.FromJson<Tournament>(jsonLocal);
-			// Sprites are not restored by JsonUtility, so avatars of the generated rivals are
-			// copied back from the configuration data by matching userId.
+			// Sprites are not restored by JsonUtility, so avatars and flags of the generated rivals
+			// are copied back from the configuration data by matching userId.
 			SetLocalTournamentAvatars();
 			InitLocalTournament();
 		}
@@ -92,13 +92,14 @@ public class TournamentManager {
 		}
 	}
 	private void SetLocalTournamentAvatars() {
-		// looks for the default players in the tournament and set the avatars
+		// looks for the default players in the tournament and set the avatars and flags
 		for(int i = 0; i < localTournament.players.Count; ++i) {
 			PlayerData p = localTournament.players[i];
 			for(int j = 0; j < localPlayersData.players.Length; ++j) {
 				PlayerData data = localPlayersData.players[j];
 				if(data.userId == p.userId) {
 					p.avatar = data.avatar;
+					p.flag = data.flag;
 				}
 			}
 		}

@@ -45,6 +45,10 @@ public class TournamentUIController : MenuUIController {
 		this.Init();
 	}
 
+	private void OnDestroy() {
+		FacebookManager.Instance.EventLogin -= this.HandleFacebookLogin;
+	}
+
 	/// <summary>
 	/// Runs on every login event, so a login made elsewhere still fills the friends board; the
 	/// board's position animations are skipped and its connect panel is hidden.
@@ -58,8 +62,8 @@ public class TournamentUIController : MenuUIController {
 	
 	public override void Init() {
 		base.Init();
-		// Subscribed once per Init and never removed here, so each extra Init call adds another
-		// handler.
+		// Removed first, so a repeated Init keeps a single handler; OnDestroy removes it.
+		FacebookManager.Instance.EventLogin -= this.HandleFacebookLogin;
 		FacebookManager.Instance.EventLogin += this.HandleFacebookLogin;
 	}
 
@@ -130,7 +134,7 @@ public class TournamentUIController : MenuUIController {
 		this.SetInputEnabled(false);
 		
 		if (!this.leaderboardsCreated) {
-			this.CreateLeaderboards();
+			this.InitLeaderboards();
 		}
 
 		this.UpdateFbButtons();

@@ -148,6 +148,7 @@ public class TournamentTests
 		string shown = TestGame.Run("click TournamentConnect", "wait 3", "show");
 		Assert.Contains("Title Friends | Position 1 | Posfix st | Rank 1 | Name Local Player | Score 20", shown);
 		Assert.DoesNotContain("FacebookConnect", shown);
+		Assert.True(UnityEngine.Object.FindObjectOfType<TournamentUIController>().friendsLeaderboard.GetComponentInChildren<LeaderboardItemViewUI>().flag.enabled);
 		LaterStart("tap");
 		Assert.Equal("Local Player 20", FriendsOnPlayFab());
 		Assert.Contains("friendsPositionText 1", TestGame.Run("show"));
@@ -191,5 +192,16 @@ public class TournamentTests
 		TestGame.Run("click Skip", "wait 3");
 		RunEnds(40);
 		Assert.Equal(40, Social.Scores[LeaderboardsIdMap.GetLeaderboardId(LeaderboardIdentifier.WORLD_RANKING)]);
+	}
+
+	[Fact]
+	public void GooglePlayLogoutSignsOutAndLaterStartsStaySignedOut()
+	{
+		TestGame.New(() => GameStatePrefs.SocialLogin = true);
+		Assert.Contains("google play: Local Player\n", TestGame.Run("wait 3", "show"));
+		ServicesManager.Logout();
+		Assert.DoesNotContain("google play", TestGame.Run("show"));
+		TestGame.Restart();
+		Assert.DoesNotContain("google play", TestGame.Run("wait 3", "show"));
 	}
 }
