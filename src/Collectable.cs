@@ -83,8 +83,8 @@ public class Collectable : MonoBehaviour, Poolable{
 			// While following, the collect effect spawns only if FollowTarget asked for an
 			// explosion.
 			if (!IsFollowingTarget () || explodeOnTargetCollision) {
-				GameObject colect = PoolManager2.Spawn (collectPrefab.gameObject, transform.position);
-				colect.transform.position = collisionInfo.gameObject.transform.position;
+				GameObject collectEffect = PoolManager2.Spawn (collectPrefab.gameObject, transform.position);
+				collectEffect.transform.position = collisionInfo.gameObject.transform.position;
 			}
 		} else if (isOnGround && destroyPrefab != null) {
 			GameObject destr = PoolManager2.Spawn (destroyPrefab.gameObject, transform.position);

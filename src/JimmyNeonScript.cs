@@ -9,7 +9,7 @@ public class JimmyNeonScript : MonoBehaviour {
 	private float currentCooldown = 0f;
 	private float totalCooldown = 0.03f;
 	
-	private float offProbabilty = 0.125f;
+	private float offProbability = 0.125f;
 	private float offOpacity = 0.5f;
 	
 	// Update is called once per frame
@@ -30,7 +30,7 @@ public class JimmyNeonScript : MonoBehaviour {
 		Color c = neon.color;
 		
 		// About one check in eight, the sign drops to half opacity.
-		if(Random.value < offProbabilty)
+		if(Random.value < offProbability)
 		{
 			c.a = offOpacity;
 		}

@@ -13,7 +13,7 @@ public class PartyCharacterScript: MonoBehaviour
     /// <summary>
     /// Pushes accessories toward the camera so they draw over the model.
     /// </summary>
-    static int accesoriesZOffset = -7;
+    static int accessoriesZOffset = -7;
 
     DelayToPlayAnimationScript delayAnimation;
 
@@ -21,19 +21,19 @@ public class PartyCharacterScript: MonoBehaviour
     {
         delayAnimation = this.model.GetComponent<DelayToPlayAnimationScript>();
         if (accesories != null)
-            accesories.transform.localPosition = new Vector3(accesories.transform.localPosition.x, accesories.transform.localPosition.y, accesoriesZOffset);
+            accesories.transform.localPosition = new Vector3(accesories.transform.localPosition.x, accesories.transform.localPosition.y, accessoriesZOffset);
     }
 
     PartyType type;
     public void Configure(PartyType type)
     {
         this.type = type;
-        CreateAccesories();
+        CreateAccessories();
     }
 
-    List<GameObject[]> accesoryGroups = new List<GameObject[]>();
+    List<GameObject[]> accessoryGroups = new List<GameObject[]>();
 
-    void CreateAccesories()
+    void CreateAccessories()
     {
         if(accesories == null)
         {
@@ -47,11 +47,11 @@ public class PartyCharacterScript: MonoBehaviour
 
         // Fills the reused list; it is cleared after use so groups from one call never carry into
         // the next.
-        configuration.GetAccessoryPrefabs(type, ref accesoryGroups);
+        configuration.GetAccessoryPrefabs(type, ref accessoryGroups);
 
-        for(int i = 0; i < accesoryGroups.Count; ++i)
+        for(int i = 0; i < accessoryGroups.Count; ++i)
         {
-            GameObject[] prefabs = accesoryGroups[i];
+            GameObject[] prefabs = accessoryGroups[i];
 
 
             // Assumes no group is empty; a null entry means that group gets no accessory.
@@ -77,7 +77,7 @@ public class PartyCharacterScript: MonoBehaviour
             }
         }
 
-        accesoryGroups.Clear();
+        accessoryGroups.Clear();
     }
 
     void OnDisable()

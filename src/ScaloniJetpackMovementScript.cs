@@ -51,7 +51,7 @@ public class ScaloniJetpackMovementScript : StraightMov2 {
     /// <summary>
     /// Keeps the player between 10% and 90% of the viewport width.
     /// </summary>
-    void RestictToBounds() {
+    void RestrictToBounds() {
         var screenPos = cam.WorldToViewportPoint(transform.position);
 
         if (screenPos.x < 0.1f) {
@@ -91,7 +91,7 @@ public class ScaloniJetpackMovementScript : StraightMov2 {
         
         transform.position += sideInput * sideSpeed * deltaTime;
 
-        RestictToBounds();
+        RestrictToBounds();
     }
 
     protected override void ApplyMovement(float pSpeed, float deltaTime) {

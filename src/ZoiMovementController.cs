@@ -6,7 +6,7 @@ using UnityEngine;
 public class ZoiMovementController : MonoBehaviour
 {
     public float jumpDistance;
-    private Rigidbody2D rigibody;
+    private Rigidbody2D rigidBody;
     private Vector3 direction = Vector3.up;
     public iTween.EaseType jumpEaseType = iTween.EaseType.linear;
     public bool isOnFloor = true;
@@ -14,7 +14,7 @@ public class ZoiMovementController : MonoBehaviour
 
     private void Awake()
     {
-        rigibody = GetComponent<Rigidbody2D>();
+        rigidBody = GetComponent<Rigidbody2D>();
         if (movieClip != null)
         {
             // Restarts Idle whenever a clip stops on it so the idle loop keeps going.
@@ -66,7 +66,7 @@ public class ZoiMovementController : MonoBehaviour
         // Cancels any tween on the player, such as the platform centring slide, before applying
         // the jump force.
         LeanTween.cancel(gameObject);
-        rigibody.AddForce(direction * jumpDistance);
+        rigidBody.AddForce(direction * jumpDistance);
     }
 
     private void OnCollisionEnter2D(Collision2D collisionInfo)
