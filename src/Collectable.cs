@@ -87,8 +87,8 @@ public class Collectable : MonoBehaviour, Poolable{
 				collectEffect.transform.position = collisionInfo.gameObject.transform.position;
 			}
 		} else if (isOnGround && destroyPrefab != null) {
-			GameObject destr = PoolManager2.Spawn (destroyPrefab.gameObject, transform.position);
-			destr.transform.position = transform.position;
+			GameObject destroyEffect = PoolManager2.Spawn (destroyPrefab.gameObject, transform.position);
+			destroyEffect.transform.position = transform.position;
 		}
 
 

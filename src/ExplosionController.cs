@@ -72,14 +72,14 @@ public class ExplosionController : MonoBehaviour {
 			
 			position += positionOffset;
 
-			GameObject g = Instantiate(newDeathClipPrefab);
+			GameObject deathClip = Instantiate(newDeathClipPrefab);
 
 			// Depth is fixed at -40 whatever the source z.
-			g.transform.position = new Vector3(position.x, position.y, -40f);
+			deathClip.transform.position = new Vector3(position.x, position.y, -40f);
 
 			if (shakeCamera) {
-				CameraController c = Camera.main.gameObject.GetComponent<CameraController>();
-				c.ShakeCamera(shakeQ);
+				CameraController cameraController = Camera.main.gameObject.GetComponent<CameraController>();
+				cameraController.ShakeCamera(shakeQ);
 			}
 
 			// Destroy takes effect at the end of the frame, so the completion event below still

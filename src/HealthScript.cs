@@ -76,8 +76,8 @@ public class HealthScript : MonoBehaviour
 			isAlive = false;
 			currentEnergy = 0;
 			if (observersEnergyZero != null) {
-				foreach (IEventObserver o in observersEnergyZero) {
-					o.OnEvent (obleren.EventType.ENERGY_ZERO, this, null);
+				foreach (IEventObserver observer in observersEnergyZero) {
+					observer.OnEvent (obleren.EventType.ENERGY_ZERO, this, null);
 				}
 			}
 			
@@ -112,7 +112,7 @@ public class HealthScript : MonoBehaviour
 			}
 		}
 
-	public void AttachObserver(obleren.EventType t, IEventObserver o){
+	public void AttachObserver(obleren.EventType eventType, IEventObserver observer){
 		if (observersEnergyZero == null)
 			observersEnergyZero = new List<IEventObserver> ();
 
@@ -120,8 +120,8 @@ public class HealthScript : MonoBehaviour
 
 		// Only ENERGY_ZERO observers are stored and each is added once; other event types are
 		// ignored.
-		if (t == obleren.EventType.ENERGY_ZERO && !observersEnergyZero.Contains (o)) {
-			observersEnergyZero.Add (o);
+		if (eventType == obleren.EventType.ENERGY_ZERO && !observersEnergyZero.Contains (observer)) {
+			observersEnergyZero.Add (observer);
 		}
 	}
 }

@@ -22,7 +22,7 @@ public class ParallaxObjectCulling : MonoBehaviour
 
     void ApplyCulling()
     {
-        bool e = true;
+        bool visible = true;
         float y = cam.transform.position.y;
 
         // A bound of zero means no bound, so a real limit at exactly y 0 cannot be set.
@@ -30,7 +30,7 @@ public class ParallaxObjectCulling : MonoBehaviour
         {
             if(y < minY)
             {
-                e = false;
+                visible = false;
             }
         }
 
@@ -38,15 +38,15 @@ public class ParallaxObjectCulling : MonoBehaviour
         {
             if (y > maxY)
             {
-                e = false;
+                visible = false;
             }
         }
 
         // disableLayer forces the target off whatever the camera height.
-        e = e && !disableLayer;
-        if(target.gameObject.activeSelf != e)
+        visible = visible && !disableLayer;
+        if(target.gameObject.activeSelf != visible)
         {
-            target.gameObject.SetActive(e);
+            target.gameObject.SetActive(visible);
         }
     }
 }

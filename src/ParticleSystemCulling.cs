@@ -17,10 +17,10 @@ public class ParticleSystemCulling : MonoBehaviour
         Vector3 pos = camera.WorldToViewportPoint(particles.transform.position);
         // Viewport runs 0 to 1; a 0.1 margin keeps particles alive just off screen, so they do not
         // pop when they come back.
-        bool flag = pos.x < -0.1 || pos.x > 1.1 || pos.y > 1.1 || pos.y < -0.1;
-        if(particles.gameObject.activeSelf != !flag)
+        bool offScreen = pos.x < -0.1 || pos.x > 1.1 || pos.y > 1.1 || pos.y < -0.1;
+        if(particles.gameObject.activeSelf != !offScreen)
         {
-            particles.gameObject.SetActive(!flag);
+            particles.gameObject.SetActive(!offScreen);
         }
     }
 }

@@ -65,13 +65,13 @@ public class PartyCharacterScript: MonoBehaviour
 
                 if(delayAnimation != null)
                 {
-                    var animat = go.GetComponent<DelayToPlayAnimationScript>();
-                    if(animat != null)
+                    var accessoryDelay = go.GetComponent<DelayToPlayAnimationScript>();
+                    if(accessoryDelay != null)
                     {
                         // The accessory starts its animation with the model's delay so the two
                         // stay in step.
                         delayAnimation.Init();
-                        animat.SetDelay(delayAnimation.CurrentDelay);
+                        accessoryDelay.SetDelay(delayAnimation.CurrentDelay);
                     }
                 }
             }

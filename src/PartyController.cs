@@ -58,13 +58,13 @@ public class PartyController : MonoBehaviour
 
 		if (elementsBySize != null) {
 			// Size elements appear only once blockNumber reaches the minimum.
-			bool minBlockNumber = this.minBlockNumberForElements <= this.blockNumber;
+			bool minBlockNumberReached = this.minBlockNumberForElements <= this.blockNumber;
 			// Block size over 11 picks index 1, otherwise 0; if fewer elements exist, the last one
 			// is used instead.
 			int sizeIndex = this.blockSize > 11 ? 1 : 0;
 			for (int k = 0; k < elementsBySize.Length; k++) {
 				var element = elementsBySize [k];
-				element.gameObject.SetActive (minBlockNumber && (k == sizeIndex || (k < sizeIndex && k == elementsBySize.Length -1)));
+				element.gameObject.SetActive (minBlockNumberReached && (k == sizeIndex || (k < sizeIndex && k == elementsBySize.Length -1)));
 			}
 		}
     }
@@ -96,12 +96,12 @@ public class PartyItem
     {
         for (int i = 0; i < instances.Count; i++)
         {
-            GameObject o = instances[i];
-            o.transform.SetParent(null);
+            GameObject instance = instances[i];
+            instance.transform.SetParent(null);
             if (immediate)
-                GameObject.DestroyImmediate(o);
+                GameObject.DestroyImmediate(instance);
             else
-                GameObject.Destroy(o);
+                GameObject.Destroy(instance);
         }
         instances.Clear();
 
@@ -109,19 +109,19 @@ public class PartyItem
         {
             for (int j = 0; j < positionLists.Count; j++)
             {
-                PartyItemPositions pList = positionLists[j];
-                for (int i = 0; i < pList.positions.Length; i++)
+                PartyItemPositions positionList = positionLists[j];
+                for (int i = 0; i < positionList.positions.Length; i++)
                 {
-                    Transform p = pList.positions[i];
-                    if (p != null)
+                    Transform position = positionList.positions[i];
+                    if (position != null)
                     {
                         // Counts down so removal does not shift indices still to be visited.
-                        for (int k = p.childCount - 1; k >= 0; k--)
+                        for (int k = position.childCount - 1; k >= 0; k--)
                         {
                             if (immediate)
-                                GameObject.DestroyImmediate(p.GetChild(k).gameObject);
+                                GameObject.DestroyImmediate(position.GetChild(k).gameObject);
                             else
-                                GameObject.Destroy(p.GetChild(k).gameObject);
+                                GameObject.Destroy(position.GetChild(k).gameObject);
                         }
                     }
                 }
@@ -164,20 +164,20 @@ public class PartyItem
         }
     }
 
-    private void CreateInstance(Transform p)
+    private void CreateInstance(Transform position)
     {
         GameObject prefab = this.GetRandomPrefab();
         if (prefab == null)
             return;
 
-        GameObject o = GameObject.Instantiate(prefab) as GameObject;
-        o.transform.SetParent(p);
-        o.transform.localPosition = Vector3.zero;
-        o.transform.localScale = Vector3.one;
+        GameObject instance = GameObject.Instantiate(prefab) as GameObject;
+        instance.transform.SetParent(position);
+        instance.transform.localPosition = Vector3.zero;
+        instance.transform.localScale = Vector3.one;
         
         if (this.key == "Characters")
         {
-            PartyCharacterScript characterScript = o.GetComponent<PartyCharacterScript>();
+            PartyCharacterScript characterScript = instance.GetComponent<PartyCharacterScript>();
             if (characterScript != null)
             {
                 characterScript.Configure(this.type);
@@ -202,14 +202,14 @@ public class PartyItem
             {
                 
             }
-            Transform p = positionList.positions[initialIndex];
-            if (p != null && p.childCount <= 0)
+            Transform position = positionList.positions[initialIndex];
+            if (position != null && position.childCount <= 0)
             {
                 // A probability of 1 or more always spawns; each failed roll still uses up one of
                 // the allowed instances.
                 if (positionList.itemProbability >= 1f || UnityEngine.Random.value <= positionList.itemProbability)
                 {
-                    this.CreateInstance(p);
+                    this.CreateInstance(position);
                     initialIndex = UnityEngine.Random.Range(0, positionList.positions.Length);
                 }
             }
@@ -238,16 +238,16 @@ public class PartyItem
     {
         for (int i = 0; i < positionList.positions.Length; ++i)
         {
-            Transform p =  positionList.positions[i];
+            Transform position =  positionList.positions[i];
             // Occupied positions are skipped; null entries would throw here.
-            if (p.childCount > 0)
+            if (position.childCount > 0)
                 continue;
 
             if (positionList.itemProbability < 1f && UnityEngine.Random.value > positionList.itemProbability)
                 continue;
                 
 
-            this.CreateInstance(p);
+            this.CreateInstance(position);
         }
     }
 }

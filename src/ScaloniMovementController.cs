@@ -281,12 +281,12 @@ public class ScaloniMovementController : MonoBehaviour {
 
 		// Places the collider's bottom on the platform top, taking the collider offset into
 		// account.
-		float pFloor = collisionInfo.bounds.max.y - myCollider.offset.y + myCollider.size.y / 2f;
+		float floorY = collisionInfo.bounds.max.y - myCollider.offset.y + myCollider.size.y / 2f;
 
 		SetOnFloor();
 
 		Vector3 newPos = transform.position;
-		newPos.y = pFloor;
+		newPos.y = floorY;
 		gameObject.transform.position = newPos;
 
 		ZoiTileScript reference = null;
@@ -387,9 +387,9 @@ public class ScaloniMovementController : MonoBehaviour {
 		}
 	}
 
-	void SetEmission(ParticleSystem p, bool emission) {
-		var e = p.emission;
-		e.enabled = emission;
+	void SetEmission(ParticleSystem particles, bool emission) {
+		var emissionModule = particles.emission;
+		emissionModule.enabled = emission;
 	}
 
 	void DisableTrail() {

@@ -6,9 +6,9 @@ public struct ScoreInfo{
 	public CollectableInfo? info;
 	public int score;
 
-	public ScoreInfo(CollectableInfo? i, int s){
-		info = i;
-		score = s;
+	public ScoreInfo(CollectableInfo? info, int score){
+		this.info = info;
+		this.score = score;
 	}
 			
 }
