@@ -30,7 +30,7 @@ public class PlayerController : MonoBehaviour, IEventObserver
 
     private PlayerInstanceController playerInstance;
 
-    private HealthScript playerTarget;
+    private HealthScript playerHealth;
 
     private bool restarting = false;
 
@@ -76,9 +76,9 @@ public class PlayerController : MonoBehaviour, IEventObserver
         {
             Transform playerTransform = Instantiate(playerPrefab, playerWorldCoordinates, playerPrefab.rotation) as Transform;
             playerTransform.parent = this.transform;
-            playerTarget = playerTransform.GetComponent<HealthScript>();
+            playerHealth = playerTransform.GetComponent<HealthScript>();
             // Observes this player's energy so reaching zero is routed to OnEvent.
-            playerTarget.AttachObserver(obleren.EventType.ENERGY_ZERO, this);
+            playerHealth.AttachObserver(obleren.EventType.ENERGY_ZERO, this);
             playerInstance = playerTransform.GetComponent<PlayerInstanceController>();
             playerInstance.playerController = this;
             CameraController.Instance.Follow(playerInstance.transform);

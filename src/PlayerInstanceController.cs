@@ -9,7 +9,7 @@ public class PlayerInstanceController : MonoBehaviour {
     [System.NonSerialized]
     public PlayerController playerController;
 
-    private HealthScript target;    
+    private HealthScript health;    
     private ScaloniMovementController movementController;
     private ScaloniJetpackMovementScript jetpackController;
     public PlayerCollisionsHandler playerCollisionsHandler;
@@ -21,7 +21,7 @@ public class PlayerInstanceController : MonoBehaviour {
 
 	void Awake()
 	{
-		target = gameObject.GetComponent<HealthScript>();
+		health = gameObject.GetComponent<HealthScript>();
 		movementController = gameObject.GetComponent<ScaloniMovementController>();
 		jetpackController = gameObject.GetComponent<ScaloniJetpackMovementScript>();
 		if(playerCollisionsHandler == null) playerCollisionsHandler = gameObject.GetComponent<PlayerCollisionsHandler>();
@@ -96,7 +96,7 @@ public class PlayerInstanceController : MonoBehaviour {
 	{
 		// HealthScript handles its own destruction and effects; without one the object is
 		// destroyed directly. The this check covers an already destroyed component.
-		if(target != null) target.Destroy(explode);
+		if(health != null) health.Destroy(explode);
 		else if(this != null) Destroy(gameObject);
 
 		if(explode) AudioController.Instance.PlayExplosionSound(Enums.ExplosionType.PLAYER, playVoice);
@@ -104,12 +104,12 @@ public class PlayerInstanceController : MonoBehaviour {
 
 	public void DisablePlayer()
 	{
-		if(target != null) target.active = false;
+		if(health != null) health.active = false;
 	}
 
 	public void EnablePlayer()
 	{
-		if(target != null) target.active = true;
+		if(health != null) health.active = true;
 	}
 
     public void StageClear()
