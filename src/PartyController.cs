@@ -170,7 +170,7 @@ public class PartyItem
         if (prefab == null)
             return;
 
-        GameObject instance = GameObject.Instantiate(prefab) as GameObject;
+        GameObject instance = GameObject.Instantiate(prefab);
         instance.transform.SetParent(position);
         instance.transform.localPosition = Vector3.zero;
         instance.transform.localScale = Vector3.one;

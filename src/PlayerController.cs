@@ -71,10 +71,9 @@ public class PlayerController : MonoBehaviour, IEventObserver
             playerPositionScript.UpdatePosition();
         }
 
-        Vector3 playerWorldCoordinates = position;
         if (playerPrefab != null && playerPosition != null)
         {
-            Transform playerTransform = Instantiate(playerPrefab, playerWorldCoordinates, playerPrefab.rotation) as Transform;
+            Transform playerTransform = Instantiate(playerPrefab, position, playerPrefab.rotation);
             playerTransform.parent = this.transform;
             playerHealth = playerTransform.GetComponent<HealthScript>();
             // Observes this player's energy so reaching zero is routed to OnEvent.
