@@ -46,42 +46,41 @@ public class LivesScoresUIController : MonoBehaviour
 	{
 		this.players.Clear();
 		TournamentManager tournamentManager = GameStateManager.Instance.GetTournamentManager();
-		// This local shadows the field, so the field is reached as this.players below.
-		List<PlayerData> players = tournamentManager.GetLocalTournament(false).players;
+		List<PlayerData> localPlayers = tournamentManager.GetLocalTournament(false).players;
 		// If no entry is marked isMe, this stays 0 and every non-negative score passes.
-		int num = 0;
-		for (int i = 0; i < players.Count; i++)
+		int myScore = 0;
+		for (int i = 0; i < localPlayers.Count; i++)
 		{
-			PlayerData playerData = players[i];
+			PlayerData playerData = localPlayers[i];
 			if (playerData.isMe)
 			{
-				num = playerData.score;
+				myScore = playerData.score;
 				break;
 			}
 		}
-		for (int j = 0; j < players.Count; j++)
+		for (int j = 0; j < localPlayers.Count; j++)
 		{
-			PlayerData playerData2 = players[j];
-			if (playerData2.score >= num)
+			PlayerData localPlayer = localPlayers[j];
+			if (localPlayer.score >= myScore)
 			{
-				this.players.Add(playerData2);
+				this.players.Add(localPlayer);
 			}
 		}
-		List<PlayerData> players2 = tournamentManager.GetFriendsTournament().players;
-		for (int k = 0; k < players2.Count; k++)
+		List<PlayerData> friends = tournamentManager.GetFriendsTournament().players;
+		for (int k = 0; k < friends.Count; k++)
 		{
-			PlayerData playerData3 = players2[k];
-			if (!playerData3.isMe && playerData3.score > gameInfo.Highscore)
+			PlayerData friend = friends[k];
+			if (!friend.isMe && friend.score > gameInfo.Highscore)
 			{
-				this.players.Add(playerData3);
+				this.players.Add(friend);
 			}
 		}
 		for (int l = 0; l < this.players.Count; l++)
 		{
-			PlayerData playerData4 = this.players[l];
-			if (playerData4.isMe)
+			PlayerData player = this.players[l];
+			if (player.isMe)
 			{
-				myItemData.CopyFrom(playerData4);
+				myItemData.CopyFrom(player);
 				myItemData.score = 0;
 				this.players[l] = myItemData;
 			}
@@ -124,9 +123,9 @@ public class LivesScoresUIController : MonoBehaviour
 		}
 		// Walks from the lowest score upward, so the first hit is the closest player still ahead.
 		// With 500, 300 and 120 against a live score of 100, the target is 120.
-		for (int num = players.Count - 1; num >= 0; num--)
+		for (int i = players.Count - 1; i >= 0; i--)
 		{
-			PlayerData playerData = players[num];
+			PlayerData playerData = players[i];
 			if (!playerData.isMe && playerData.score > gameInfo.Score)
 			{
 				friendsToShow.Add(playerData);
