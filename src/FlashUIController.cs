@@ -21,7 +21,7 @@ public class FlashUIController : MonoBehaviour {
 	void Awake () {
         // Reading Instance here caches the singleton before the object is deactivated, because
         // FindWithTag does not find inactive objects.
-        Object blah = Instance;
+        _ = Instance;
         gameObject.SetActive(false);
 	}	
 

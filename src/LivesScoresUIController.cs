@@ -276,8 +276,7 @@ public class LivesScoresUIController : MonoBehaviour
 			playerData.remainingScore = playerData.score - gameInfo.Score;
 			if (currentViewInstance == null)
 			{
-				GameObject gameObject = PoolManager2.Spawn(scoreItemPrefab);
-				currentViewInstance = gameObject.GetComponent<LivesScoresItemUIScript>();
+				currentViewInstance = PoolManager2.Spawn(scoreItemPrefab).GetComponent<LivesScoresItemUIScript>();
 				currentViewInstance.EventHideCompleteCompleted += HandleViewHideCompleteCompleted;
 			}
 			currentViewInstance.Configure(playerData);

@@ -22,7 +22,7 @@ public class LoadingScreenUIController : MenuUIController {
 	void Awake(){
 		// Reading Instance here caches the tagged lookup before Init runs, so later callers skip
 		// the scene search.
-		LoadingScreenUIController aux = Instance;
+		_ = Instance;
 		Init ();
 	}
 	

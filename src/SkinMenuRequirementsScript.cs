@@ -31,8 +31,7 @@ public class SkinMenuRequirementsScript : MonoBehaviour
 	{
 		for (int i = 0; i < objects.Length; i++)
 		{
-			GameObject gameObject = objects[i];
-			gameObject.SetActive(active);
+			objects[i].SetActive(active);
 		}
 	}
 }

@@ -124,7 +124,7 @@ public class TutorialController : MonoBehaviour {
 		this.blockLayer.SetActive(false);
 		// Fills the tag-based cache before the object is deactivated;
 		// GameObject.FindGameObjectWithTag does not find inactive objects.
-		var instance = TutorialController.Instance;
+		_ = TutorialController.Instance;
 		this.gameObject.SetActive(false);
 	}
 	
