@@ -77,7 +77,7 @@ public class CoinsBarUIController : MonoBehaviour
     public bool UpdateRandomBarProgress(bool animate)
     {
         // Clamped to 1: with a cost of 200, 50 coins gives 0.25, and 300 coins gives 1.
-        float percentage = Mathf.Min(1, (float)gameInfo.TotalCoins / (float)Constants.UNLOCK_SKIN_RANDOM_COST);
+        float percentage = Mathf.Min(1, (float)gameInfo.TotalCoins / Constants.UNLOCK_SKIN_RANDOM_COST);
         
         // Counts as updating when it must reach full or differs by at least 1%, so tiny changes
         // snap instead of animating.

@@ -174,12 +174,12 @@ public class LivesScoresUIController : MonoBehaviour
 		CancelDelayToHide();
 		if (currentViewInstance != null)
 		{
-			delayToHideTweenId = LeanTween.delayedCall(base.gameObject, delay, new System.Action<object>(delegate(object obj)
+			delayToHideTweenId = LeanTween.delayedCall(base.gameObject, delay, delegate(object obj)
 			{
 				LivesScoresUIController livesScoresUIController = (LivesScoresUIController)obj;
 				livesScoresUIController.HideView();
 				livesScoresUIController.delayToHideTweenId = -1;
-			})).setOnCompleteParam(this).uniqueId;
+			}).setOnCompleteParam(this).uniqueId;
 		}
 	}
 

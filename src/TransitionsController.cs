@@ -17,7 +17,7 @@ public class TransitionsController : MonoBehaviour {
 					_instance = gameObject.GetComponent<TransitionsController>();
 				} else {
 					var prefab = Resources.Load("Transitions/TransitionsController", typeof(GameObject)) as GameObject;
-					var instance = Instantiate(prefab) as GameObject;
+					var instance = Instantiate(prefab);
 					instance.transform.position = Vector3.zero;
 					instance.tag = "TransitionsController";
 					instance.name = "TransitionsController";
