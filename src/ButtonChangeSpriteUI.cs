@@ -12,7 +12,7 @@ public class ButtonChangeSpriteUI : MonoBehaviour, IPointerEnterHandler, IPointe
 
 	private bool pressed = false;
 
-	public void SetLocked(bool b) {
+	public void SetLocked(bool locked) {
 		
 	}
 	

@@ -22,7 +22,7 @@ public class ButtonUI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 
 	public event Action<ButtonUI> onClick = null;
 	
-	public void SetLocked(bool b) {
+	public void SetLocked(bool locked) {
 		
 	}
 	

@@ -51,10 +51,10 @@ public class CoinsBarUIController : MonoBehaviour
 
         // The charging overlay fades from 0.3 to 0 alpha over 0.5 s, then both overlays are hidden
         // and particles stopped.
-        LeanTween.value(randomSkinBar.gameObject, (arg1, arg2) =>
+        LeanTween.value(randomSkinBar.gameObject, (alpha, obj) =>
         {
-            CoinsBarUIController argThis = (CoinsBarUIController)arg2;
-            argThis.randomSkinBarCharging.color = Utils.SetAlpha(argThis.randomSkinBarCharging.color, arg1);
+            CoinsBarUIController argThis = (CoinsBarUIController)obj;
+            argThis.randomSkinBarCharging.color = Utils.SetAlpha(argThis.randomSkinBarCharging.color, alpha);
         }, 
             0.3f, 0f, 0.5f).setOnUpdateParam(this).setEase(LeanTweenType.easeOutQuart).setOnComplete(obj =>
             {
@@ -105,11 +105,11 @@ public class CoinsBarUIController : MonoBehaviour
             // Stops any earlier fill or fade on this bar before new tweens start on the same
             // object.
             LeanTween.cancel(randomSkinBar.gameObject);
-            LeanTween.value(randomSkinBar.gameObject, (arg1, arg2) =>
+            LeanTween.value(randomSkinBar.gameObject, (fill, obj) =>
             {
-                    CoinsBarUIController argThis = (CoinsBarUIController)arg2;
-                    argThis.randomSkinBar.fillAmount = arg1;
-                    argThis.randomSkinBarCharging.fillAmount = arg1;
+                    CoinsBarUIController argThis = (CoinsBarUIController)obj;
+                    argThis.randomSkinBar.fillAmount = fill;
+                    argThis.randomSkinBarCharging.fillAmount = fill;
 
                     // The label counts up from the fill level, rounded up, so it can differ from
                     // the real total until the end.
@@ -129,10 +129,10 @@ public class CoinsBarUIController : MonoBehaviour
             // after the same delay.
             randomSkinBarCharging.color = Utils.SetAlpha(randomSkinBarCharging.color, 0f);
             
-            LeanTween.value(randomSkinBar.gameObject, (arg1, arg2) =>
+            LeanTween.value(randomSkinBar.gameObject, (alpha, obj) =>
             {
-                    CoinsBarUIController argThis = (CoinsBarUIController)arg2;
-                    argThis.randomSkinBarCharging.color = Utils.SetAlpha(argThis.randomSkinBarCharging.color, arg1);
+                    CoinsBarUIController argThis = (CoinsBarUIController)obj;
+                    argThis.randomSkinBarCharging.color = Utils.SetAlpha(argThis.randomSkinBarCharging.color, alpha);
             }, 
                 0f, 0.35f,  timeToAnim * 0.35f).setOnUpdateParam(this).setEase(LeanTweenType.linear).setDelay(animationDelay);
         }

@@ -86,9 +86,9 @@ public class LivesScoresItemUIScript : MonoBehaviour {
 	public void CompleteFlash()
 	{
 		// Flashes brightness from 1 down to 0.5 over 0.2 seconds on the shared flash material.
-		LeanTween.value (gameObject, (float val, object arg2) => 
+		LeanTween.value (gameObject, (float val, object obj) => 
 		{
-			LivesScoresItemUIScript script = (LivesScoresItemUIScript)arg2;
+			LivesScoresItemUIScript script = (LivesScoresItemUIScript)obj;
 			script.flashMaterial.SetFloat ("_Brightness", val);
 		}, 1f, 0.5f, 0.2f).setOnUpdateParam (this);
 	}

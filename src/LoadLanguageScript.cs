@@ -119,9 +119,9 @@ public class LoadLanguageScript : MonoBehaviour
     /// </summary>
     public void SelectNext()
     {
-        int l = ((int)this.language + 1) % configuration.Length;
-        SetLanguage((Languages)l);
-        GameStatePrefs.SaveLanguage(l);
+        int next = ((int)this.language + 1) % configuration.Length;
+        SetLanguage((Languages)next);
+        GameStatePrefs.SaveLanguage(next);
     }
 
     /// <summary>
@@ -129,10 +129,10 @@ public class LoadLanguageScript : MonoBehaviour
     /// </summary>
     public void SelectPrevious()
     {
-        int l = (int)this.language - 1;
-        if (l < 0)
-            l = configuration.Length - 1;
-        SetLanguage((Languages)l);
-        GameStatePrefs.SaveLanguage(l);
+        int previous = (int)this.language - 1;
+        if (previous < 0)
+            previous = configuration.Length - 1;
+        SetLanguage((Languages)previous);
+        GameStatePrefs.SaveLanguage(previous);
     }
 }

@@ -25,7 +25,7 @@ public class NewCoinsBarCoinsController : MonoBehaviour {
 
     void HideCoins() {
 
-        for (int i = 0, f = coins.Length; i < f; i++) {
+        for (int i = 0, coinsLength = coins.Length; i < coinsLength; i++) {
             NewCoinsBarCoinScript coin = coins[i];
             coin.Hide();
         }

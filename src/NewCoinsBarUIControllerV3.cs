@@ -129,9 +129,9 @@ public class NewCoinsBarUIControllerV3 : BarUIController, CoinsBarUI {
 		// Cancels every tween on this image's object, so a new fade replaces any running one.
 		LeanTween.cancel(image.gameObject);
 
-		LeanTween.value(image.gameObject, (float alpha, object arg2) => {
+		LeanTween.value(image.gameObject, (float alpha, object obj) => {
 
-			Image i = (Image)arg2;
+			Image i = (Image)obj;
 
 			i.color = new Color(i.color.r, i.color.g, i.color.b, alpha);
 

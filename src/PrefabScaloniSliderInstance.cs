@@ -113,9 +113,9 @@ public class PrefabScaloniSliderInstance : PrefabSliderInstance
 			LeanTween.cancel(brightnessTweenId);
 		brightnessTweenId = LeanTween
 			.value(gameObject, from, to, time)
-			.setOnUpdate((val, obj2) =>
+			.setOnUpdate((val, obj) =>
 			{
-				PrefabScaloniSliderInstance item = (PrefabScaloniSliderInstance)obj2;
+				PrefabScaloniSliderInstance item = (PrefabScaloniSliderInstance)obj;
 				item.skinMaterial.SetFloat("_Brightness", val);
 			}).setOnUpdateParam(this)
 			.setEase(LeanTweenType.easeInOutQuad)

@@ -187,9 +187,9 @@ public class TutorialController : MonoBehaviour {
 		this.canvasGroup.alpha = 0;
 		// Fades in over 0.2 s after a 0.35 s delay; this is passed as the param so the lambda
 		// captures nothing.
-		LeanTween.value(this.gameObject, (float arg1, object arg2) => {
-			var self = (TutorialController) arg2;
-			self.canvasGroup.alpha = arg1;
+		LeanTween.value(this.gameObject, (float alpha, object obj) => {
+			var self = (TutorialController) obj;
+			self.canvasGroup.alpha = alpha;
 		}, 0, 1, 0.2f).setOnUpdateParam(this).setDelay(0.35f);
 		// Raycasts are blocked right away, before the fade, so the UI beneath cannot be clicked
 		// during the delay.
