@@ -102,12 +102,12 @@ public class GameBalanceConfiguration : MonoBehaviour
 		{
 			return GetValue(lavaSpeedMultiplier, difficulty, defaultValue);
 		}
-		float num = 0.75f;
+		float baseMultiplier = 0.75f;
 		if (difficulty <= 5)
 		{
-			return 1f * num;
+			return 1f * baseMultiplier;
 		}
-		return Mathf.Min(1.7f, 1f * num + (float)(difficulty - 5) * 0.075f);
+		return Mathf.Min(1.7f, 1f * baseMultiplier + (float)(difficulty - 5) * 0.075f);
 	}
 
 	/// <summary>

@@ -469,9 +469,9 @@ public class GameStateManager : MonoBehaviour
         return gameInfo;
     }
 
-	public void AddScore(int p, CollectableInfo? collectable) {
+	public void AddScore(int score, CollectableInfo? collectable) {
 		if (gameInfo.CurrentState == GameStateType.PLAYING) {
-			(currentState as PlayingState).AddScore(p, collectable);
+			(currentState as PlayingState).AddScore(score, collectable);
 		}
 	}
 	

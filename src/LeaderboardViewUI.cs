@@ -732,8 +732,8 @@ public class LeaderboardViewUI : MonoBehaviour
 
     private static void FadeToDisabled(GameObject gameObject, Material material, float animationTime, float delay)
     {
-        LeanTween.value(gameObject, 0.5f, 0, animationTime).setOnUpdate((float val, object arg2) => {
-            var m = (Material)arg2;
+        LeanTween.value(gameObject, 0.5f, 0, animationTime).setOnUpdate((float val, object materialObject) => {
+            var m = (Material)materialObject;
             m.SetFloat("_Saturation", val );
         }).setOnUpdateParam(material).setOnStart(() => {
             MasterAudio.PlaySound("leaderboard_timeout_start_sound");
@@ -988,10 +988,10 @@ public class LeaderboardViewUI : MonoBehaviour
 
         if(animate && time > 0)
         {
-            LeanTween.value(gameObject, (float arg1, object arg2) => {
-                RectTransform c = (RectTransform)arg2;
+            LeanTween.value(gameObject, (float scrollY, object containerObject) => {
+                RectTransform c = (RectTransform)containerObject;
                 var anchoredPos = c.anchoredPosition;
-                anchoredPos.y = arg1;
+                anchoredPos.y = scrollY;
                 c.anchoredPosition = anchoredPos;
             }, container.anchoredPosition.y, y, time).setOnUpdateParam(container).setEase(easing);
         }

@@ -259,7 +259,7 @@ public class PlayFabService
     /// This also handles friends-list failures, so both failures report through the friends
     /// callback with a null list.
     /// </summary>
-    private void PlayFabGetFriendsLeaderboardError(PlayFabError obj)
+    private void PlayFabGetFriendsLeaderboardError(PlayFabError error)
     {
         if (EventLoadFriendsCallback != null)
         {
@@ -267,11 +267,11 @@ public class PlayFabService
         }
     }
 
-    private void PlayFabUpdateUserTitleSuccess(UpdateUserTitleDisplayNameResult obj)
+    private void PlayFabUpdateUserTitleSuccess(UpdateUserTitleDisplayNameResult result)
     {
     }
 
-    private void PlayFabEmptyResultCallback(EmptyResult obj)
+    private void PlayFabEmptyResultCallback(EmptyResult result)
     {
     }
 
@@ -290,7 +290,7 @@ public class PlayFabService
 
 
     public event Action<int> EventReportScoreSuccess;
-    private void PlayFabOnUpdateStatisticsSuccess(UpdatePlayerStatisticsResult obj)
+    private void PlayFabOnUpdateStatisticsSuccess(UpdatePlayerStatisticsResult result)
     {
         Debug.Log("UpdateStatisticsSuccess!");
 
