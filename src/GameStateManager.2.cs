@@ -85,11 +85,11 @@ public class GameStateManager : MonoBehaviour
         }
     }
 
-	float lastBonuxBoxTime;
+	float lastBonusBoxTime;
 	/// <summary>
 	/// The assigned value is ignored; any assignment records the current Time.time.
 	/// </summary>
-	public float BonuxBoxTime { get { return lastBonuxBoxTime; } set { lastBonuxBoxTime = Time.time; } }
+	public float BonusBoxTime { get { return lastBonusBoxTime; } set { lastBonusBoxTime = Time.time; } }
 
     void ResetCoinsMultiplier() {
 		coinsMultiplier = 1;

@@ -108,12 +108,12 @@ public class PlatformScript : ZoiTileScript
                 itemInstance.transform.SetParent(this.transform);
                 itemInstance.transform.localPosition = model.transform.localPosition;
             }
-            else if(UnityEngine.Random.value <= GameStateManager.Instance.BonusBoxIngameProbability && Time.time - GameStateManager.Instance.BonuxBoxTime > 10)
+            else if(UnityEngine.Random.value <= GameStateManager.Instance.BonusBoxIngameProbability && Time.time - GameStateManager.Instance.BonusBoxTime > 10)
             {
                 itemInstance = PoolManager2.Spawn(Global.Instance.rocketPrefab);
                 itemInstance.transform.SetParent(this.transform);
                 itemInstance.transform.localPosition = model.transform.localPosition;
-                GameStateManager.Instance.BonuxBoxTime = Time.time;
+                GameStateManager.Instance.BonusBoxTime = Time.time;
             }
         }
     }
