@@ -10,8 +10,7 @@ public class GameBalanceConfigurations : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		GameBalanceConfiguration[] componentsInChildren = GetComponentsInChildren<GameBalanceConfiguration>();
-		foreach (GameBalanceConfiguration gameBalanceConfiguration in componentsInChildren)
+		foreach (GameBalanceConfiguration gameBalanceConfiguration in GetComponentsInChildren<GameBalanceConfiguration>())
 		{
 			config.Add(gameBalanceConfiguration.key, gameBalanceConfiguration);
 		}

@@ -489,9 +489,7 @@ public class GameStateManager : MonoBehaviour
 
 	public int GetScoreMultiplier() {
 		if (gameInfo.CurrentState == GameStateType.PLAYING && currentState is PlayingState) {
-            var pState = currentState as PlayingState;
-
-            return pState.GetScoreMultiplier();
+            return (currentState as PlayingState).GetScoreMultiplier();
         }
 
 	    return 1;

@@ -483,9 +483,8 @@ public class LeaderboardViewUI : MonoBehaviour
         
         if(animate)
         {
-            var delay = 0f;
             SetLeaderboardPanelLocalPosition(0);
-            LeanTween.moveLocalX(leaderboardPanel.gameObject, -800, showContentAnimationTime).setEase(LeanTweenType.easeInQuart).setDelay(delay);
+            LeanTween.moveLocalX(leaderboardPanel.gameObject, -800, showContentAnimationTime).setEase(LeanTweenType.easeInQuart).setDelay(0f);
         }
         else
         {

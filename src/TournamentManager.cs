@@ -42,17 +42,15 @@ public class TournamentManager {
 	/// Does the same work as LoadPlayersAvatars for a single player.
 	/// </summary>
 	private void LoadPlayerAvatar(PlayerData player) {
-		PlayerData _player = player;
-
-		if(_player.avatar == null && !string.IsNullOrEmpty(_player.avatarFilename)) {
-			_player.avatar = Resources.Load<Sprite>("Tournament/Avatars/" + _player.avatarFilename);
+		if(player.avatar == null && !string.IsNullOrEmpty(player.avatarFilename)) {
+			player.avatar = Resources.Load<Sprite>("Tournament/Avatars/" + player.avatarFilename);
 		}
 
-		if(_player.flag == null) {
-			if(string.IsNullOrEmpty(_player.flagFilename)) {
-				_player.flagFilename = "flag_uy";
+		if(player.flag == null) {
+			if(string.IsNullOrEmpty(player.flagFilename)) {
+				player.flagFilename = "flag_uy";
 			}
-			_player.flag = Resources.Load<Sprite>("Tournament/Flags/" + _player.flagFilename);
+			player.flag = Resources.Load<Sprite>("Tournament/Flags/" + player.flagFilename);
 		}
 	}
 
@@ -194,12 +192,10 @@ public class TournamentManager {
 		if (tournament != null && tournament.dayNumber > 0) {
 			price = (tournament.dayNumber > Constants.TOURNAMENT_LOCAL_DAILY_REWARDS.Length) ? Constants.TOURNAMENT_LOCAL_DAILY_REWARDS[Constants.TOURNAMENT_LOCAL_DAILY_REWARDS.Length-1] : Constants.TOURNAMENT_LOCAL_DAILY_REWARDS[tournament.dayNumber -1];
 		}
-		int[] prices = new int[2] {
+		return new int[2] {
 			price,
 			Mathf.Max (5, Mathf.FloorToInt(price*0.05f))
 		};
-		
-		return prices;
 	}
 
 	private Tournament CreateLocalTournament(Tournament prev) {
