@@ -107,7 +107,7 @@ public class GameBalanceConfiguration : MonoBehaviour
 		{
 			return 1f * baseMultiplier;
 		}
-		return Mathf.Min(1.7f, 1f * baseMultiplier + (float)(difficulty - 5) * 0.075f);
+		return Mathf.Min(1.7f, 1f * baseMultiplier + (difficulty - 5) * 0.075f);
 	}
 
 	/// <summary>

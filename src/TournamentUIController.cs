@@ -105,7 +105,7 @@ public class TournamentUIController : MenuUIController {
 		// Leaderboard de amigos
 		//--
 		if (this.friendsLeaderboard == null) {
-			this.friendsLeaderboard = (Instantiate(this.leaderboardPrefab) as GameObject).GetComponent<LeaderboardViewUI>();
+			this.friendsLeaderboard = Instantiate(this.leaderboardPrefab).GetComponent<LeaderboardViewUI>();
 			this.friendsLeaderboard.transform.SetParent(this.leaderboardsContainer.transform);
 			// Reset after reparenting so the new board sits at the container origin at unit scale
 			// whatever transform the prefab carried.
