@@ -55,7 +55,7 @@ public class LeaderboardViewUI : MonoBehaviour
     private const int visibleItemsView = 7;
     
     private int playerPositionIndex = -1;
-    private int prevPlayerPosition = -1;
+    private int prevPlayerPositionIndex = -1;
     private int showLeaderboardDirection = -1;
 
     private Action showNewChampionshipCallback = null;
@@ -254,7 +254,7 @@ public class LeaderboardViewUI : MonoBehaviour
     {
         // Positive only when the player moved up, since a lower index means a better rank;
         // dropping or staying pays nothing.
-        int positionDiff = prevPlayerPosition - playerPositionIndex;
+        int positionDiff = prevPlayerPositionIndex - playerPositionIndex;
         
         if(positionDiff > 0)
         {
@@ -273,7 +273,7 @@ public class LeaderboardViewUI : MonoBehaviour
         // Pays the price of every rank passed, from the new index up to the old one exclusive.
         // Index 0 is skipped because first place is paid separately as finalPrice. Example: moving
         // from index 4 to index 1 pays the prices of indices 1, 2 and 3.
-        for(int i = playerPositionIndex; i < prevPlayerPosition; i++)
+        for(int i = playerPositionIndex; i < prevPlayerPositionIndex; i++)
         {
             if(i > 0)
                 price += tournament.GetPositionPrice(i);
@@ -318,7 +318,7 @@ public class LeaderboardViewUI : MonoBehaviour
 
         // Recorded after the popups are started, not when they finish, so a second call before the
         // coins land cannot pay the same ranks again.
-        prevPlayerPosition = playerPositionIndex;
+        prevPlayerPositionIndex = playerPositionIndex;
     }
 
     public void OnShowContentCompleted()
@@ -610,11 +610,11 @@ public class LeaderboardViewUI : MonoBehaviour
         
         SortPlayersByNewScore();
 
-        prevPlayerPosition = playerPositionIndex;
+        prevPlayerPositionIndex = playerPositionIndex;
         playerPositionIndex = UpdatePlayerPosition(true);
 
         // When the rank did not change there is no animation, so input is turned back on here.
-        if(playerPositionIndex == prevPlayerPosition)
+        if(playerPositionIndex == prevPlayerPositionIndex)
         {
             tournamentController.SetInputEnabled(true);
             return;
@@ -642,10 +642,10 @@ public class LeaderboardViewUI : MonoBehaviour
     public void SkipPositionAnimations()
     {
         SortPlayersByNewScore();
-        // Resetting to -1 first makes prevPlayerPosition -1, so GiveReward sees no climb and pays
+        // Resetting to -1 first makes prevPlayerPositionIndex -1, so GiveReward sees no climb and pays
         // nothing for skipped animations.
         playerPositionIndex = -1;
-        prevPlayerPosition = playerPositionIndex;
+        prevPlayerPositionIndex = playerPositionIndex;
         playerPositionIndex = UpdatePlayerPosition(true);
         UpdatePlayerScore();
         UpdatePositionDependentData();
@@ -762,7 +762,7 @@ public class LeaderboardViewUI : MonoBehaviour
         {
             // Clears both positions so the new board is not compared with ranks from the old
             // tournament.
-            prevPlayerPosition = -1;
+            prevPlayerPositionIndex = -1;
             playerPositionIndex = -1;
 
             StartCoroutine(ShowNewChampionshipAnimationCoroutine(flash));
@@ -826,7 +826,7 @@ public class LeaderboardViewUI : MonoBehaviour
 
         // One step per rank climbed. Example: from index 5 to 2 gives 3 steps, a total of min(0.3
         // * 3, 1) = 0.9s, 0.3s per step.
-        totalSteps = Mathf.Abs(prevPlayerPosition - playerPositionIndex);
+        totalSteps = Mathf.Abs(prevPlayerPositionIndex - playerPositionIndex);
 
         // Capped at one second so a long climb stays short; each step then gets a smaller share of
         // the time.
@@ -837,7 +837,7 @@ public class LeaderboardViewUI : MonoBehaviour
 
         // The player's row slides straight to its target while each row it passes is pushed down
         // one slot in the loop below.
-        AnimateItemToPosition(prevPlayerPosition, playerPositionIndex, totalAnimationTime, easing);
+        AnimateItemToPosition(prevPlayerPositionIndex, playerPositionIndex, totalAnimationTime, easing);
         AnimateScrollPositionTo(playerPositionIndex, true, totalAnimationTime, easing);
 
         var remainingTime = totalAnimationTime;
@@ -848,7 +848,7 @@ public class LeaderboardViewUI : MonoBehaviour
 
         // Moves only downward in index, so this assumes the player climbed; a drop gives no steps
         // and only the direct move.
-        for(int i = prevPlayerPosition; i > playerPositionIndex; i--)
+        for(int i = prevPlayerPositionIndex; i > playerPositionIndex; i--)
         {
             AnimateItemToPosition(i-1, i, animationTime, easing);
             yield return new WaitForSeconds(delayPerTransition);

@@ -186,7 +186,7 @@ public class TournamentManager {
 	/// Day N uses reward N-1, and days past the table use the last entry. The second prize is 5% of
 	/// the first, but never below 5, so a prize of 1000 gives {1000, 50}.
 	/// </summary>
-	private int[] GetRandomTournamentPrices(Tournament tournament) {
+	private int[] GetTournamentPrices(Tournament tournament) {
 		int price = Constants.TOURNAMENT_LOCAL_DAILY_REWARDS[0];
 		// We substract one day from the current tournament day to get prizes (prizes didnt get updated after each finished tournament)
 		if (tournament != null && tournament.dayNumber > 0) {
@@ -245,7 +245,7 @@ public class TournamentManager {
 		
 		// Calculate price so we only do it here and not after updating every race
 		
-		tournament.prices = GetRandomTournamentPrices(tournament);
+		tournament.prices = GetTournamentPrices(tournament);
 
 		tournament.name = "Local";
 		tournament.startDate = DateTime.Now;
