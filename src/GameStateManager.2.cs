@@ -85,11 +85,11 @@ public class GameStateManager : MonoBehaviour
         }
     }
 
-	float lastBonuxBoxTime;
+	float lastBonusBoxTime;
 	/// <summary>
 	/// The assigned value is ignored; any assignment records the current Time.time.
 	/// </summary>
-	public float BonuxBoxTime { get { return lastBonuxBoxTime; } set { lastBonuxBoxTime = Time.time; } }
+	public float BonusBoxTime { get { return lastBonusBoxTime; } set { lastBonusBoxTime = Time.time; } }
 
     void ResetCoinsMultiplier() {
 		coinsMultiplier = 1;
@@ -469,9 +469,9 @@ public class GameStateManager : MonoBehaviour
         return gameInfo;
     }
 
-	public void AddScore(int p, CollectableInfo? collectable) {
+	public void AddScore(int score, CollectableInfo? collectable) {
 		if (gameInfo.CurrentState == GameStateType.PLAYING) {
-			(currentState as PlayingState).AddScore(p, collectable);
+			(currentState as PlayingState).AddScore(score, collectable);
 		}
 	}
 	
@@ -489,9 +489,7 @@ public class GameStateManager : MonoBehaviour
 
 	public int GetScoreMultiplier() {
 		if (gameInfo.CurrentState == GameStateType.PLAYING && currentState is PlayingState) {
-            var pState = currentState as PlayingState;
-
-            return pState.GetScoreMultiplier();
+            return (currentState as PlayingState).GetScoreMultiplier();
         }
 
 	    return 1;
