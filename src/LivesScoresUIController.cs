@@ -174,7 +174,7 @@ public class LivesScoresUIController : MonoBehaviour
 		CancelDelayToHide();
 		if (currentViewInstance != null)
 		{
-			delayToHideTweenId = LeanTween.delayedCall(base.gameObject, delay, delegate(object obj)
+			delayToHideTweenId = LeanTween.delayedCall(gameObject, delay, delegate(object obj)
 			{
 				LivesScoresUIController livesScoresUIController = (LivesScoresUIController)obj;
 				livesScoresUIController.HideView();
@@ -201,7 +201,7 @@ public class LivesScoresUIController : MonoBehaviour
 
 	private void OnScoreChanged()
 	{
-		if (!(currentViewInstance == null))
+		if (currentViewInstance != null)
 		{
 			// Gap to the target, for example 250 - 180 = 70.
 			currentViewInstance.Data.remainingScore = currentViewInstance.Data.score - gameInfo.Score;
