@@ -54,8 +54,8 @@ public class BlockPrefabScript : MonoBehaviour
 	/// </summary>
 	protected virtual void InitPlatforms(GameObject container)
 	{
-		PlatformScript[] componentsInChildren = container.GetComponentsInChildren<PlatformScript>();
-		foreach (PlatformScript platformScript in componentsInChildren)
+		PlatformScript[] platforms = container.GetComponentsInChildren<PlatformScript>();
+		foreach (PlatformScript platformScript in platforms)
 		{
 			if (platformScript != null)
 			{
@@ -64,8 +64,8 @@ public class BlockPrefabScript : MonoBehaviour
 		}
 	}
 
-	protected virtual void InitPlatform(PlatformScript t)
+	protected virtual void InitPlatform(PlatformScript platform)
 	{
-		t.EventOnPlayerJumpOn += HandleOnPlayerJumpOnPlatform;
+		platform.EventOnPlayerJumpOn += HandleOnPlayerJumpOnPlatform;
 	}
 }

@@ -41,16 +41,16 @@ public class InlineBlockPrefabScript : LeftToRightBlockPrefabScript
 	protected override void InitPlatforms(BlockInstanceScript container)
 	{
 		base.InitPlatforms(container);
-		PlatformController[] componentsInChildren = container.GetComponentsInChildren<PlatformController>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		PlatformController[] controllers = container.GetComponentsInChildren<PlatformController>();
+		for (int i = 0; i < controllers.Length; i++)
 		{
-			PlatformController platformController = componentsInChildren[i];
+			PlatformController platformController = controllers[i];
 			if (platformController != null)
 			{
 				platformController.EventOnPlayerLeaves += HandleOnPlayerLeavesPlatform;
 				platformController.EventOnPlayerJumpOn += HandleOnPlayerJumpOnPlatform;
 			}
 		}
-		platformControllers.AddRange(componentsInChildren);
+		platformControllers.AddRange(controllers);
 	}
 }

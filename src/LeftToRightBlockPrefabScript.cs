@@ -62,12 +62,12 @@ public class LeftToRightBlockPrefabScript : BlockPrefabScript
 	{
 		for (int i = 0; i < count; i++)
 		{
-			GameObject gameObject = PoolManager2.Spawn(GetBlockPrefab(i));
-			gameObject.transform.SetParent(basePosition, worldPositionStays: false);
-			gameObject.transform.localPosition = positionOffset;
+			GameObject block = PoolManager2.Spawn(GetBlockPrefab(i));
+			block.transform.SetParent(basePosition, worldPositionStays: false);
+			block.transform.localPosition = positionOffset;
 			if (flipBlocks)
 			{
-				scale = gameObject.transform.localScale;
+				scale = block.transform.localScale;
 				// Index 0 is mirrored, index 1 kept, and so on. An xScale of 0 means no extra
 				// scaling.
 				scale.x *= ((i % 2 == 0) ? (-1) : 1);
@@ -75,7 +75,7 @@ public class LeftToRightBlockPrefabScript : BlockPrefabScript
 				{
 					scale.x *= xScale;
 				}
-				gameObject.transform.localScale = scale;
+				block.transform.localScale = scale;
 			}
 			// The last step uses distanceToEndPosition. With count 3, gap 2 and end 1.5, blocks
 			// sit at 0, 2 and 4, and the end is at 5.5.
@@ -87,18 +87,18 @@ public class LeftToRightBlockPrefabScript : BlockPrefabScript
 			{
 				positionOffset += GetBlockDistance(i) * Vector3.up;
 			}
-			BlockInstanceScript component = gameObject.GetComponent<BlockInstanceScript>();
+			BlockInstanceScript blockScript = block.GetComponent<BlockInstanceScript>();
 			// startDelay overrides only when positive, and requires the block's
 			// platformController.
 			if (startDelay > 0f)
 			{
-				component.platformController.startDelay = startDelay;
+				blockScript.platformController.startDelay = startDelay;
 			}
 			// Set before Init, because subclass Init reads index and configurationKey.
-			component.index = i;
-			component.configurationKey = configurationKey;
-			component.Init(blockNumber);
-			InitPlatforms(component);
+			blockScript.index = i;
+			blockScript.configurationKey = configurationKey;
+			blockScript.Init(blockNumber);
+			InitPlatforms(blockScript);
 		}
 	}
 

@@ -19,13 +19,13 @@ public class PlatformX2Script : ZoiTileScript
 
     public override float GetWidth()
     {
-        float s = 0;
+        float width = 0;
         for(int i = 0; i < platforms.Length; i++)
         {
-            PlatformScript p = platforms[i];
-            s += p.GetWidth();
+            PlatformScript platform = platforms[i];
+            width += platform.GetWidth();
         }
-        return s;
+        return width;
     }
 
     public override float GetHeight()
@@ -37,19 +37,19 @@ public class PlatformX2Script : ZoiTileScript
     {
         for(int i = 0; i < platforms.Length; i++)
         {
-            PlatformScript p = platforms[i];
-            p.Init(direction);
+            PlatformScript platform = platforms[i];
+            platform.Init(direction);
         }
 
         // Half the time, spawns one random prefab on one random sub-platform; randomPrefabs must
         // not be empty then.
         if(UnityEngine.Random.value < 0.5)
         {
-            PlatformScript p = platforms[UnityEngine.Random.Range(0, platforms.Length)];
-            GameObject g = randomPrefabs[UnityEngine.Random.Range(0, randomPrefabs.Length)];
-            GameObject k = PoolManager2.Spawn(g);
-            k.transform.SetParent(this.transform);
-            k.transform.localPosition = p.transform.localPosition;
+            PlatformScript platform = platforms[UnityEngine.Random.Range(0, platforms.Length)];
+            GameObject prefab = randomPrefabs[UnityEngine.Random.Range(0, randomPrefabs.Length)];
+            GameObject instance = PoolManager2.Spawn(prefab);
+            instance.transform.SetParent(this.transform);
+            instance.transform.localPosition = platform.transform.localPosition;
         }
     }
 

@@ -31,12 +31,12 @@ public class PlatformsLineRandomBlock : BlockInstanceScript
 		{
 			return 1f;
 		}
-		int num = difficulty - 1;
-		if (num < 0 || num >= speedMultiplierByDifficulty.Length)
+		int difficultyIndex = difficulty - 1;
+		if (difficultyIndex < 0 || difficultyIndex >= speedMultiplierByDifficulty.Length)
 		{
 			return speedMultiplierByDifficulty[speedMultiplierByDifficulty.Length - 1];
 		}
-		return speedMultiplierByDifficulty[num];
+		return speedMultiplierByDifficulty[difficultyIndex];
 	}
 
 	/// <summary>
@@ -48,12 +48,12 @@ public class PlatformsLineRandomBlock : BlockInstanceScript
 		{
 			return platformPrefabs[prefabIndex];
 		}
-		int num = difficulty - 1;
-		if (num < 0 || num >= platformsByDifficulty.Length)
+		int difficultyIndex = difficulty - 1;
+		if (difficultyIndex < 0 || difficultyIndex >= platformsByDifficulty.Length)
 		{
 			return platformsByDifficulty[platformsByDifficulty.Length - 1].list[prefabIndex];
 		}
-		return platformsByDifficulty[num].list[prefabIndex];
+		return platformsByDifficulty[difficultyIndex].list[prefabIndex];
 	}
 
 	private void Awake()
@@ -65,7 +65,7 @@ public class PlatformsLineRandomBlock : BlockInstanceScript
 	{
 		base.Init(blockNumber);
 		int difficultyByBlockNumber = StageController.GetDifficultyByBlockNumber(blockNumber);
-		float speedMultiplierByDifficulty = GetSpeedMultiplierByDifficulty(difficultyByBlockNumber);
+		float speedMultiplier = GetSpeedMultiplierByDifficulty(difficultyByBlockNumber);
 		tempPrefabs.Clear();
 		for (int i = 0; i < platformPrefabs.Length; i++)
 		{
@@ -75,28 +75,27 @@ public class PlatformsLineRandomBlock : BlockInstanceScript
 		for (int j = 0; j < platformsController.Length; j++)
 		{
 			PlatformController platformController = platformsController[j];
-			platformController.speedMultiplier = speedMultiplierByDifficulty;
-			// This local shadows the inherited index field.
-			int index = Random.Range(0, tempPrefabs.Count);
-			GameObject gameObject = tempPrefabs[index];
-			int num = 0;
+			platformController.speedMultiplier = speedMultiplier;
+			int pick = Random.Range(0, tempPrefabs.Count);
+			GameObject prefab = tempPrefabs[pick];
+			int prefabIndex = 0;
 			// Maps the pick back to its position in platformPrefabs, since tempPrefabs shrinks.
 			for (int k = 0; k < platformPrefabs.Length; k++)
 			{
-				if (platformPrefabs[k] == gameObject)
+				if (platformPrefabs[k] == prefab)
 				{
-					num = k;
+					prefabIndex = k;
 					break;
 				}
 			}
-			currentCounts[num]++;
-			platformController.spawnCoin = spawnCoins[num];
-			platformController.platformPrefab = GetPrefabByDifficulty(num, difficultyByBlockNumber);
+			currentCounts[prefabIndex]++;
+			platformController.spawnCoin = spawnCoins[prefabIndex];
+			platformController.platformPrefab = GetPrefabByDifficulty(prefabIndex, difficultyByBlockNumber);
 			// A cap of 0 or less means unlimited. A cap of 2 drops the type after its second use.
 			// The caps together must cover every platform, or the pool empties.
-			if (maxCounts[num] > 0 && currentCounts[num] >= maxCounts[num])
+			if (maxCounts[prefabIndex] > 0 && currentCounts[prefabIndex] >= maxCounts[prefabIndex])
 			{
-				tempPrefabs.Remove(gameObject);
+				tempPrefabs.Remove(prefab);
 			}
 			platformController.CreatePlatform();
 		}
