@@ -6,7 +6,7 @@ public class DebugStageSelectorScript : MonoBehaviour {
     public Dropdown blockCombo;
     public Dropdown difficultyCombo;
 
-    private StageBlocksController blocksControllers;
+    private StageBlocksController blocksController;
 	// Use this for initialization
 	void Start () {
         InitBlockCombo();
@@ -17,7 +17,7 @@ public class DebugStageSelectorScript : MonoBehaviour {
         // Entry 0 is the "-" option, so stored index -1 (none) maps to 0 and block N maps to N+1.
         blockCombo.value = StageController.Instance.DebugBlock+1;
         difficultyCombo.value = StageController.Instance.DebugDifficulty+1;
-        UpdateCaption(blocksControllers);
+        UpdateCaption(blocksController);
         UpdateDifficultyCaption();
     }
 
@@ -31,14 +31,14 @@ public class DebugStageSelectorScript : MonoBehaviour {
         blockCombo.options.Add(new Dropdown.OptionData{text = "-"});
 
         // Block names come from the first stage prefab only.
-        blocksControllers = GetStage().stageScaloniController;
+        blocksController = GetStage().stageScaloniController;
 
-        for(int i=0 ; i < blocksControllers.blocks.Length ; i++){
-            StageBlock block = blocksControllers.blocks[i];
+        for(int i=0 ; i < blocksController.blocks.Length ; i++){
+            StageBlock block = blocksController.blocks[i];
             blockCombo.options.Add(new Dropdown.OptionData{text = string.IsNullOrEmpty(block.blockName)?block.name:block.blockName});
         }
         blockCombo.value = StageController.Instance.DebugBlock+1;
-        UpdateCaption(blocksControllers);
+        UpdateCaption(blocksController);
 
         
     }
@@ -67,10 +67,10 @@ public class DebugStageSelectorScript : MonoBehaviour {
     /// Shows "-" when no block is chosen, the controller is not set yet, or the index is past the
     /// end of the block list.
     /// </summary>
-    private void UpdateCaption(StageBlocksController blocksControllers){
-        if(StageController.Instance.DebugBlock >= 0 && blocksControllers != null){
-            if(blocksControllers.blocks.Length > StageController.Instance.DebugBlock){
-                StageBlock block = blocksControllers.blocks[StageController.Instance.DebugBlock];
+    private void UpdateCaption(StageBlocksController blocksController){
+        if(StageController.Instance.DebugBlock >= 0 && blocksController != null){
+            if(blocksController.blocks.Length > StageController.Instance.DebugBlock){
+                StageBlock block = blocksController.blocks[StageController.Instance.DebugBlock];
                 blockCombo.captionText.text = string.IsNullOrEmpty(block.blockName)?block.name:block.blockName;
             }else{
                 blockCombo.captionText.text = "-";
@@ -81,11 +81,11 @@ public class DebugStageSelectorScript : MonoBehaviour {
         }
     }
 
-    public void OnBlockValueChanged(int s){
+    public void OnBlockValueChanged(int value){
         // Reverses the +1 offset, so choosing "-" stores -1.
         StageController.Instance.DebugBlock = blockCombo.value-1;
     }
-    public void OnDifficultyValueChanged(int s){
+    public void OnDifficultyValueChanged(int value){
         StageController.Instance.DebugDifficulty = difficultyCombo.value-1;
     }
 }

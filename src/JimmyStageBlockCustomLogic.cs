@@ -66,10 +66,10 @@ public class JimmyStageBlockCustomLogic : StageBlockCustomLogic
         CreateNeons(neonPrefabs[Random.Range(0, neonPrefabs.Length)]);
 
         //Windows
-        int v = Global.Instance.GetIntValue("Skin.Jimmy.Windows", 0);
+        int windowsSkin = Global.Instance.GetIntValue("Skin.Jimmy.Windows", 0);
         // The stored skin value wraps around the sprite count, so any non-negative setting maps to
         // a valid window sprite.
-        windows.sprite = windowSprites[v % windowSprites.Length];
+        windows.sprite = windowSprites[windowsSkin % windowSprites.Length];
     }
 
     public override void DestroyStage()
@@ -88,12 +88,12 @@ public class JimmyStageBlockCustomLogic : StageBlockCustomLogic
         // Neons stop one full maximum gap plus the top element margin below the top, so the last
         // step cannot pass blockSize - topElementsDistanceToTop. With blockSize 20: limit is 20 -
         // 2.8 - 1.15 = 16.05 above the block base.
-        float minY = p.y + blockSize - yNeonsSeparationMax - topElementsDistanceToTop;
+        float maxY = p.y + blockSize - yNeonsSeparationMax - topElementsDistanceToTop;
         float currentY = p.y;
         int xIndex = Random.Range(0, xNeonsPositions.Length);
 
         //Create and place while the position is valid
-        while (currentY < minY) {
+        while (currentY < maxY) {
             // Step is taken before spawning, so no neon sits at the block base; gaps range from
             // 2.2 to 2.8.
             currentY += Random.Range(yNeonsSeparationMin, yNeonsSeparationMax);

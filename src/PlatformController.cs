@@ -150,9 +150,9 @@ public class PlatformController : MonoBehaviour
         movementScript.speedMultiplier = speedMultiplier;
         if(movementScript is LinearPlatformMovementScript)
         {
-            var LinearMovementScript = (movementScript as LinearPlatformMovementScript);
-            LinearMovementScript.startPosition = startPosition;
-            LinearMovementScript.endPosition = endPosition;
+            var linearMovementScript = (movementScript as LinearPlatformMovementScript);
+            linearMovementScript.startPosition = startPosition;
+            linearMovementScript.endPosition = endPosition;
         }
         
         movementScript.pingPong = pingPong;

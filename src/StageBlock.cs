@@ -74,8 +74,8 @@ public class StageBlock : MonoBehaviour
 
         if (configurationProvider)
         {
-            var d = StageController.GetDifficultyByBlockNumber(blockNumber);
-            lavaSpeedMultiplier = configurationProvider.GetLavaSpeedMultiplier(d, 1);
+            var difficulty = StageController.GetDifficultyByBlockNumber(blockNumber);
+            lavaSpeedMultiplier = configurationProvider.GetLavaSpeedMultiplier(difficulty, 1);
         }
     }
 

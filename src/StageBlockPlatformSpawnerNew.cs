@@ -23,8 +23,8 @@ public class StageBlockPlatformSpawnerNew : StageBlock
         var count = modes[selectedModeIndex >=0? selectedModeIndex : 0].tilesPerImplementation;
         if (configurationProvider != null)
         {
-            var d2 = StageController.GetDifficultyByBlockNumber(blockNum);
-            count = configurationProvider.GetBlockCount(d2, count);
+            var difficulty = StageController.GetDifficultyByBlockNumber(blockNum);
+            count = configurationProvider.GetBlockCount(difficulty, count);
         }
 
         return (count+1) * minYOffset;
@@ -52,8 +52,8 @@ public class StageBlockPlatformSpawnerNew : StageBlock
         selectedModeIndex = index;
         selectedMode = modes[selectedModeIndex];
         selectedMode.Reset();
-        var d = StageController.GetDifficultyByBlockNumber(blockNumber);
-        selectedMode.SetDifficulty(d);
+        var difficulty = StageController.GetDifficultyByBlockNumber(blockNumber);
+        selectedMode.SetDifficulty(difficulty);
 
         remainingTiles = selectedMode.tilesPerImplementation;
         CreateMode();
@@ -69,8 +69,8 @@ public class StageBlockPlatformSpawnerNew : StageBlock
         var time = selectedMode.GetDelayToSpawn();
         while (!complete)
         {
-            float mtime;
-            complete = SpawnTile(time, out mtime);
+            float movementTime;
+            complete = SpawnTile(time, out movementTime);
             time += selectedMode.GetDelayToSpawn();
         }
     }
@@ -110,17 +110,17 @@ public class StageBlockPlatformSpawnerNew : StageBlock
         positionOffset = positionOffset + maxYOffset * Vector3.up;
         positionOffset = positionOffset + separatorYOffset * Vector3.up;
 
-		var spawn = stage.SpawnSeparator(basePosition.transform.TransformPoint(positionOffset));
+		var tile = stage.SpawnSeparator(basePosition.transform.TransformPoint(positionOffset));
 
 
 		// Reaching the separator tile notifies lava and flashes the camera once, then
 		// unsubscribes.
-		spawn.EventOnPlayerJumpOn += HandlePlayerReachedLastTile;
+		tile.EventOnPlayerJumpOn += HandlePlayerReachedLastTile;
 
-		var separator = spawn.gameObject.GetComponent<PartySeparatorScript>();
+		var separator = tile.gameObject.GetComponent<PartySeparatorScript>();
         separator.EventOnSeparatorCompleted += HandleSeparatorCompleted;
 
-        endPosition = spawn.gameObject.transform.position;
+        endPosition = tile.gameObject.transform.position;
     }
 
     void HandleOnPlayerJumpOnPlatform(ZoiTileScript obj)

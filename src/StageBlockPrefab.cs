@@ -19,11 +19,11 @@ public class StageBlockPrefab : StageBlockWithSeparator {
         SpawnSeparator(ref positionOffset);
     }
 
-    void HandlePlayerJumpOnPlatform(ZoiTileScript obj2)
+    void HandlePlayerJumpOnPlatform(ZoiTileScript tile)
     {
         if (lavaController != null)
         {
-            lavaController.OnPlatformJumpedOn(obj2.transform.position);
+            lavaController.OnPlatformJumpedOn(tile.transform.position);
         }
     }
 

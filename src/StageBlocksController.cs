@@ -218,19 +218,19 @@ public class StageBlocksController : MonoBehaviour
        
         for (int i = 0; i < blocks.Length; i++)
         {
-            var avb = blocks[i];
+            var candidate = blocks[i];
             // A difficulty bound of 0 means that bound is unlimited.
-            if (avb.minDifficulty != 0 && avb.minDifficulty > diff)
+            if (candidate.minDifficulty != 0 && candidate.minDifficulty > diff)
             {
                 continue;
             }
-            if (avb.maxDifficulty != 0 && avb.maxDifficulty < diff)
+            if (candidate.maxDifficulty != 0 && candidate.maxDifficulty < diff)
             {
                 continue;
             }
             // Group 0 or less is never excluded; otherwise consecutive blocks cannot share a
             // group.
-            if (prevGroup > 0 && avb.group == prevGroup)
+            if (prevGroup > 0 && candidate.group == prevGroup)
             {
                 continue;
             }

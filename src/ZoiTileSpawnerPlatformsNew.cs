@@ -22,7 +22,7 @@ public class ZoiTileSpawnerPlatformsNew : ZoiTileSpawnerImplementation
     private int remainingTiles;
     private int currentDelay = 0;
     private float screenWidthExtents;
-    private int num = 0;
+    private int spawnedCount = 0;
 
     protected float timeMultiplier = 1f;
     
@@ -41,7 +41,7 @@ public class ZoiTileSpawnerPlatformsNew : ZoiTileSpawnerImplementation
         direction = 0;
         remainingTiles = tilesPerDirection;
         currentDelay = 0;
-        num = 0;
+        spawnedCount = 0;
     }
 
     public override void SetDifficulty(int difficulty)
@@ -102,7 +102,7 @@ public class ZoiTileSpawnerPlatformsNew : ZoiTileSpawnerImplementation
 
         PlatformController platformController = platformPlayerObject.GetComponent<PlatformController>();
         PlatformScript platformScript = platformController.platform;
-        num++;
+        spawnedCount++;
         // Computed once; this is the world x of the screen's left edge, usually negative.
         if (screenWidthExtents <= 0)
         {
