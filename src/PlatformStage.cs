@@ -19,8 +19,8 @@ public class PlatformStage : Stage {
     /// Pushes this stage's jump tuning onto the spawned player, overwriting the movement
     /// controller's own defaults.
     /// </summary>
-    public override void OnPlayeSpawned(PlayerInstanceController playerInstance) {
-        base.OnPlayeSpawned(playerInstance);
+    public override void OnPlayerSpawned(PlayerInstanceController playerInstance) {
+        base.OnPlayerSpawned(playerInstance);
 
         var mov = playerInstance.GetComponent<ScaloniMovementController>();
         mov.jumpDistance = jumpDistance;

@@ -33,7 +33,7 @@ public class PlayerInstanceController : MonoBehaviour {
 
 		Stage currentStage = StageController.Instance.CurrentStage;
 		// Lets the active stage react to the spawn; skipped when no stage is loaded yet.
-		if(currentStage != null) currentStage.OnPlayeSpawned(this);
+		if(currentStage != null) currentStage.OnPlayerSpawned(this);
 
         // Init runs after the skin is applied, because ChangeSkin configures the movement
         // controller with the skin instance.

@@ -39,7 +39,7 @@ public class Stage : MonoBehaviour {
 
     }
 
-    public virtual void OnPlayeSpawned(PlayerInstanceController playerInstance)
+    public virtual void OnPlayerSpawned(PlayerInstanceController playerInstance)
     {
 
     }

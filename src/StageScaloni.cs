@@ -327,9 +327,9 @@ public class StageScaloni : Stage
         return stageScaloniController.GetStartPosition() + new Vector3(0, 0.5f, -5);
     }
 
-    public override void OnPlayeSpawned(PlayerInstanceController playerInstance)
+    public override void OnPlayerSpawned(PlayerInstanceController playerInstance)
     {
-        base.OnPlayeSpawned(playerInstance);
+        base.OnPlayerSpawned(playerInstance);
         UpdatePlayerSettings(playerInstance);
     }
 

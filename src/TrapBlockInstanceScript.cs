@@ -11,7 +11,7 @@ public class TrapBlockInstanceScript : BlockInstanceScript
 	private float closeTimeMultiplier = 0.85f;
 	private float minCloseTimeMultiplier = 0.4f;
 
-	private void OnPlayerJumplOn(PlatformController obj)
+	private void OnPlayerJumpOn(PlatformController obj)
 	{
 		for(int i = 0; i < traps.Length; i++)
 		{
@@ -22,14 +22,14 @@ public class TrapBlockInstanceScript : BlockInstanceScript
 		}
 		
 		// Unsubscribing makes the traps fire only on the first landing.
-		platformController.EventOnPlayerJumpOn -= OnPlayerJumplOn;
+		platformController.EventOnPlayerJumpOn -= OnPlayerJumpOn;
 	}
 	
 	public override void Init(int blockNumber)
 	{
 		base.Init(blockNumber);
 		
-		platformController.EventOnPlayerJumpOn += OnPlayerJumplOn;
+		platformController.EventOnPlayerJumpOn += OnPlayerJumpOn;
 		
 		int difficulty = StageController.GetDifficultyByBlockNumber(blockNumber);
 		
