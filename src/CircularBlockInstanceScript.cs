@@ -31,7 +31,7 @@ public class CircularBlockInstanceScript : BlockInstanceScript
 		{
 			// Offsets each block's circular phase by its place in the row. Index 3 with delay 0.2
 			// starts at 0.6.
-			float movementTime = (float)index * movementDelayBetweenBlocks;
+			float movementTime = index * movementDelayBetweenBlocks;
 			for (int j = 0; j < circularMovements.Count; j++)
 			{
 				CircularPlatformMovementScript circularPlatformMovementScript = circularMovements[j];

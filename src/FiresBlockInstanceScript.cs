@@ -16,7 +16,7 @@ public class FiresBlockInstanceScript : BlockInstanceScript
 		if (randomizeDeathMov)
 		{
 			// Even-index blocks reverse the fire, so neighbouring blocks move opposite ways.
-			deathMov.direction *= (float)((index % 2 == 0) ? (-1) : 1);
+			deathMov.direction *= ((index % 2 == 0) ? (-1) : 1);
 		}
 		int difficultyByBlockNumber = StageController.GetDifficultyByBlockNumber(blockNumber);
 		GameBalanceConfiguration configuration = Global.Instance.gameBalance.GetConfiguration(configurationKey);

@@ -30,7 +30,7 @@ public class FiresInTheMiddleBlockInstanceScript : BlockInstanceScript
 		// Staggers phase by index: index 2 with delay 0.5 gives 1.0.
 		if (delay != 0f)
 		{
-			float movementTime = (float)index * delay;
+			float movementTime = index * delay;
 			platformController.SetMovementTime(movementTime);
 		}
 		int blocksWithoutDeath = configuration.GetBlocksWithoutDeath(difficultyByBlockNumber, 0);

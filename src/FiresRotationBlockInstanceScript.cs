@@ -28,7 +28,7 @@ public class FiresRotationBlockInstanceScript : BlockInstanceScript
 				// The position is reset to the radius first, because RotateAround turns from the
 				// current position.
 				fire.transform.localPosition = new Vector3(radius, 0f, fire.transform.localPosition.z);
-				fire.transform.RotateAround(rotationScript.transform.position, rotationScript.axis, 360f / (float)fireCount * (float)i);
+				fire.transform.RotateAround(rotationScript.transform.position, rotationScript.axis, 360f / fireCount * i);
 			}
 			firesLeft--;
 		}

@@ -21,6 +21,6 @@ public class PlatformLineBlockInstanceScript : BlockInstanceScript
 		}
 		// Staggers start by index: index 4 at 0.1 gives 0.4. A delay of 0 starts them all
 		// together.
-		platformController.SetMovementTime((float)index * delayBetweenPlatforms);
+		platformController.SetMovementTime(index * delayBetweenPlatforms);
 	}
 }
