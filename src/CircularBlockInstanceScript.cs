@@ -34,8 +34,7 @@ public class CircularBlockInstanceScript : BlockInstanceScript
 			float movementTime = index * movementDelayBetweenBlocks;
 			for (int j = 0; j < circularMovements.Count; j++)
 			{
-				CircularPlatformMovementScript circularPlatformMovementScript = circularMovements[j];
-				circularPlatformMovementScript.SetMovementTime(movementTime);
+				circularMovements[j].SetMovementTime(movementTime);
 			}
 		}
 	}

@@ -15,7 +15,6 @@ public class ZoiTilePlatformScript : ZoiTileScript
         // Parenting makes the player ride the moving platform; it then slides to the platform's
         // centre over one second.
         player.transform.SetParent(transform);
-        Vector3 localPos = player.transform.localPosition;
         LeanTween.moveLocalX(player, 0f, 1f);
     }
 }
