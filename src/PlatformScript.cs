@@ -172,13 +172,13 @@ public class PlatformScript : ZoiTileScript
         else
         {
 
-            Vector3 j = player.transform.localPosition;
+            Vector3 playerPosition = player.transform.localPosition;
             // Half the sprite's world width minus a 0.1 margin; e.g. width 2 at scale 1 gives a
             // limit of 0.9, so a player at x 1.2 slides to 0.9.
             float limit = (mainSprite.bounds.size.x * Mathf.Abs(mainSprite.transform.lossyScale.x) / 2) - 0.1f;
-            if(Mathf.Abs(j.x) > limit)
+            if(Mathf.Abs(playerPosition.x) > limit)
             {
-                LeanTween.moveLocalX(player, limit * Mathf.Sign(j.x), 0.1f);
+                LeanTween.moveLocalX(player, limit * Mathf.Sign(playerPosition.x), 0.1f);
             }
         }
     }

@@ -27,7 +27,7 @@ public class StageScaloni : Stage
     private PartySeparatorScript newSeparator;
 
     private GameObject jumpParticlesInstance;
-    private GameObject jumpParticlesInstance2;
+    private GameObject jumpArrowsInstance;
     private float jumpMultiplier = 1f;
 
     private List<StageBlockCustomLogic> activeBlockCustomLogics = new List<StageBlockCustomLogic>();
@@ -119,11 +119,11 @@ public class StageScaloni : Stage
             }
             if (Global.Instance.jumpMultipliedArrowsPrefab != null)
             {
-                if (jumpParticlesInstance2 != null)
+                if (jumpArrowsInstance != null)
                 {
-                    PoolManager2.ReturnToPoolOrDestroy(jumpParticlesInstance2);
+                    PoolManager2.ReturnToPoolOrDestroy(jumpArrowsInstance);
                 }
-                jumpParticlesInstance2 = SpawnJumpMultipliedParticles(Global.Instance.jumpMultipliedArrowsPrefab, blockStarted);
+                jumpArrowsInstance = SpawnJumpMultipliedParticles(Global.Instance.jumpMultipliedArrowsPrefab, blockStarted);
             }
         }
         // newSeparator is the separator handed over by the last completed block; it is null before
@@ -159,12 +159,12 @@ public class StageScaloni : Stage
             PoolManager2.ReturnToPoolOrDestroy(jumpParticlesInstance);
         }
 
-        if (jumpParticlesInstance2 != null)
+        if (jumpArrowsInstance != null)
         {
-            PoolManager2.ReturnToPoolOrDestroy(jumpParticlesInstance2);
+            PoolManager2.ReturnToPoolOrDestroy(jumpArrowsInstance);
         }
         jumpParticlesInstance = null;
-        jumpParticlesInstance2 = null;
+        jumpArrowsInstance = null;
         
         prevBlockCompleted = blockCompleted;
         // The separator spawned for this block becomes the previous one and is destroyed on the
