@@ -84,8 +84,8 @@ public class StageBlocksController : MonoBehaviour
 
         currentBlockNumber = baseBlockNumber;
         blocksPlayed.Clear();
-        // Parses as currentBlock = -1; with randomize off the first pick is index 0.
-        currentBlock =- 1;
+        // With randomize off the first pick is index 0.
+        currentBlock = -1;
         prevGroup = -1;
         nextBlock = -1;
         currentBlock = CalculateNextBlock();
