@@ -30,7 +30,6 @@ public class ScaloniJetpackMovementScript : StraightMov2 {
         }
 
         movieClip = skinInstance.GetComponentInChildren<GAF.Core.GAFMovieClip>();
-        movieClip = skinInstance.GetComponentInChildren<GAF.Core.GAFMovieClip>();
 
         if (movieClip != null) {
             movieClip.on_stop_play += AnimationEnded;
